@@ -1,0 +1,48 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CharacterUnlockedController : MonoBehaviour
+{
+	public Image m_headImage;
+
+	public Text m_text;
+
+	/// <summary>
+	/// Shows the popup with the costume's smiling head, if one matches by name, and a localised
+	/// message.
+	/// </summary>
+	public void ShowScreen(Costume costume, string m_localiastionID)
+	{
+		var heads = AssetManager.instance.m_mainSprites;
+
+		// For None the head image keeps its previous sprite.
+		if (costume.ToString() != "None")
+		{
+			string spriteLookupName = CostumeKing.GetSpriteLookupName(costume);
+			string smileHeadLookupName = "main_head_smile";
+
+			Sprite headSprite = null;
+
+			for (int i = 0; i < heads.Length; i++)
+			{
+				Sprite head = heads[i];
+				if (head.name.Contains(smileHeadLookupName) && head.name.Contains(spriteLookupName))
+				{
+					headSprite = head;
+					break;
+				}
+			}
+
+			m_headImage.sprite = headSprite;
+		}
+
+		m_text.text = LocalisationSystem.Instance.GetText(m_localiastionID);
+
+		gameObject.SetActive(true);
+	}
+
+	public void HideMenu()
+	{
+		gameObject.SetActive(false);
+	}
+}

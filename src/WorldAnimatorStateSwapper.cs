@@ -1,0 +1,58 @@
+using UnityEngine;
+using Career.Managers.Data;
+using Base.Managers;
+
+/// <summary>
+/// Jumps the animator at once to the state for the current scene's theme each time it is enabled.
+/// </summary>
+public class WorldAnimatorStateSwapper : MonoBehaviour {
+
+	public Animator m_animator;
+	public string m_tropicalState;
+	public string m_hellState;
+    public string m_nuclearState;
+    public string m_scifi;
+    public string m_christmas;
+
+
+    void OnEnable()
+    {
+        Setup();
+    }
+
+    private void Setup()
+    {
+
+        if (LevelDatabase.instance != null)
+        {
+            LevelData? levelData = LevelDatabase.instance.GetLevelDataForActiveScene();
+
+            // This reads .Value unchecked, so a scene missing from the database throws.
+            LevelTheme theme = levelData.Value.LevelTheme;
+
+            // Tropical has no branch here, so that theme leaves the animator in its default state.
+            if (theme == LevelTheme.Hell)
+            {
+                m_animator.CrossFade(m_hellState, 0.0F);
+            }
+            else if (theme == LevelTheme.Nuclear)
+            {
+                m_animator.CrossFade(m_nuclearState, 0.0F);
+            }
+            else if (theme == LevelTheme.Scifi)
+            {
+                m_animator.CrossFade(m_scifi, 0.0F);
+            }
+            
+
+            else if (theme == LevelTheme.Christmas)
+            {
+                m_animator.CrossFade(m_christmas, 0.0F);
+            }
+
+        }
+    }
+
+   
+
+}
