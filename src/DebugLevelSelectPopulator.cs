@@ -40,15 +40,15 @@ public class DebugLevelSelectPopulator : MonoBehaviour
                 // fully opaque and keeps its own RGB.
                 Color c = dls.m_pineapple1.color;
                 c.a = 1;
-                if (levelData.Value.PlayerProfileData.Pineapple1Collected == true)
+                if (levelData.Value.PlayerProfileData.PineapplesCollected >= 1)
                 {               
                     dls.m_pineapple1.color = c;
                 }
-                if (levelData.Value.PlayerProfileData.Pineapple2Collected == true)
+                if (levelData.Value.PlayerProfileData.PineapplesCollected >= 2)
                 {
                     dls.m_pineapple2.color = c;
                 }
-                if (levelData.Value.PlayerProfileData.Pineapple3Collected == true)
+                if (levelData.Value.PlayerProfileData.PineapplesCollected >= 3)
                 {
                     dls.m_pineapple3.color = c;
                 }

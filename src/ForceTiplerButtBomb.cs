@@ -7,7 +7,7 @@ public class ForceTiplerButtBomb : TiplerDetector {
 
 	void Update()
 	{
-		if( LevelController.instance.LevelState == LevelController.k_LevelState.Standard)
+		if( LevelController.instance.LevelState == LevelController.LevelStates.Playing)
 			return;
 
 		if( m_tiplerInside && ! m_hasForcedDown)

@@ -77,7 +77,7 @@ public class GameDataManager : MonoBehaviour {
 		/// </summary>
 		private void LoadGameData() {
 				m_playerCostume = GetString(ProfileKeys.PlayerCostumeID, "bob");
-				m_totalCoins							= 999999999;
+				m_totalCoins							= GetInt(ProfileKeys.TotalCoinsID, 0);
 				m_lives									= GetInt(ProfileKeys.Lives, 25);
 				m_infiniteLives							= GetBool(ProfileKeys.InfiniteLives, false);
 		}

@@ -12,6 +12,7 @@ public class LevelController : MonoBehaviour {
 		EndScreen,
 		Invalid,
 		Paused,
+		Dead,
 	}
 
 	public enum DeathType {

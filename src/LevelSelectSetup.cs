@@ -37,7 +37,7 @@ public class LevelSelectSetup : MonoBehaviour
                     // Stage 1 of a world that follows another is unlocked by the previous world's
                     // last stage and is also gated by total pineapples.
                     if (pair.Key == 1
-                        && m_previousWorldTheme != LevelTheme.Tropical)
+                        && m_worldTheme != LevelTheme.Tropical)
                     {
                         // Uses the key count as the last level number, which holds only when
                         // numbering is 1 to N with no gaps.

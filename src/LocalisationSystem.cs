@@ -49,6 +49,7 @@ public class LocalisationSystem
     private void LoadData()
     {
         LoadTextData();
+        LoadAudioData();
     }
 
     private void LoadTextData()

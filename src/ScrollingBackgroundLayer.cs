@@ -226,7 +226,7 @@ public class ScrollingBackgroundLayer : MonoBehaviour, iCheckpointRestoreable {
 	// Update is called once per frame
 	void Update () {
 		// Dont update if game is over
-		if (LevelController.instance.LevelState != LevelState.End) {
+		if (LevelController.instance.LevelState != LevelController.LevelStates.EndScreen) {
 			// Pieces stop moving once the level has ended.
 			SectionUpdate();
 		}
