@@ -16,7 +16,8 @@ public static class LevelScenes
     /// Start pipe at x 0 (hero there), coins at x 15, 18, 21 (y 1.5), a gap from x 50 to 54 with a coin
     /// above it, pineapples at 40, 64, 70, the checkpoint pipe at 84, then one of each special pipe that
     /// does not stop the run (coin, drop-through, double jump, power jump, burn, hydrant, rock, hulk,
-    /// bounce), and the level end piece at 194 where the end scene joins.
+    /// bounce, switch), the level end piece at 204 where the end scene joins, and the gallery of the
+    /// other special pipes at y 40.
     /// </summary>
     public static void BuildLevel(string sceneName)
     {
@@ -32,7 +33,7 @@ public static class LevelScenes
         Coin(level, "Coin1", 15f, 1.5f);
         Coin(level, "Coin2", 18f, 1.5f);
         Coin(level, "Coin3", 21f, 1.5f);
-        Coin(level, "CoinGap", 52f, 3f);
+        Coin(level, "CoinGap", 52f, 3.6f);
         Pineapple(level, "Pineapple1", 40f, 1.5f, 0);
         Pineapple(level, "Pineapple2", 64f, 1.5f, 1);
         Pineapple(level, "Pineapple3", 70f, 1.5f, 2);
@@ -40,13 +41,13 @@ public static class LevelScenes
         Checkpoint(level, "CheckpointPipe", 84f, 20f);
 
         CoinPipe coinPipe = Pipe<CoinPipe>(level, "CoinPipe", 99f, 10f);
-        Kit.Box(coinPipe.gameObject, 10f, 3f, 0f, 0.5f, true);
+        Kit.Box(coinPipe.gameObject, 10f, 0.6f, 0f, 0.2f, true);
         coinPipe.m_collectAnimation = Kit.Anim(coinPipe.transform, "CoinPipeCoins");
         coinPipe.m_activateObj = Kit.Obj("CoinPipeBurst", coinPipe.transform, 0f, 1f, false);
         coinPipe.m_activateSFX = Kit.Sfx(coinPipe.transform, "CoinPipeSFX");
 
         DropThroughPipe drop = Pipe<DropThroughPipe>(level, "DropThroughPipe", 109f, 10f);
-        Kit.Box(drop.gameObject, 10f, 3f, 0f, 0.5f, true);
+        Kit.Box(drop.gameObject, 10f, 0.6f, 0f, 0.2f, true);
         drop.m_normalSprite = drop.m_spriteObj;
         drop.m_brokenSprite = Kit.Obj("BrokenSprite", drop.transform, 0f, -1f, false);
         drop.m_particleSystems = new[] { Kit.Particles(drop.transform, "SmashParticles") };
@@ -78,8 +79,110 @@ public static class LevelScenes
 
         Trigger<BouncePipeDector>(Pipe<PipeBase>(level, "BouncePipe", 179f, 10f), "BounceDetector");
 
-        Pipe<PipeBase>(level, "LevelEndPipe", 194f, 20f).m_levelMarkup = PipeBase.LevelMarkup.LevelEndPiece;
+        // A slam on the switch plate shows the bridge pipe floating at y 6 over the level end pipe (off
+        // at the start: Switchable off, no flip on Awake).
+        SwitchPipe switchPipe = Pipe<SwitchPipe>(level, "SwitchPipe", 189f, 10f);
+        switchPipe.m_dontFlipOnAwake = true;
+        switchPipe.gameObject.AddComponent<Animator>();
+        switchPipe.m_activateSFX = Kit.Sfx(switchPipe.transform, "SwitchSFX");
+        GameObject plate = Kit.Obj("SwitchActivator", switchPipe.transform);
+        plate.layer = Kit.PipeLayer;
+        Kit.Box(plate, 4f, 0.3f, 0f, -0.15f, false);
+        plate.AddComponent<SwitchActivator>().m_switchPipe = switchPipe;
+        PipeBase bridge = Pipe<PipeBase>(level, "SwitchBridgePipe", 204f, 10f);
+        bridge.transform.localPosition = new Vector3(204f, 6f, 0f);
+        Switchable switchable = bridge.gameObject.AddComponent<Switchable>();
+        switchable.m_on = false;
+        switchable.m_toggleObjects = new[] { bridge.m_pipeCollider.gameObject, bridge.m_spriteObj };
+        switchPipe.m_activateObjects = new[] { switchable };
+
+        Pipe<PipeBase>(level, "LevelEndPipe", 204f, 20f).m_levelMarkup = PipeBase.LevelMarkup.LevelEndPiece;
+
+        BuildGallery(level);
         Done();
+    }
+
+    /// <summary>
+    /// Special pipes that would stop or kill a hero on the run, laid out of the way on a row at y 40 for
+    /// a test to drop the hero onto: reverse (x 0), swinger (30), swords (60), gun (90, fires left at a
+    /// hero coming over its lead-in pipe from x 65), fire (120), vertical moving (150, between y 36 and 48), horizontal
+    /// moving (180, between x 175 and 195), and a plain landing pipe (215).
+    /// </summary>
+    static void BuildGallery(Transform level)
+    {
+        Transform row = Kit.Obj("Gallery", level, 0f, 40f).transform;
+
+        ReversePipe reverse = Pipe<ReversePipe>(row, "GalleryReversePipe", 0f, 10f);
+        reverse.m_reverseColliderDetector = Detector(reverse.transform, "GalleryReverseDetector", 0f, 2f, 4f, 4f);
+        reverse.m_animator = reverse.gameObject.AddComponent<Animator>();
+        reverse.m_activateSFX = Kit.Sfx(reverse.transform, "ReverseSFX");
+
+        SwingerPipe swinger = Pipe<SwingerPipe>(row, "GallerySwingerPipe", 30f, 10f);
+        swinger.m_enableDistance = new Vector2(40f, 20f);
+        swinger.m_ballObj = Kit.Obj("SwingerArm", swinger.transform, 0f, 0.5f);
+        GameObject ball = Kit.Obj("SwingerBall", swinger.m_ballObj.transform, 0f, 4f);
+        Kit.Circle(ball, 1f, true);
+        ball.AddComponent<KillTipler>().m_deathType = LevelController.DeathType.Ball;
+
+        SwordPipe swords = Pipe<SwordPipe>(row, "GallerySwordPipe", 60f, 10f);
+        swords.m_spearSprite = Kit.Asset("Spear");
+        swords.m_swordSFX = Kit.Sfx(swords.transform, "SwordSFX");
+        swords.m_spearSFX = Kit.Sfx(swords.transform, "SpearSFX");
+        swords.m_swords = new Sword[3];
+        for (int i = 0; i < swords.m_swords.Length; i++)
+        {
+            GameObject blade = Kit.Obj("Sword" + (i + 1), swords.transform, -3f + 3f * i, 0f);
+            Sword sword = blade.AddComponent<Sword>();
+            sword.m_spriteRenderer = Kit.SpriteOn(blade, "Sword");
+            sword.m_boxCollider2D = Kit.Box(blade, 0.6f, 2f, 0f, -1.2f, true);
+            blade.AddComponent<KillTipler>().m_deathType = LevelController.DeathType.Sword;
+            swords.m_swords[i] = sword;
+        }
+
+        Pipe<PipeBase>(row, "GalleryGunLeadPipe", 75f, 20f);
+        GunPipe gun = Pipe<GunPipe>(row, "GalleryGunPipe", 90f, 10f);
+        gun.m_projectileType = GunPipe.ProjectileType.Arrow;
+        gun.m_tiplerDector = Detector(gun.transform, "GalleryGunDetector", -15f, 2f, 20f, 6f);
+        gun.m_tiplerDector.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        gun.m_gunObject = Kit.Obj("Gun", gun.transform, 0f, 1.5f);
+        gun.m_animator = gun.m_gunObject.AddComponent<Animator>();
+        gun.m_animator.enabled = false;
+        gun.m_gunObject.AddComponent<GunHiddenAnimationLinker>().m_gunPipe = gun;
+        gun.m_projectileStartPos = Kit.Obj("GunMuzzle", gun.m_gunObject.transform, -1.5f, 0f);
+        gun.m_fistStartPos = Kit.Obj("GunFistStart", gun.m_gunObject.transform, -1f, 0f);
+        gun.m_gunSpriteObj = Kit.Obj("GunSprite", gun.m_gunObject.transform);
+        gun.m_baseRenderer = Kit.SpriteOn(gun.m_gunSpriteObj, "GunBase");
+        gun.m_legRenderer = Kit.SpriteOn(Kit.Obj("GunLeg", gun.m_gunObject.transform, 0f, -1f), "GunLeg");
+        gun.m_baseSprite = gun.m_baseRenderer.sprite;
+        gun.m_legSprite = gun.m_legRenderer.sprite;
+
+        FirePipe fire = Pipe<FirePipe>(row, "GalleryFirePipe", 120f, 10f);
+        fire.m_onFire = true;
+        fire.m_fireObject = Kit.Obj("Fire", fire.transform, 0f, 1f, false);
+        Kit.Box(fire.m_fireObject, 10f, 2f, 0f, 0f, true);
+        fire.m_fireObject.AddComponent<KillTipler>().m_deathType = LevelController.DeathType.Fire;
+        fire.m_animators = new[] { fire.m_fireObject.AddComponent<Animator>() };
+
+        VerticalMovingPipe vertical = Pipe<VerticalMovingPipe>(row, "GalleryVerticalMovingPipe", 150f, 10f);
+        vertical.m_rigidBody = vertical.gameObject.AddComponent<Rigidbody2D>();
+        vertical.m_rigidBody.isKinematic = true;
+        vertical.m_maxY = Kit.Obj("VerticalMaxY", row, 150f, 8f);
+        vertical.m_minY = Kit.Obj("VerticalMinY", row, 150f, -4f);
+        MovingPipeSetup(vertical);
+
+        HorizontalMovingPipe horizontal = Pipe<HorizontalMovingPipe>(row, "GalleryHorizontalMovingPipe", 180f, 10f);
+        horizontal.m_minX = Kit.Obj("HorizontalMinX", row, 175f, 0f);
+        horizontal.m_maxX = Kit.Obj("HorizontalMaxX", row, 195f, 0f);
+        MovingPipeSetup(horizontal);
+
+        Pipe<PipeBase>(row, "GalleryLandingPipe", 215f, 20f);
+    }
+
+    static void MovingPipeSetup(MovingPipe pipe)
+    {
+        pipe.m_enableDistance = new Vector2(30f, 30f);
+        Kit.Box(pipe.gameObject, 10f, 3f, 0f, 0.5f, true);
+        pipe.m_sfx = Kit.Sfx(pipe.transform, "MovingPipeSFX");
     }
 
     /// <summary>
@@ -124,22 +227,24 @@ public static class LevelScenes
         cannon.m_cannonLoadSFX = Kit.Sfx(cannon.transform, "CannonLoadSFX");
         cannon.m_cannonLaunchSFX = Kit.Sfx(cannon.transform, "CannonLaunchSFX");
 
-        // The run: a floor to land on from x 35, boulders and coins from the generator.
-        Kit.Obj("BoulderGenerator", t).AddComponent<BoulderGenerator>();
-        for (int i = 0; i < 8; i++) Pipe<PipeBase>(t, "BonusRunPipe" + (i + 1), 45f + i * 20f, 20f);
+        // The run: a floor to land on (x 15 to 135), boulder rows and coins from the generator.
+        BoulderGenerator generator = Kit.Obj("BoulderGenerator", t).AddComponent<BoulderGenerator>();
+        generator.m_minDistance = 5f;
+        generator.m_maxDistance = 5f;
+        for (int i = 0; i < 6; i++) Pipe<PipeBase>(t, "BonusRunPipe" + (i + 1), 25f + i * 20f, 20f);
 
         // The landing spot: win collider over its pipe, the final slam zone above its centre, the camera
         // locker ahead of it.
-        PipeBase winPipe = Pipe<PipeBase>(t, "BonusWinPipe", 210f, 20f);
+        PipeBase winPipe = Pipe<PipeBase>(t, "BonusWinPipe", 145f, 20f);
         GameObject winObj = Kit.Obj("BonusWinCollider", winPipe.transform, 0f, 1.5f);
         Kit.Box(winObj, 20f, 3f, 0f, 0f, true);
         BonusGameWinCollider win = winObj.AddComponent<BonusGameWinCollider>();
         win.m_buttPos = Kit.Obj("ButtPos", winObj.transform);
-        GameObject force = Kit.Obj("ForceButtBomb", t, 210f, 10f);
+        GameObject force = Kit.Obj("ForceButtBomb", t, 145f, 10f);
         Kit.Box(force, 2f, 20f, 0f, 0f, true);
         force.AddComponent<ForceTiplerButtBomb>();
-        Kit.Obj("BonusCameraLocker", t, 225f, 0f).AddComponent<BonusGameCameraLocker>();
-        Pipe<PipeBase>(t, "BonusRunOutPipe", 235f, 30f);
+        Kit.Obj("BonusCameraLocker", t, 160f, 0f).AddComponent<BonusGameCameraLocker>();
+        Pipe<PipeBase>(t, "BonusRunOutPipe", 170f, 30f);
 
         win.m_winFlow = BuildBonusWinFlow(t);
         Done();
@@ -251,6 +356,7 @@ public static class LevelScenes
         tipler.m_floorColliderBack = Probe(t, "FloorBack", -0.8f, body, solid, false);
 
         GameObject sensors = Kit.Obj("TiplerSensors", t);
+        sensors.layer = LayerMask.NameToLayer("Ignore Raycast");
         JumpThroughCollisionChecker jumpThrough = sensors.AddComponent<JumpThroughCollisionChecker>();
         jumpThrough.m_tiplerController = tipler;
         jumpThrough.m_rigidBody = body;
@@ -271,8 +377,11 @@ public static class LevelScenes
         visual.m_tiplerAnimator = visualObj.AddComponent<Animator>();
         GameObject bodyObj = Kit.Obj("TiplerBody", visualObj.transform);
         tipler.m_tiplerBody = bodyObj;
-        string[] parts = { "Head", "Body", "Arm", "Leg" };
-        float[] heights = { 0.8f, 0f, 0.1f, -0.9f };
+        // No clip writes the body sprites here, so TiplerCostume (which swaps a sprite when it differs from
+        // the base part of the same index) sees each renderer's first sprite as a change only in an order
+        // unlike the base parts' (Arm, Body, Head, Leg): this order dresses every part.
+        string[] parts = { "Head", "Leg", "Arm", "Body" };
+        float[] heights = { 0.8f, -0.9f, 0.1f, 0f };
         SpriteRenderer[] renderers = new SpriteRenderer[parts.Length];
         BodyPiece[] pieces = new BodyPiece[parts.Length];
         for (int i = 0; i < parts.Length; i++)
@@ -331,6 +440,7 @@ public static class LevelScenes
     static InsideColliderChecker Checker(Transform parent, string name, float x, float y, float radius)
     {
         GameObject go = Kit.Obj(name, parent, x, y);
+        go.layer = parent.gameObject.layer;
         InsideColliderChecker checker = go.AddComponent<InsideColliderChecker>();
         checker.m_collider = Kit.Circle(go, radius, true);
         return checker;

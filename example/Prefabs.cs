@@ -101,12 +101,6 @@ public static class Prefabs
         ui.m_screenCanvas = ui.m_canvas;
         Transform t = root.transform;
 
-        GameObject finishCamera = Kit.Obj("FinishScreenCamera", t);
-        ui.m_finishScreenCamera = finishCamera.AddComponent<Camera>();
-        ui.m_finishScreenCamera.enabled = false;
-        ui.m_transitionEffect = finishCamera.AddComponent<ScreenTransitionImageEffect>();
-        ui.m_transitionEffect.enabled = false;
-
         ui.m_pauseSFX = Kit.Sfx(t, "PauseSFX");
         ui.m_unpauseSFX = Kit.Sfx(t, "UnpauseSFX");
         ui.m_achievementSFX = Kit.Sfx(t, "AchievementSFX");
@@ -149,6 +143,15 @@ public static class Prefabs
     {
         GameObject screen = Kit.Obj("LevelEndScreen", parent, 0, 0, false);
         Transform t = screen.transform;
+
+        // The end screen's own camera and transition, switched on by ShowEndScreen; kept under the screen
+        // so the level's transition lookups (FindObjectOfType) find the level camera's until then.
+        GameObject finishCamera = Kit.Obj("FinishScreenCamera", t);
+        ui.m_finishScreenCamera = finishCamera.AddComponent<Camera>();
+        ui.m_finishScreenCamera.enabled = false;
+        ui.m_transitionEffect = finishCamera.AddComponent<ScreenTransitionImageEffect>();
+        ui.m_transitionEffect.enabled = false;
+
         LevelEndScreenController end = screen.AddComponent<LevelEndScreenController>();
         end.m_screenAnimator = screen.AddComponent<Animator>();
         end.m_levelNumberText = Kit.Text(t, "LevelNumberText");
@@ -269,10 +272,10 @@ public static class Prefabs
         boulder.m_animator = root.AddComponent<Animator>();
         boulder.m_sfxPlayer = Kit.Sfx(root.transform, "BoulderSFX");
         GameObject hit = Kit.Obj("BoulderHit", root.transform);
-        Kit.Circle(hit, 1.5f, true);
+        Kit.Circle(hit, 1f, true);
         hit.AddComponent<BoulderHitTipler>().m_sfxPlayer = Kit.Sfx(hit.transform, "BoulderHitSFX");
         GameObject nearMiss = Kit.Obj("BoulderNearMiss", root.transform);
-        Kit.Circle(nearMiss, 3.5f, true);
+        Kit.Circle(nearMiss, 3f, true);
         nearMiss.AddComponent<BoulderNearMissDetector>();
         Kit.Serialize(root);
     }

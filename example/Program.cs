@@ -17,6 +17,7 @@ public static class Program
         Engine.EchoLog = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
         Game.Setup(dataPath);
         Engine.Boot(0);
+        Engine.Frame(10);
         Console.WriteLine("booted; profile in " + dataPath + "; commands: frames N, hold|release|tap left|right, click NAME, event NAME FUNCTION [ARG], print, quit");
         ShowErrors();
         string line;

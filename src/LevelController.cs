@@ -391,6 +391,7 @@ public class LevelController : MonoBehaviour {
 	}
 
     public void ShowMiniGameWinScreen() {
+        m_levelState = LevelStates.EndScreen;
         CameraFollow.instance.enabled = false;
         TiplerController.instance.enabled = false;
         m_miniGameWinFlow.Show();

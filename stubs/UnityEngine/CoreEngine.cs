@@ -96,7 +96,7 @@ namespace UnityEngine
                 Guard(() => b.onClick.Invoke());
                 return true;
             }
-            IPointerDownHandler[] handlers = go.GetComponents<IPointerDownHandler>();
+            IPointerDownHandler[] handlers = go.GetComponents<IPointerDownHandler>().Where(h => !(h is Behaviour hb) || hb.enabled).ToArray();
             foreach (IPointerDownHandler h in handlers) Guard(() => h.OnPointerDown(new PointerEventData(null)));
             return handlers.Length > 0;
         }

@@ -61,9 +61,12 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
         public static Object[] FindObjectsOfType(Type type)
         {
-            if (typeof(GameObject).IsAssignableFrom(type))
-                return Engine.LiveObjects().Where(g => g.activeInHierarchy).ToArray();
-            return Engine.All<Component>().Where(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy).ToArray();
+            Object[] found = typeof(GameObject).IsAssignableFrom(type)
+                ? Engine.LiveObjects().Where(g => g.activeInHierarchy).ToArray()
+                : Engine.All<Component>().Where(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy).ToArray();
+            Array typed = Array.CreateInstance(type, found.Length);
+            Array.Copy(found, typed, found.Length);
+            return (Object[])typed;
         }
     }
 
