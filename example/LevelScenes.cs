@@ -21,7 +21,7 @@ public static class LevelScenes
     /// </summary>
     public static void BuildLevel(string sceneName)
     {
-        BuildCommon(0f);
+        BuildCommon();
         Transform level = Root("Level").transform;
 
         Pipe<PipeBase>(level, "StartPipe", 0f, 20f);
@@ -57,7 +57,8 @@ public static class LevelScenes
         Trigger<PowerJumpDector>(Pipe<PipeBase>(level, "PowerJumpPipe", 129f, 10f), "PowerJumpDetector");
         Trigger<BurnPipeDetector>(Pipe<PipeBase>(level, "BurnPipe", 139f, 10f), "BurnDetector");
         PipeBase hydrantPipe = Pipe<PipeBase>(level, "HydrantPipe", 149f, 10f);
-        Trigger<FireHydrantDetector>(hydrantPipe, "HydrantDetector").m_activateObj = Kit.Obj("HydrantSpray", hydrantPipe.transform, 0f, 2f, false);
+        FireHydrantDetector hydrant = Trigger<FireHydrantDetector>(hydrantPipe, "HydrantDetector");
+        hydrant.m_activateObj = Kit.Obj("HydrantSpray", hydrantPipe.transform, 0f, 2f, false);
 
         PipeBase rockPipe = Pipe<PipeBase>(level, "RockPipe", 159f, 10f);
         GameObject rockObj = Kit.Obj("Rock", rockPipe.transform, 0f, 1.5f);
@@ -104,18 +105,16 @@ public static class LevelScenes
 
     /// <summary>
     /// Special pipes that would stop or kill a hero on the run, laid out of the way on a row at y 40 for
-    /// a test to drop the hero onto: reverse (x 0), swinger (30), swords (60), gun (90, fires left at a
-    /// hero coming over its lead-in pipe from x 65), fire (120), vertical moving (150, between y 36 and 48), horizontal
-    /// moving (180, between x 175 and 195), and a plain landing pipe (215).
+    /// a test to drop the hero onto (each pipe is an island): reverse (x 0, sends him left), swinger
+    /// (30), swords (60), gun (90, fires left at a hero coming over its lead-in pipe from x 65), fire
+    /// (120), vertical moving (150, between y 36 and 48), horizontal moving (180, between x 175 and 195),
+    /// and a plain landing pipe (215).
     /// </summary>
     static void BuildGallery(Transform level)
     {
         Transform row = Kit.Obj("Gallery", level, 0f, 40f).transform;
 
-        ReversePipe reverse = Pipe<ReversePipe>(row, "GalleryReversePipe", 0f, 10f);
-        reverse.m_reverseColliderDetector = Detector(reverse.transform, "GalleryReverseDetector", 0f, 2f, 4f, 4f);
-        reverse.m_animator = reverse.gameObject.AddComponent<Animator>();
-        reverse.m_activateSFX = Kit.Sfx(reverse.transform, "ReverseSFX");
+        Reverse(row, "GalleryReversePipe", 0f, 1f);
 
         SwingerPipe swinger = Pipe<SwingerPipe>(row, "GallerySwingerPipe", 30f, 10f);
         swinger.m_enableDistance = new Vector2(40f, 20f);
@@ -200,9 +199,7 @@ public static class LevelScenes
 
         if (sceneName == "NormalFinish")
         {
-            FinishPipe finish = Pipe<FinishPipe>(t, "FinishPipe", 10f, 10f);
-            finish.m_forcedownCollider = Detector(finish.transform, "FinishForceDown", -3f, 2f, 2f, 4f);
-            finish.m_levelEndCollider = Detector(finish.transform, "FinishLevelEnd", 0f, 2f, 2f, 4f);
+            Finish(t, 10f);
             Pipe<PipeBase>(t, "FinishRunOutPipe", 30f, 30f);
             Done();
             return;
@@ -253,7 +250,7 @@ public static class LevelScenes
     /// <summary>A gambling island's scene: a short run into the bonus scene the player chose.</summary>
     public static void BuildGambling(string sceneName)
     {
-        BuildCommon(0f);
+        BuildCommon();
         Transform level = Root("Level").transform;
         Pipe<PipeBase>(level, "StartPipe", 0f, 20f);
         Coin(level, "Coin1", 15f, 1.5f);
@@ -268,7 +265,7 @@ public static class LevelScenes
     /// </summary>
     public static void BuildMiniGame()
     {
-        BuildCommon(0f);
+        BuildCommon();
         Transform level = Root("Level").transform;
 
         GameObject controllerObj = Kit.Obj("MiniGameController", level);
@@ -278,8 +275,8 @@ public static class LevelScenes
         mini.m_appearSmokes = Kit.Obj("SectionSmokes", controllerObj.transform, 0f, 0f, false);
         mini.m_smokeAnimator = mini.m_appearSmokes.AddComponent<Animator>();
 
-        MiniReverse(level, "ReversePipeLeft", -30f, -1f);
-        MiniReverse(level, "ReversePipeRight", 30f, 1f);
+        Reverse(level, "ReversePipeLeft", -30f, -1f).m_isMiniGame = true;
+        Reverse(level, "ReversePipeRight", 30f, 1f).m_isMiniGame = true;
 
         GameObject easy1 = Section(level, "SectionEasy1", true);
         Pipe<PipeBase>(easy1.transform, "Easy1Floor", 0f, 50f);
@@ -296,9 +293,7 @@ public static class LevelScenes
         Pipe<PipeBase>(hard.transform, "Hard1FloorRight", 18f, 14f);
         GameObject end = Section(level, "SectionEnd", false);
         Pipe<PipeBase>(end.transform, "EndFloorLeft", -15f, 20f);
-        FinishPipe finish = Pipe<FinishPipe>(end.transform, "FinishPipe", 0f, 10f);
-        finish.m_forcedownCollider = Detector(finish.transform, "FinishForceDown", -3f, 2f, 2f, 4f);
-        finish.m_levelEndCollider = Detector(finish.transform, "FinishLevelEnd", 0f, 2f, 2f, 4f);
+        Finish(end.transform, 0f);
         Pipe<PipeBase>(end.transform, "EndFloorRight", 15f, 20f);
 
         mini.m_easySections = new[] { easy1, easy2 };
@@ -315,9 +310,9 @@ public static class LevelScenes
     /// Hero first (his Awake creates the in-level UI and, when a level is started on its own, the
     /// PersistentScripts), then the scene's managers, the water line and the background placeholder.
     /// </summary>
-    static void BuildCommon(float heroX)
+    static void BuildCommon()
     {
-        BuildTipler(heroX, 3f);
+        BuildTipler(0f, 3f);
         Root("InputManager").AddComponent<InputManager>();
         Root("CheckpointManager").AddComponent<CheckpointManager>();
         Root("PoolManager").AddComponent<PoolManager>();
@@ -480,6 +475,14 @@ public static class LevelScenes
         return go.AddComponent<TiplerDetector>();
     }
 
+    /// <summary>The finish pipe: the level ends when the hero reaches the detector over its centre.</summary>
+    static void Finish(Transform parent, float x)
+    {
+        FinishPipe finish = Pipe<FinishPipe>(parent, "FinishPipe", x, 10f);
+        finish.m_forcedownCollider = Detector(finish.transform, "FinishForceDown", -3f, 2f, 2f, 4f);
+        finish.m_levelEndCollider = Detector(finish.transform, "FinishLevelEnd", 0f, 2f, 2f, 4f);
+    }
+
     static void Coin(Transform parent, string name, float x, float y)
     {
         Kit.AddCoin(Kit.Obj(name, parent, x, y));
@@ -506,14 +509,15 @@ public static class LevelScenes
         checkpoint.m_christmasAnimator = Kit.Anim(checkpoint.transform, "CheckpointChristmasFlag", false);
     }
 
-    static void MiniReverse(Transform parent, string name, float x, float facing)
+    /// <summary>A reverse pipe; facing 1 sends the hero left, -1 (mirrored) sends him right.</summary>
+    static ReversePipe Reverse(Transform parent, string name, float x, float facing)
     {
         ReversePipe reverse = Pipe<ReversePipe>(parent, name, x, 10f);
         reverse.transform.localScale = new Vector3(facing, 1f, 1f);
-        reverse.m_isMiniGame = true;
         reverse.m_reverseColliderDetector = Detector(reverse.transform, name + "Detector", 0f, 2f, 4f, 4f);
         reverse.m_animator = reverse.gameObject.AddComponent<Animator>();
         reverse.m_activateSFX = Kit.Sfx(reverse.transform, "ReverseSFX");
+        return reverse;
     }
 
     static GameObject Section(Transform parent, string name, bool active)

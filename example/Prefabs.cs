@@ -34,8 +34,9 @@ public static class Prefabs
     }
 
     // PersistentScripts: kept across scenes (DontDestroyOnLoad in its Awake); holds every manager whose
-    // instance outlives a scene, LevelController included (the world screen's gambling flow and
-    // InputManager use LevelController.instance before any level loads).
+    // instance outlives a scene, LevelController included (its public m_levelDatabase points at this
+    // prefab's LevelDatabase, and the world screen's gambling flow sets LevelController.instance before
+    // the gambling scene loads). PoolManager is not here: its Awake fills the gun pool only in a level.
     static void BuildPersistentScripts(GameObject root)
     {
         PersistentScripts persistent = root.AddComponent<PersistentScripts>();
@@ -272,10 +273,10 @@ public static class Prefabs
         boulder.m_animator = root.AddComponent<Animator>();
         boulder.m_sfxPlayer = Kit.Sfx(root.transform, "BoulderSFX");
         GameObject hit = Kit.Obj("BoulderHit", root.transform);
-        Kit.Circle(hit, 1f, true);
+        Kit.Circle(hit, 0.5f, true);
         hit.AddComponent<BoulderHitTipler>().m_sfxPlayer = Kit.Sfx(hit.transform, "BoulderHitSFX");
         GameObject nearMiss = Kit.Obj("BoulderNearMiss", root.transform);
-        Kit.Circle(nearMiss, 3f, true);
+        Kit.Circle(nearMiss, 2.5f, true);
         nearMiss.AddComponent<BoulderNearMissDetector>();
         Kit.Serialize(root);
     }
@@ -419,7 +420,7 @@ internal static class Kit
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    if (f.IsNotSerialized || f.GetValue(mb) != null) continue;
+                    if (f.GetValue(mb) != null) continue;
                     if (f.FieldType.IsArray) f.SetValue(mb, Array.CreateInstance(f.FieldType.GetElementType(), 0));
                     else if (f.FieldType == typeof(string)) f.SetValue(mb, "");
                     else if (f.FieldType.IsGenericType && typeof(IList).IsAssignableFrom(f.FieldType)) f.SetValue(mb, Activator.CreateInstance(f.FieldType));

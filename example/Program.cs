@@ -99,6 +99,13 @@ public static class Program
             s.AppendLine("hero: " + TiplerController.instance.transform.position + " " + TiplerController.instance.State);
         if (GameDataManager.instance != null)
             s.AppendLine("coins: " + GameDataManager.instance.TotalCoins + ", lives: " + GameDataManager.instance.GetLives() + ", costume: " + GameDataManager.instance.PlayerCostume);
+        if (LevelDatabase.instance != null && GameDataManager.instance != null && !string.IsNullOrEmpty(GameDataManager.instance.GetLastLevelPlayed()))
+        {
+            string last = GameDataManager.instance.GetLastLevelPlayed();
+            LevelData? data = LevelDatabase.instance.GetLevelDataForScene(last);
+            if (data.HasValue)
+                s.AppendLine("saved " + last + ": completed " + data.Value.PlayerProfileData.LevelCompleted + ", no-death star " + data.Value.PlayerProfileData.LevelCompletedNoDeath + ", pineapples " + data.Value.PlayerProfileData.PineapplesCollected);
+        }
         var screens = Engine.All<Transform>().Select(t => t.gameObject)
             .Where(g => g.activeInHierarchy && (g.name.EndsWith("Screen") || g.name.EndsWith("Menu") || g.name.EndsWith("Popup")))
             .Select(g => g.name).Distinct();
