@@ -7,7 +7,7 @@ using UnityEngine;
 /// multiplier, hearts and a costume; a gambling scene pays gold in the range and costume chances
 /// that GamblingScreenController set on the LevelController.
 /// </summary>
-public class BonusGameWinCollider : MonoBehaviour
+public class BonusGameWinCollider : TiplerDetector
 {
 	// Inactive until the win; activated here before stage1 starts its coroutines.
 	public BonusGameWinFlow m_winFlow;
@@ -17,7 +17,6 @@ public class BonusGameWinCollider : MonoBehaviour
 	public int m_heartPrize = 3;
 
 	private int m_multiplier = 1;
-	private bool m_tiplerInside;
 	private bool m_won;
 	private GameUIController m_gameUI;
 
@@ -35,22 +34,6 @@ public class BonusGameWinCollider : MonoBehaviour
 		{
 			m_multiplier++;
 			m_gameUI.SetMultiplierText(m_multiplier);
-		}
-	}
-
-	private void OnTriggerEnter2D(Collider2D other)
-	{
-		if (PhysicHelper.ColliderIsTipler(other))
-		{
-			m_tiplerInside = true;
-		}
-	}
-
-	private void OnTriggerExit2D(Collider2D other)
-	{
-		if (PhysicHelper.ColliderIsTipler(other))
-		{
-			m_tiplerInside = false;
 		}
 	}
 
