@@ -49,6 +49,7 @@ public static class Prefabs
         GameObject bgm = Kit.Obj("BGM", root.transform);
         audio.m_bgmAudioSource = bgm.AddComponent<AudioSource>();
         audio.m_bgmAudioSource.playOnAwake = false;
+        audio.m_bgmAudioSource.loop = true;
         audio.m_sfxOnSFX = Kit.Sfx(root.transform, "SfxOnSFX");
         audio.m_sfxOffSFX = Kit.Sfx(root.transform, "SfxOffSFX");
         audio.m_musicOnSFX = Kit.Sfx(root.transform, "MusicOnSFX");

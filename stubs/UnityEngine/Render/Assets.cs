@@ -37,7 +37,8 @@ namespace UnityEngine
 
     public class Font : Object { }
 
-    public class AudioClip : Object { }
+    /// <summary>Placeholder clips hold no samples: each lasts one second.</summary>
+    public class AudioClip : Object { public float length { get { return 1f; } } }
 
     public class TextAsset : Object
     {
