@@ -161,15 +161,15 @@ public class BonusGameWinCollider : TiplerDetector
 	}
 
 	/// <summary>
-	/// A random costume of the tab that the player does not own and that no level completion
-	/// grants, or None.
+	/// A random costume of the tab that the player does not own (Tipler is worn from the start) and
+	/// that no level completion grants, or None.
 	/// </summary>
 	private Costume PickCostume(CostumeTab tab)
 	{
 		List<Costume> costumes = new List<Costume>();
 		foreach (Costume costume in System.Enum.GetValues(typeof(Costume)))
 		{
-			if (costume != Costume.None
+			if (costume != Costume.None && costume != Costume.Tipler
 				&& CostumeKing.GetTab(costume) == tab
 				&& string.IsNullOrEmpty(CostumeKing.GetLockedTheme(costume))
 				&& !GameDataManager.instance.GetCostumePurchased(costume))

@@ -93,8 +93,8 @@ public class VerticalBackgroundLayer : MonoBehaviour, iCheckpointRestoreable {
 		// Calculate distance background needs to cover
 		float neededScreenHeight = cameraMax.y - cameraMin.y;
 
-		// Calculate number of additional pieces required based on approx width of smallest background piece
-		m_layerPieceHeight = m_backgroundLayer.m_sectionPiece.SmallestPieceWidth;
+		// Calculate number of additional pieces required based on approx height of smallest background piece
+		m_layerPieceHeight = m_backgroundLayer.m_sectionPiece.SmallestPieceHeight;
 		// Example: a height of 25 and a piece height of 10 need 3 pieces; with 1 listed, 2 are
 		// added.
 		int piecesNeeded = Mathf.CeilToInt(neededScreenHeight / m_layerPieceHeight);

@@ -5,6 +5,8 @@ namespace UnityEngine
     {
         private static System.Random s_rng = new System.Random();
 
+        public static void InitState(int seed) { s_rng = new System.Random(seed); }
+
         // 0..1, both ends included.
         public static float value { get { return s_rng.Next(0, 16777217) / 16777216f; } }
 

@@ -1,0 +1,719 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Drives a level as a player would (touches through the stand-in Input) and builds the odd object a
+/// job needs that the generic level lacks, the way the scene builders do: inactive root, real
+/// components, fields set, then activated.
+/// </summary>
+public abstract class LevelTest : GameTest, IDisposable
+{
+    /// <summary>A run has not worked if game code threw inside a message on the way (the engine keeps those).</summary>
+    void IDisposable.Dispose()
+    {
+        try { Assert.Empty(Engine.Errors.Select(e => e.GetType().Name + ": " + e.Message)); }
+        finally { Dispose(); }
+    }
+
+    protected const string Lvl1 = "Tropical_1_Dim_Lvl1";
+
+    /// <summary>A fixed seed makes the bonus runs (boulder rows, prizes) the same on every run.</summary>
+    protected LevelTest() { UnityEngine.Random.InitState(1); }
+    protected static TiplerController Hero { get { return TiplerController.instance; } }
+    protected static LevelController Level { get { return LevelController.instance; } }
+    protected static GameDataManager Data { get { return GameDataManager.instance; } }
+    protected static float X { get { return Hero.transform.position.x; } }
+    protected static LevelController.LevelStates State { get { return Level.LevelState; } }
+
+    /// <summary>Boots, loads the level and runs until it is Playing (the hero near its start).</summary>
+    protected void Play(string scene = Lvl1)
+    {
+        BootToWorld();
+        Load(scene, 1);
+        RunUntil(() => State == LevelController.LevelStates.Playing);
+    }
+
+    /// <summary>Runs one frame at a time until the condition holds (at most max frames); returns it.</summary>
+    protected static bool RunUntil(Func<bool> done, int max = 1500)
+    {
+        for (int i = 0; i < max && !done(); i++) Engine.Frame();
+        return done();
+    }
+
+    /// <summary>As RunUntil, jumping whenever the floor ends just ahead of the hero.</summary>
+    protected static bool RunJumping(Func<bool> done, int max = 1500)
+    {
+        for (int i = 0; i < max && !done(); i++)
+        {
+            Vector2 ahead = new Vector2(X + 2.5f * Hero.Direction, 1f);
+            if (Hero.IsLanded && Physics2D.Raycast(ahead, Vector2.down, 3f, LayerMask.GetMask("Pipe")).collider == null) Tap(true, 5);
+            else Engine.Frame();
+        }
+        return done();
+    }
+
+    protected static void RunTo(float x) { Assert.True(RunUntil(() => X >= x), "hero stopped at " + X); }
+    protected static void Seconds(float s) { Engine.Frame(Mathf.CeilToInt(s / 0.02f)); }
+
+    /// <summary>Jumps the gap of the generic level (x 50 to 54); the gap coin is taken on the way.</summary>
+    protected static void JumpGap() { RunTo(47f); Tap(true, 5); }
+
+    /// <summary>Jump, then hold left until he is down again: a butt slam.</summary>
+    protected static void Slam(int air = 8)
+    {
+        Tap(true);
+        Engine.Frame(air);
+        Engine.Press(1, new Vector2(Screen.width * 0.1f, Screen.height * 0.1f));
+        Engine.Frame(2);
+        RunUntil(() => Hero.IsLanded || Hero.transform.position.y < -5f, 60);
+        Engine.Release(1);
+        Engine.Frame();
+    }
+
+    protected static void Hold(bool right) { Engine.Press(right ? 2 : 1, new Vector2(Screen.width * (right ? 0.9f : 0.1f), Screen.height * 0.1f)); Engine.Frame(); }
+    protected static void Let(bool right) { Engine.Release(right ? 2 : 1); Engine.Frame(); }
+    protected static void Click(string name) { Assert.True(Engine.Click(Find(name)), name); Engine.Frame(); }
+    protected static void Event(string name, string function) { Engine.AnimationEvent(Find(name), function); Engine.Frame(); }
+    protected static string TextOf(string name) { return Find(name).GetComponent<Text>().text; }
+    protected static bool Shown(string name) { return Find(name) != null; }
+
+    /// <summary>
+    /// The bonus run from the cannon's launch event to the win or a death, jumping a boulder row when
+    /// staying would be hit and a jump would not (boulders run left at 50, the hero right at 26).
+    /// </summary>
+    protected static void RunBonus(Action landed = null)
+    {
+        Event("BonusCannonPipe", "RotateTowardsAngle");
+        for (int i = 0; i < 800 && !Shown("BonusWinScreen") && !Hero.TiplerDead(); i++)
+        {
+            if (landed != null && Hero.State == TiplerController.TiplerState.CannonLaunched && Hero.IsLanded) { landed(); landed = null; }
+            Boulder[] rows = Engine.All<Boulder>().Where(b => b.gameObject.activeInHierarchy && b.transform.position.x > X - 3f).ToArray();
+            float y = Hero.transform.position.y, vy = Hero.IsLanded ? 0f : Hero.CurretVelocity.y;
+            if (Hero.State == TiplerController.TiplerState.CannonLaunched && Hit(rows, y, vy) && !Hit(rows, y, 22f)) Tap(true, 6);
+            else Engine.Frame();
+        }
+    }
+
+    static bool Hit(Boulder[] rows, float y, float vy)
+    {
+        for (float t = 0f; t < 0.7f; t += 0.02f)
+        {
+            Vector2 hero = new Vector2(X + 26f * t, Mathf.Max(1.5f, y + vy * t - 49f * t * t) - 0.25f);
+            if (rows.Any(b => (new Vector2(b.transform.position.x - 50f * t, b.transform.position.y) - hero).sqrMagnitude < 2.6f * 2.6f)) return true;
+        }
+        return false;
+    }
+
+    /// <summary>Plays the generic level through to the end screen.</summary>
+    protected static void Finish()
+    {
+        JumpGap();
+        Assert.True(RunUntil(() => State == LevelController.LevelStates.EndScreen), "no end at " + X);
+    }
+
+    /// <summary>Builds objects into the scene when it loads, before the game's own sceneLoaded handlers (subscribe before BootToWorld).</summary>
+    protected static void OnLoad(string scene, Action build)
+    {
+        SceneManager.sceneLoaded += (s, m) => { if (s.name == scene) build(); };
+    }
+
+    protected static GameObject Root(string name, float x, float y)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.position = new Vector3(x, y, 0f);
+        return go;
+    }
+
+    protected static GameObject Child(GameObject parent, string name, float x = 0f, float y = 0f, bool active = true)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        go.transform.localPosition = new Vector3(x, y, 0f);
+        go.SetActive(active);
+        return go;
+    }
+
+    protected static BoxCollider2D Box(GameObject go, float w, float h, bool trigger = true, float oy = 0f)
+    {
+        BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(w, h);
+        box.offset = new Vector2(0f, oy);
+        box.isTrigger = trigger;
+        return box;
+    }
+
+    /// <summary>A pipe as the scene builders make it: solid box on the child "Collider" (layer Pipe), top at y.</summary>
+    protected static T Pipe<T>(string name, float x, float width, float y = 0f) where T : PipeBase
+    {
+        GameObject go = Root(name, x, y);
+        T pipe = go.AddComponent<T>();
+        GameObject collider = Child(go, "Collider");
+        collider.layer = LayerMask.NameToLayer("Pipe");
+        pipe.m_pipeCollider = Box(collider, width, 2f, false, -1f);
+        pipe.m_spriteObj = Child(go, "PipeSprite", 0f, -1f);
+        return pipe;
+    }
+
+    protected static TiplerDetector Detector(GameObject parent, string name, float w, float h)
+    {
+        GameObject go = Child(parent, name, 0f, 2f);
+        Box(go, w, h);
+        return go.AddComponent<TiplerDetector>();
+    }
+
+    protected static SFXPlayer Sfx(GameObject parent) { return Child(parent, "SFX").AddComponent<SFXPlayer>(); }
+
+    /// <summary>Chase water under the level (a kill trigger on its top) and a chase wall at wallX.</summary>
+    protected static void BuildChase(float waterY, float wallX)
+    {
+        GameObject go = Root("ChaseWater", 0f, waterY);
+        ChaseWater water = go.AddComponent<ChaseWater>();
+        GameObject top = Child(go, "ChaseWaterTop");
+        water.m_topWaterSprite = top.AddComponent<SpriteRenderer>();
+        Box(top, 200f, 1f);
+        top.AddComponent<KillTipler>().m_deathType = LevelController.DeathType.Water;
+        water.m_sprite = Child(go, "ChaseWaterBody", 0f, -10f).AddComponent<SpriteRenderer>();
+        water.m_waterLayer = Child(go, "ChaseWaterLayer", 0f, 0f, false);
+        water.m_tropicalWaterSFX = Sfx(go);
+        water.m_nuclearWaterSFX = Sfx(go);
+        water.m_hellWaterSFX = Sfx(go);
+        go.SetActive(true);
+        GameObject wall = Root("ChaseWall", wallX, 3f);
+        Box(wall, 2f, 20f);
+        wall.AddComponent<ChaseWallCollider>();
+        wall.SetActive(true);
+    }
+
+    /// <summary>A jump tutorial over the pipe top at x: its zone freezes the hero until a right touch.</summary>
+    protected static JumpTutorial JumpTutorialAt(float x, string key, bool statEvent = false)
+    {
+        GameObject go = Root("JumpTutorial", x, 1.5f);
+        JumpTutorial tutorial = go.AddComponent<JumpTutorial>();
+        tutorial.m_tutorialSaveKey = key;
+        tutorial.m_fireTutorialCompleteStatEvent = statEvent;
+        tutorial.m_enableObjects = new[] { Child(go, "JumpPrompt", 0f, 0f, false) };
+        GameObject zone = Child(go, "JumpTutorialZone");
+        Box(zone, 1f, 3f);
+        zone.AddComponent<TutorialZone>().tutorial = tutorial;
+        go.SetActive(true);
+        return tutorial;
+    }
+}
+
+/// <summary>One test a job of shared/jobs.md (12 to 28), plus the runs issues 4 and 8 ask for.</summary>
+public class LevelJobsTests : LevelTest
+{
+    [Fact]
+    public void Job12_LevelLoad_SpawnsCameraOnHeroSetsThemeJoinsBonusSceneAndOpens()
+    {
+        Play();
+        Assert.Equal(LevelController.LevelStates.Playing, State);
+        Assert.Same(Hero.transform, CameraFollow.instance.m_target);
+        Assert.Equal(LevelThemeKing.GetBackgroundColor(LevelTheme.Tropical), Camera.main.backgroundColor);
+        Assert.StartsWith("TropicalBackground", GameObject.FindGameObjectWithTag("ThemeBackground").name);
+        // The end piece (x 204, 20 wide) and the bonus start piece (10 wide) abut: 204 + 10 + 5.
+        Assert.Equal(219f, GameObject.FindGameObjectWithTag("BonusRoot").transform.position.x, 3);
+        Seconds(0.6f);
+        Assert.Equal(0f, Camera.main.GetComponent<ScreenTransitionImageEffect>().maskValue);
+    }
+
+    [Fact]
+    public void Job13_Hero_RunsJumpsAgainInTheAirDucksSlamsAndLands()
+    {
+        Play();
+        Assert.Equal(20f, Hero.CurretVelocity.x, 3);
+        Assert.True(Hero.IsLanded);
+        Tap(true);
+        Engine.Frame(10);
+        Assert.False(Hero.IsLanded);
+        float falling = Hero.CurretVelocity.y;
+        Tap(true);
+        Assert.True(Hero.CurretVelocity.y > falling + 10f, "no air jump");
+        Assert.True(RunUntil(() => Hero.IsLanded, 100));
+        Assert.InRange(Hero.transform.position.y, 1.4f, 1.6f);
+
+        Hold(false);
+        Engine.Frame(2); // the hero reads the sections InputManager set the frame before
+        Assert.True(Hero.IsDucked);
+        Assert.Equal(0.6f, Hero.m_collider.radius, 3);
+        Let(false);
+        Engine.Frame();
+        Assert.Equal(1.25f, Hero.m_collider.radius, 3);
+
+        Tap(true);
+        Engine.Frame(8);
+        Hold(false);
+        Engine.Frame(2);
+        Assert.True(Hero.IsButtBombing);
+        Assert.False(Hero.IsDucked);
+        Assert.True(RunUntil(() => Hero.IsLanded, 60));
+        Assert.False(Hero.IsButtBombing);
+    }
+
+    [Fact]
+    public void Job14_SpecialPipes_BurnHydrantRockHulkAndBounceChangeTheHero()
+    {
+        Play();
+        JumpGap();
+        Assert.True(RunUntil(() => Hero.OnFire || X > 140f), "burn pipe");
+        Assert.False(Shown("HydrantSpray"));
+        Assert.True(RunUntil(() => !Hero.OnFire || X > 150f), "hydrant");
+        Assert.True(Shown("HydrantSpray"));
+        Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.SlowedDown || X > 162f), "rock");
+        Engine.Frame();
+        Assert.Equal(10f, Hero.CurretVelocity.x, 3);
+        Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.SpeedUp || X > 172f), "hulk");
+        Engine.Frame();
+        Assert.Equal(40f, Hero.CurretVelocity.x, 3);
+        Assert.True(RunUntil(() => Hero.CurretVelocity.y > 10f || X > 184f), "bounce");
+    }
+
+    [Fact]
+    public void Job15_Pickups_CoinsAndPineapplesAreCounted()
+    {
+        Play();
+        RunTo(25f);
+        Assert.Equal(3, Level.CoinsCollected);
+        JumpGap();
+        RunTo(75f);
+        Assert.Equal(4, Level.CoinsCollected);
+        Assert.Equal(3, Level.TotalPineapplesCollected);
+    }
+
+    [Fact]
+    public void Job16_Death_CostsALifeAndRestoresTheCheckpointWithCoinsRolledBack()
+    {
+        Play();
+        JumpGap();
+        RunTo(91f);
+        Slam(); // on the coin pipe (x 94 to 104): ten coins
+        Assert.Equal(14, Level.CoinsCollected);
+        RunTo(105f);
+        Slam(); // through the drop-through pipe into the water
+        Assert.True(Shown("BrokenSprite"));
+        Assert.True(RunUntil(() => Hero.TiplerDead(), 100));
+        Assert.Equal(24, Data.GetLives());
+        Assert.Equal(1, Data.GetLevelDeathCount(Lvl1));
+        Assert.True(RunUntil(() => Hero.enabled && Time.timeScale == 1f && Hero.State == TiplerController.TiplerState.Normal, 300));
+        Assert.Equal(84f, X, 0);
+        Assert.Equal(4, Level.CoinsCollected);
+        Assert.Equal(3, Level.TotalPineapplesCollected);
+        Assert.False(Shown("BrokenSprite"));
+        Assert.True(Find("DropThroughPipe").GetComponent<DropThroughPipe>().m_pipeCollider.enabled);
+    }
+
+    [Fact]
+    public void Job17_LevelEnd_FinishPipeSavesProgressShowsItAndNextLevelLoads()
+    {
+        Play();
+        Finish();
+        Assert.True(Shown("LevelEndScreen"));
+        Assert.Equal("Level 1", TextOf("LevelNumberText"));
+        Assert.Equal("4", TextOf("LevelCoinsText"));
+        Event("LevelEndScreen", "ProgessSensitiveAnimations");
+        Seconds(4f);
+        Assert.True(Shown("GoldPineapple3"));
+        Assert.True(Shown("NoDeathStarFilled"));
+        Assert.Equal("4", TextOf("TotalCoinsText"));
+
+        Click("NextLevelButton");
+        Engine.Frame(5);
+        Assert.Equal("Tropical_2_Lvl2", SceneManager.GetActiveScene().name);
+        Restart();
+        BootToWorld();
+        LevelData.PlayerProfileLevelData saved = LevelDatabase.instance.GetLevelDataForScene(Lvl1).Value.PlayerProfileData;
+        Assert.Equal(3, saved.PineapplesCollected);
+        Assert.True(saved.LevelCompleted);
+        Assert.True(saved.LevelCompletedNoDeath);
+        Assert.Equal(4, Data.TotalCoins);
+    }
+
+    [Fact]
+    public void Job18_BonusRun_CannonLaunchesNearMissesRaiseMultiplierAndPrizesAreSaved()
+    {
+        Play("Tropical_4_Lvl4");
+        Finish4ToCannon();
+        Assert.Equal(LevelController.LevelStates.BonusGame, State);
+        Assert.Equal(TiplerController.TiplerState.CannonLaunching, Hero.State);
+        Assert.False(Hero.gameObject.activeSelf);
+        RunBonus(() =>
+        {
+            // A boulder as the generator sends them, passing 3.5 above the hero: a near miss.
+            Boulder boulder = PoolManager.instance.GetObject<Boulder>();
+            boulder.transform.position = new Vector3(X + 20f, Hero.transform.position.y + 3.5f, 0f);
+            boulder.gameObject.SetActive(true);
+        });
+        Assert.True(Shown("BonusWinScreen"), "no win at " + X);
+        int multiplier = int.Parse(TextOf("MultiplierText").Substring(1));
+        Assert.True(multiplier > 1, "no near miss");
+        Assert.Equal(25 * multiplier, Data.TotalCoins);
+
+        Event("BonusWinScreen", "stage2");
+        Click("PresentRed"); // the first present is free
+        Event("BonusWinScreen", "stage3");
+        Seconds(3.5f);
+        Assert.Equal(28, Data.GetLives());
+        Assert.True(Shown("PresentGreenAdIcon"));
+        Click("BonusContinueButton");
+        Assert.Equal(LevelController.LevelStates.EndScreen, State);
+        Assert.Equal(25 * multiplier + Level.CoinsCollected, Data.TotalCoins);
+        Assert.True(Data.GetPrizeCollected("Tropical_4_Lvl4"));
+    }
+
+    static void Finish4ToCannon()
+    {
+        JumpGap();
+        Assert.True(RunUntil(() => State == LevelController.LevelStates.BonusGame), "no cannon at " + X);
+        Engine.Frame();
+    }
+
+    [Fact]
+    public void Job19_Chase_WaterRisesWhilePlayingAndTheWallKills()
+    {
+        OnLoad("Tropical_2_Lvl2", () => BuildChase(-30f, 40f));
+        Play("Tropical_2_Lvl2");
+        Assert.True(Level.IsChaselevel);
+        Assert.True(CameraFollow.m_cameraSetup);
+        ChaseWater water = UnityEngine.Object.FindObjectOfType<ChaseWater>();
+        Assert.True(water.m_waterLayer.activeSelf);
+        float y = water.transform.position.y;
+        Seconds(1f);
+        Assert.Equal(y + 3f, water.transform.position.y, 1);
+        Level.SetState(LevelController.LevelStates.Paused);
+        y = water.transform.position.y;
+        Seconds(0.5f);
+        Assert.Equal(y, water.transform.position.y, 3);
+        Level.SetState(LevelController.LevelStates.Playing);
+        Assert.True(RunUntil(() => Hero.TiplerDead(), 300), "wall did not kill");
+        Assert.Equal(TiplerController.TiplerState.SpinDeath, Hero.State);
+        Assert.Equal(24, Data.GetLives());
+    }
+
+    [Fact]
+    public void Job20_Tutorial_FreezesTheHeroUntilTheTouchSavesItAndDoesNotReturn()
+    {
+        OnLoad(Lvl1, () => JumpTutorialAt(30f, "TutorialJump"));
+        Play();
+        Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.Tutorial, 200));
+        Assert.True(Shown("JumpPrompt"));
+        float x = X;
+        Tap(true, 3); // too soon: the tutorial waits 0.75 s
+        Seconds(1f);
+        Assert.Equal(x, X, 2);
+        Tap(true, 3);
+        Assert.Equal(TiplerController.TiplerState.Normal, Hero.State);
+        Assert.False(Shown("JumpTutorial"));
+        Assert.True(Hero.CurretVelocity.y > 0f);
+        Seconds(0.5f);
+        Assert.True(X > x + 5f);
+
+        Restart();
+        OnLoad(Lvl1, () => JumpTutorialAt(30f, "TutorialJump"));
+        Play();
+        Assert.False(Shown("JumpTutorial"));
+        RunTo(35f);
+        Assert.Equal(TiplerController.TiplerState.Normal, Hero.State);
+    }
+
+    [Fact]
+    public void Job21_Camera_KeepsTheHeroInPlaceAndAZoneChangesOffsetZoomAndLock()
+    {
+        OnLoad(Lvl1, () =>
+        {
+            GameObject go = Root("CameraZone", 72f, 5f);
+            Box(go, 24f, 20f);
+            CameraZone zone = go.AddComponent<CameraZone>();
+            zone.m_cameraPosition = CameraZone.CameraZonePosition.Bottom;
+            zone.m_adjustCameraZoom = true;
+            zone.m_cameraZoom = -50f;
+            zone.m_lockX = true;
+            zone.m_lockedXPosition = 75f;
+            go.SetActive(true);
+        });
+        Play();
+        RunTo(25f);
+        Camera camera = Camera.main;
+        float place = camera.WorldToViewportPoint(Hero.transform.position).x;
+        Assert.InRange(place, 0.15f, 0.35f); // at 0.15 plus the follow's lag
+        RunTo(34f);
+        Assert.Equal(place, camera.WorldToViewportPoint(Hero.transform.position).x, 2);
+        JumpGap();
+        RunTo(60f);
+        Seconds(1f);
+        Assert.Equal(75f, camera.transform.position.x, 0);
+        Assert.Equal(-50f, camera.transform.position.z, 0);
+        Assert.InRange(camera.transform.position.y - Hero.transform.position.y, 11f, 13f); // offset 12.5 up
+        RunTo(100f);
+        Seconds(1.5f);
+        Assert.Equal(-30f, camera.transform.position.z, 0);
+        Assert.Equal(place, camera.WorldToViewportPoint(Hero.transform.position).x, 2);
+
+        CameraShake.Instance.DoCameraShake(100f, 10f, 0.3f);
+        Assert.True(CameraShake.Instance.GetIsCameraShaking());
+        Seconds(0.4f);
+        Assert.False(CameraShake.Instance.GetIsCameraShaking());
+    }
+
+    [Fact]
+    public void Job22_Pause_StopsTimeResumeCountsDownAndMapReturnsToWorld()
+    {
+        Play();
+        Click("PauseButton");
+        Assert.True(Shown("PauseMenu"));
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(LevelController.LevelStates.Paused, State);
+        Assert.Equal(0f, AudioManager.instance.m_bgmAudioSource.volume);
+        float x = X;
+        Engine.Frame(20);
+        Assert.Equal(x, X, 3);
+
+        Click("ResumeButton");
+        Assert.Equal("3", TextOf("CountDownText"));
+        Seconds(1f);
+        Assert.Equal("2", TextOf("CountDownText"));
+        Seconds(2f);
+        Assert.Equal(LocalisationSystem.Instance.GetText("LABEL_GO"), TextOf("CountDownText"));
+        Assert.Equal(0f, Time.timeScale);
+        Seconds(1f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(LevelController.LevelStates.Playing, State);
+        Engine.Frame(5);
+        Assert.True(X > x);
+
+        Click("PauseButton");
+        Click("MapButton");
+        Seconds(1f);
+        Assert.Equal("WorldScreen", SceneManager.GetActiveScene().name);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void Job23_Achievements_StatEventsCountAreSavedReportedAndKeptAfterRestart()
+    {
+        OnLoad(Lvl1, () => JumpTutorialAt(30f, "TutorialJump", true));
+        Play();
+        RunTo(25f);
+        Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.Tutorial, 200));
+        Seconds(1f);
+        Tap(true, 3);
+        var reported = new System.Collections.Generic.Dictionary<string, double>();
+        Social.LoadAchievements(a => { foreach (var x in a) reported[x.id] = x.percentCompleted; });
+        Assert.Equal(100.0, reported["achievement_first_flush"]);
+        Assert.Equal(3.0, reported["achievement_coin_rush"]); // 3 of 100 coins in one level
+
+        Restart();
+        Play();
+        Assert.True(Data.GetAchievementCompleted("achievement_first_flush"));
+        int times; bool done;
+        Data.GetRequirementData("achievement_coin_hoarder", "Coins", "CoinCollected", out times, out done);
+        Assert.Equal(3, times);
+        Data.GetRequirementData("achievement_coin_rush", "Coins", "CoinCollected", out times, out done);
+        Assert.Equal(0, times); // the per-level count starts again with the level
+    }
+
+    [Fact]
+    public void Job24_InfiniteLives_UnpaidPurchaseLeavesLivesAndAnApprovedOneSetsThem()
+    {
+        Play();
+        Data.SetLives(1);
+        RunTo(47f);
+        Assert.True(RunUntil(() => Shown("OutOfLivesScreen"), 300), "no out-of-lives screen");
+        Assert.Equal(0, Data.GetLives());
+        Click("BuyInfiniteLivesButton");
+        Assert.False(Data.GetHasInfiniteLives());
+        Assert.Equal(0, Data.GetLives());
+        Assert.True(Shown("OutOfLivesScreen"));
+
+        UnityEngine.Purchasing.StoreStandIn.ApproveNextPurchase();
+        Click("BuyInfiniteLivesButton");
+        Assert.True(Data.GetHasInfiniteLives());
+        Assert.False(Shown("OutOfLivesScreen"));
+        Assert.True(RunUntil(() => Hero.enabled && Time.timeScale == 1f && !Hero.TiplerDead(), 300), "run did not carry on");
+        Restart();
+        BootToWorld();
+        Assert.True(Data.GetHasInfiniteLives());
+    }
+
+    [Fact]
+    public void Job25_RewardedAds_NeedCoinsAdPays200AndAnAdGatedPresentOpensAfterIt()
+    {
+        BootToWorld();
+        ScreenManager.instance.OpenCharacterScreen();
+        Engine.Frame();
+        Click("GetCoinsButton");
+        Assert.Equal("+200", TextOf("NeedCoinsAmountText"));
+        Click("WatchAdButton");
+        Assert.Equal(200, Data.TotalCoins);
+        Assert.False(Shown("NeedCoinsScreen"));
+
+        Load("Tropical_4_Lvl4", 1);
+        RunUntil(() => State == LevelController.LevelStates.Playing);
+        Finish4ToCannon();
+        RunBonus();
+        Assert.True(Shown("BonusWinScreen"), "no win at " + X);
+        Event("BonusWinScreen", "stage2");
+        Click("PresentRed");
+        Event("BonusWinScreen", "stage3");
+        Seconds(3.5f);
+        Assert.True(Shown("PresentGreenAdIcon"));
+        Click("PresentGreen");
+        Assert.True(Shown("OpeningPresent"));
+        Assert.False(Shown("ChoosePresentScreen"));
+        Assert.True(Find("PresentGreen") == null || !Find("PresentGreen").GetComponent<Button>().interactable);
+    }
+
+    [Fact]
+    public void Job26_TwitterShare_ScreenshotOncePostCarriesMessageAndFirstShareRewards()
+    {
+        Play();
+        string shot = Path.Combine(Application.persistentDataPath, "Screenshot.png");
+        for (int i = 0; i < 20 && !File.Exists(shot); i++) { Tap(true); Seconds(0.6f); }
+        Assert.True(File.Exists(shot), "no screenshot");
+        File.Delete(shot);
+        for (int i = 0; i < 10; i++) { Tap(true); Seconds(0.6f); }
+        Assert.False(File.Exists(shot));
+
+        Restart();
+        Play();
+        Finish();
+        int coins = Data.TotalCoins;
+        Click("ShareButton");
+        string post = File.ReadAllLines(Path.Combine(Application.persistentDataPath, "twitter_outbox.txt")).Single();
+        Assert.Contains("#pipelord", post);
+        Assert.EndsWith("/Screenshot.png", post);
+        Assert.Equal(coins + 400, Data.TotalCoins);
+        Assert.True(Shown("TwitterRewardScreen"));
+        Assert.Equal("+400", TextOf("TwitterRewardText"));
+        Click("TwitterRewardOkButton");
+        Click("ShareButton");
+        Assert.Equal(coins + 400, Data.TotalCoins);
+        Assert.False(Shown("TwitterRewardScreen"));
+    }
+
+    [Fact]
+    public void Job27_Themes_BonusPipeSpritesAndBackgroundFollowTheThemeAndPoolsReuse()
+    {
+        OnLoad("Nuclear_4_Lvl4", () =>
+        {
+            GameObject go = Root("ThemeSets", 0f, 0f);
+            WorldObjectSwapper swapper = go.AddComponent<WorldObjectSwapper>();
+            swapper.m_tropicalObjs = new[] { Child(go, "TropicalSet") };
+            swapper.m_nuclearObjs = new[] { Child(go, "NuclearSet", 0f, 0f, false) };
+            swapper.m_hellObjs = new GameObject[0];
+            swapper.m_scifiObjs = new GameObject[0];
+            swapper.m_christmasObjs = new GameObject[0];
+            WorldAnimatorStateSwapper states = go.AddComponent<WorldAnimatorStateSwapper>();
+            states.m_animator = go.AddComponent<Animator>();
+            states.m_nuclearState = "NuclearIdle";
+            go.SetActive(true);
+        });
+        Play("Nuclear_4_Lvl4");
+        Assert.Equal("Pipe_Nuclear_StraightMedium", Find("BonusStartPipe").GetComponent<EditorPipeControl>().m_spriteRenderer.sprite.name);
+        Assert.True(Shown("NuclearSet"));
+        Assert.False(Shown("TropicalSet"));
+        Assert.True(Find("ThemeSets").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("NuclearIdle"));
+        GameObject background = GameObject.FindGameObjectWithTag("ThemeBackground");
+        Assert.StartsWith("NuclearBackground", background.name);
+        Assert.Equal(-1.5f, background.transform.position.y, 3);
+
+        RunTo(45f);
+        Renderer[] pieces = background.GetComponentsInChildren<SpriteRenderer>();
+        float cameraX = Camera.main.transform.position.x;
+        Assert.Contains(pieces, r => r.bounds.min.x <= cameraX && r.bounds.max.x >= cameraX);
+
+        GunProjectile first = PoolManager.instance.GetObject<GunProjectile>();
+        PoolManager.instance.ReturnObject(first);
+        Assert.Same(first, PoolManager.instance.GetObject<GunProjectile>());
+    }
+
+    [Fact]
+    public void Job28_EditingHelpers_PipeSpritesPolygonFillDottedLineAndRotation()
+    {
+        Play("Hell_1_Lvl1");
+        EditorPipeControl.LevelTheme = "Hell";
+        EditorPipeControl pipe = Find("Pipe1").GetComponent<EditorPipeControl>();
+        pipe.SetPipeSprite(true);
+        Assert.Equal("Pipe_Hell_StraightMedium", pipe.m_spriteRenderer.sprite.name);
+
+        GameObject go = Root("Polygon", 0f, 20f);
+        DistributeOnPolygon polygon = go.AddComponent<DistributeOnPolygon>();
+        polygon.prefab = new GameObject("Dot");
+        polygon.nodesRoot = Child(go, "Nodes").transform;
+        go.SetActive(true);
+        Assert.False(polygon.enabled);
+        Child(polygon.nodesRoot.gameObject, "OldNode");
+        polygon.polygonNodes.AddRange(new[] { new Vector3(5, 0), new Vector3(10, 5), new Vector3(5, 10), new Vector3(0, 5) });
+        polygon.gap = new Vector2(4f, 4f);
+        polygon.StartCoroutine(polygon.Distribute());
+        Engine.Frame(2);
+        // Of the grid x, y = 0, 4, 8 the diamond holds (4, 4), (8, 4) and (4, 8), named in that order.
+        Assert.Equal(3, polygon.nodesRoot.childCount);
+        Assert.Equal(new Vector3(8f, 4f, 0f), polygon.nodesRoot.Find("1").localPosition);
+
+        GameObject lineObj = Root("Line", 0f, 0f);
+        DottedLine line = lineObj.AddComponent<DottedLine>();
+        line.m_lineRenderer = lineObj.AddComponent<LineRenderer>();
+        line.m_pointA = Child(lineObj, "A", 1f, 2f);
+        line.m_pointB = Child(lineObj, "B", 5f, 6f);
+        lineObj.SetActive(true);
+        Engine.Frame();
+        Assert.Equal(new Vector3(5f, 6f, 1f), line.m_lineRenderer.GetPosition(1));
+
+        GameObject spinner = Root("Spinner", 20f, 5f);
+        RotateObject rotate = spinner.AddComponent<RotateObject>();
+        spinner.SetActive(true);
+        Seconds(1f);
+        Assert.Equal(30f, spinner.transform.eulerAngles.z, 0);
+        rotate.RestoreState();
+        Assert.Equal(0f, spinner.transform.eulerAngles.z, 1);
+    }
+
+    [Fact]
+    public void Issue4_CommandFile_PlaysTheFirstLevelJumpsTakesACoinFinishesAndSaves()
+    {
+        string dir = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "example", "first-level.txt"))) dir = Path.GetDirectoryName(dir);
+        BootToWorld(); // as Program.Main
+        string all = "";
+        bool jumped = false;
+        foreach (string line in File.ReadAllLines(Path.Combine(dir, "example", "first-level.txt")))
+        {
+            string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 0 || w[0].StartsWith("#")) continue;
+            if (w[0] == "quit") break;
+            all += Program.Run(w) + "\n";
+            if (w[0] == "tap") jumped = Hero.CurretVelocity.y > 5f;
+        }
+        Assert.True(jumped, "the tap did not jump");
+        Assert.Contains("screens: LevelEndScreen", all);
+        Assert.Contains("coins this level: 4", all);
+        Assert.Equal("WorldScreen", SceneManager.GetActiveScene().name);
+        Restart();
+        BootToWorld();
+        Assert.True(Data.LoadLevelDataForScene(Lvl1).LevelCompleted);
+        Assert.Equal(4, Data.TotalCoins);
+    }
+
+    [Fact]
+    public void Issue8_MiniGame_FinishPaysCoinsTimesMultiplierOnceAndReturnsToMapOnce()
+    {
+        Play("MiniGame");
+        MiniGameController mini = UnityEngine.Object.FindObjectOfType<MiniGameController>();
+        Level.AddCoins(7);
+        int loads = 0;
+        SceneManager.sceneLoaded += (s, m) => { if (s.name == "WorldScreen") loads++; };
+        Assert.True(RunJumping(() => State != LevelController.LevelStates.Playing), "mini-game never finished at " + X);
+        int pay = Level.CoinsCollected * mini.Multiplier;
+        Assert.True(mini.Multiplier > 1);
+        Seconds(5f);
+        Assert.Equal(pay, Data.TotalCoins);
+        Assert.Equal(1, loads);
+        Assert.Equal("WorldScreen", SceneManager.GetActiveScene().name);
+    }
+}
