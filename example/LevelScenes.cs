@@ -100,7 +100,24 @@ public static class LevelScenes
         Pipe<PipeBase>(level, "LevelEndPipe", 204f, 20f).m_levelMarkup = PipeBase.LevelMarkup.LevelEndPiece;
 
         BuildGallery(level);
+        if (sceneName == "Tropical_1_Dim_Lvl1") BuildIntro();
         Done();
+    }
+
+    /// <summary>
+    /// The tutorial level opens with the intro: its trigger lies at the hero's start. The code
+    /// places a hero who has watched it at x -248 and respawns him at -245, so this level's layout stands
+    /// 250 to the left.
+    /// </summary>
+    static void BuildIntro()
+    {
+        foreach (GameObject root in s_roots) root.transform.position += new Vector3(-250f, 0f, 0f);
+        GameObject go = Root("Intro", -251f, 1.5f);
+        Kit.Box(go, 0.5f, 3f, 0f, 0f, true);
+        Intro intro = go.AddComponent<Intro>();
+        intro.m_introStrings = new[] { "INTRO_LINE1", "INTRO_LINE2", "INTRO_LINE3" };
+        intro.m_tutorialObj = Kit.Obj("IntroPanel", go.transform, 0f, 0f, false);
+        intro.m_text = Kit.Text(intro.m_tutorialObj.transform, "IntroText");
     }
 
     /// <summary>

@@ -20,7 +20,7 @@ public abstract class LevelTest : GameTest, IDisposable
         finally { Dispose(); }
     }
 
-    protected const string Lvl1 = "Tropical_1_Dim_Lvl1";
+    protected const string PlainLevel = "Tropical_2_Lvl2";
 
     /// <summary>A fixed seed makes the bonus runs (boulder rows, prizes) the same on every run.</summary>
     protected LevelTest() { UnityEngine.Random.InitState(1); }
@@ -31,7 +31,7 @@ public abstract class LevelTest : GameTest, IDisposable
     protected static LevelController.LevelStates State { get { return Level.LevelState; } }
 
     /// <summary>Boots, loads the level and runs until it is Playing (the hero near its start).</summary>
-    protected void Play(string scene = Lvl1)
+    protected void Play(string scene = PlainLevel)
     {
         BootToWorld();
         Load(scene, 1);
@@ -299,7 +299,7 @@ public class LevelJobsTests : LevelTest
         Assert.True(Shown("BrokenSprite"));
         Assert.True(RunUntil(() => Hero.TiplerDead(), 100));
         Assert.Equal(24, Data.GetLives());
-        Assert.Equal(1, Data.GetLevelDeathCount(Lvl1));
+        Assert.Equal(1, Data.GetLevelDeathCount(PlainLevel));
         Assert.True(RunUntil(() => Hero.enabled && Time.timeScale == 1f && Hero.State == TiplerController.TiplerState.Normal, 300));
         Assert.Equal(84f, X, 0);
         Assert.Equal(4, Level.CoinsCollected);
@@ -314,7 +314,7 @@ public class LevelJobsTests : LevelTest
         Play();
         Finish();
         Assert.True(Shown("LevelEndScreen"));
-        Assert.Equal("Level 1", TextOf("LevelNumberText"));
+        Assert.Equal("Level 2", TextOf("LevelNumberText"));
         Assert.Equal("4", TextOf("LevelCoinsText"));
         Event("LevelEndScreen", "ProgessSensitiveAnimations");
         Seconds(4f);
@@ -324,10 +324,10 @@ public class LevelJobsTests : LevelTest
 
         Click("NextLevelButton");
         Engine.Frame(5);
-        Assert.Equal("Tropical_2_Lvl2", SceneManager.GetActiveScene().name);
+        Assert.Equal("Tropical_3_Lvl3", SceneManager.GetActiveScene().name);
         Restart();
         BootToWorld();
-        LevelData.PlayerProfileLevelData saved = LevelDatabase.instance.GetLevelDataForScene(Lvl1).Value.PlayerProfileData;
+        LevelData.PlayerProfileLevelData saved = LevelDatabase.instance.GetLevelDataForScene(PlainLevel).Value.PlayerProfileData;
         Assert.Equal(3, saved.PineapplesCollected);
         Assert.True(saved.LevelCompleted);
         Assert.True(saved.LevelCompletedNoDeath);
@@ -398,7 +398,7 @@ public class LevelJobsTests : LevelTest
     [Fact]
     public void Job20_Tutorial_FreezesTheHeroUntilTheTouchSavesItAndDoesNotReturn()
     {
-        OnLoad(Lvl1, () => JumpTutorialAt(30f, "TutorialJump"));
+        OnLoad(PlainLevel, () => JumpTutorialAt(30f, "TutorialJump"));
         Play();
         Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.Tutorial, 200));
         Assert.True(Shown("JumpPrompt"));
@@ -414,7 +414,7 @@ public class LevelJobsTests : LevelTest
         Assert.True(X > x + 5f);
 
         Restart();
-        OnLoad(Lvl1, () => JumpTutorialAt(30f, "TutorialJump"));
+        OnLoad(PlainLevel, () => JumpTutorialAt(30f, "TutorialJump"));
         Play();
         Assert.False(Shown("JumpTutorial"));
         RunTo(35f);
@@ -424,7 +424,7 @@ public class LevelJobsTests : LevelTest
     [Fact]
     public void Job21_Camera_KeepsTheHeroInPlaceAndAZoneChangesOffsetZoomAndLock()
     {
-        OnLoad(Lvl1, () =>
+        OnLoad(PlainLevel, () =>
         {
             GameObject go = Root("CameraZone", 72f, 5f);
             Box(go, 24f, 20f);
@@ -496,7 +496,7 @@ public class LevelJobsTests : LevelTest
     [Fact]
     public void Job23_Achievements_StatEventsCountAreSavedReportedAndKeptAfterRestart()
     {
-        OnLoad(Lvl1, () => JumpTutorialAt(30f, "TutorialJump", true));
+        OnLoad(PlainLevel, () => JumpTutorialAt(30f, "TutorialJump", true));
         Play();
         RunTo(25f);
         Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.Tutorial, 200));
@@ -696,7 +696,8 @@ public class LevelJobsTests : LevelTest
         Assert.Equal("WorldScreen", SceneManager.GetActiveScene().name);
         Restart();
         BootToWorld();
-        Assert.True(Data.LoadLevelDataForScene(Lvl1).LevelCompleted);
+        Assert.True(Data.LoadLevelDataForScene("Tropical_1_Dim_Lvl1").LevelCompleted);
+        Assert.True(Data.GetIntroWatched());
         Assert.Equal(4, Data.TotalCoins);
     }
 

@@ -65,16 +65,16 @@ public class LevelRulesTests : LevelTest
         RunTo(45f); // dies in the gap: a restart from the start
         Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.Normal && X < 5f, 300));
         Finish();
-        Assert.True(Data.LoadLevelDataForScene(Lvl1).LevelCompletedNoDeath);
+        Assert.True(Data.LoadLevelDataForScene(PlainLevel).LevelCompletedNoDeath);
 
         Restart();
-        Play("Tropical_2_Lvl2");
+        Play("Tropical_3_Lvl3");
         JumpGap();
         RunTo(90f);
         Level.Death(LevelController.DeathType.Normal);
         Assert.True(RunUntil(() => Hero.enabled && Time.timeScale == 1f && !Hero.TiplerDead(), 300));
         Assert.True(RunUntil(() => State == LevelController.LevelStates.EndScreen), "no end at " + X);
-        LevelData.PlayerProfileLevelData saved = Data.LoadLevelDataForScene("Tropical_2_Lvl2");
+        LevelData.PlayerProfileLevelData saved = Data.LoadLevelDataForScene("Tropical_3_Lvl3");
         Assert.True(saved.LevelCompleted);
         Assert.False(saved.LevelCompletedNoDeath);
         Event("LevelEndScreen", "ProgessSensitiveAnimations");
@@ -86,11 +86,11 @@ public class LevelRulesTests : LevelTest
     public void EndLevel_KeepsTheBestPineappleCountAndCountsOnlyPineapplesBeyondIt()
     {
         BootToWorld();
-        Data.SavePineapplesCollected(Lvl1, 2);
-        Load(Lvl1, 1);
+        Data.SavePineapplesCollected(PlainLevel, 2);
+        Load(PlainLevel, 1);
         RunTo(45f);
         Level.EndLevel(true); // as FinishPipe does, with one pineapple
-        LevelData.PlayerProfileLevelData saved = Data.LoadLevelDataForScene(Lvl1);
+        LevelData.PlayerProfileLevelData saved = Data.LoadLevelDataForScene(PlainLevel);
         Assert.Equal(2, saved.PineapplesCollected);
         Assert.True(saved.LevelCompleted);
         Assert.Equal(3, Data.TotalCoins);
@@ -101,7 +101,7 @@ public class LevelRulesTests : LevelTest
         Restart();
         Play();
         Finish();
-        Assert.Equal(3, Data.LoadLevelDataForScene(Lvl1).PineapplesCollected);
+        Assert.Equal(3, Data.LoadLevelDataForScene(PlainLevel).PineapplesCollected);
         Data.GetRequirementData("achievement_tropical_pineapples", "Pineapples", "PineappleCollected", out times, out done);
         Assert.Equal(1, times); // the third only
         Assert.Equal(3 + 4, Data.TotalCoins);
@@ -129,11 +129,11 @@ public class LevelRulesTests : LevelTest
         BootToWorld();
         Data.SetInfiniteLives();
         Assert.Equal(1, Data.GetLives());
-        Load(Lvl1, 1);
+        Load(PlainLevel, 1);
         RunTo(45f);
         Assert.True(RunUntil(() => Hero.TiplerDead(), 100));
         Assert.Equal(1, Data.GetLives());
-        Assert.Equal(1, Data.GetLevelDeathCount(Lvl1));
+        Assert.Equal(1, Data.GetLevelDeathCount(PlainLevel));
         Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.Normal, 200));
         Assert.Null(UnityEngine.Object.FindObjectOfType<OutOfLivesScreen>());
     }
