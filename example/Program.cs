@@ -63,7 +63,7 @@ public static class Program
                 return "tapped " + w[1];
             case "click":
                 {
-                    GameObject go = Find(string.Join(" ", w.Skip(1)));
+                    GameObject go = GameObject.Find(string.Join(" ", w.Skip(1)));
                     if (go == null) return "no active object named " + string.Join(" ", w.Skip(1));
                     bool done = Engine.Click(go);
                     Engine.Frame();
@@ -71,7 +71,7 @@ public static class Program
                 }
             case "event":
                 {
-                    GameObject go = Find(w[1]);
+                    GameObject go = GameObject.Find(w[1]);
                     if (go == null) return "no active object named " + w[1];
                     Engine.AnimationEvent(go, w[2], w.Length > 3 ? w[3] : null);
                     Engine.Frame();
@@ -82,11 +82,6 @@ public static class Program
             default:
                 return "unknown command: " + w[0];
         }
-    }
-
-    static GameObject Find(string name)
-    {
-        return Engine.All<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
     }
 
     public static string Describe()

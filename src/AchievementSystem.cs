@@ -158,7 +158,7 @@ public class AchievementSystem : MonoBehaviour
 			GameDataManager.instance.SetAchievementCompleted(achievement.m_id);
 		}
 
-		int progress = allCompleted ? 100 : achievement.Progress();
+		int progress = achievement.Progress();
 		if (progress > achievement.m_reportedProgress)
 		{
 			achievement.m_reportedProgress = progress;

@@ -52,10 +52,7 @@ public abstract class GameTest : IDisposable
         Engine.Frame(frames);
     }
 
-    protected static GameObject Find(string name)
-    {
-        return Engine.All<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-    }
+    protected static GameObject Find(string name) { return GameObject.Find(name); }
 
     protected static void Tap(bool right, int holdFrames = 1)
     {

@@ -585,7 +585,7 @@ public class LevelJobsTests : LevelTest
         int coins = Data.TotalCoins;
         Click("ShareButton");
         string post = File.ReadAllLines(Path.Combine(Application.persistentDataPath, "twitter_outbox.txt")).Single();
-        Assert.Contains("#pipelord", post);
+        Assert.Contains(new[] { "TWITTER_MESSAGE0", "TWITTER_MESSAGE1" }.Select(LocalisationSystem.Instance.GetText), m => post.Contains("\t" + m + "\t#"));
         Assert.EndsWith("/Screenshot.png", post);
         Assert.Equal(coins + 400, Data.TotalCoins);
         Assert.True(Shown("TwitterRewardScreen"));

@@ -16,7 +16,6 @@ namespace UnityEngine
         static readonly List<GameObject> s_objects = new List<GameObject>();
         static List<Component> s_components = new List<Component>();
         static readonly List<Routine> s_routines = new List<Routine>();
-        static readonly List<Invocation> s_invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, Action<GameObject>> s_prefabBuilders = new Dictionary<string, Action<GameObject>>();
         static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>();
@@ -47,7 +46,7 @@ namespace UnityEngine
         {
             foreach (GameObject g in s_objects.ToList()) { g.m_destroyed = true; }
             foreach (Component c in s_components) c.m_destroyed = true;
-            s_objects.Clear(); s_components.Clear(); s_routines.Clear(); s_invokes.Clear(); s_destroyQueue.Clear();
+            s_objects.Clear(); s_components.Clear(); s_routines.Clear(); s_destroyQueue.Clear();
             s_prefabBuilders.Clear(); s_prefabs.Clear(); Log.Clear(); Errors.Clear();
             s_buildingAsset = false; s_buildingScene = -1; s_deferDepth = 0;
             Application.persistentDataPath = dataPath;
@@ -131,7 +130,6 @@ namespace UnityEngine
             }
             CallStarts();
             Broadcast("Update");
-            RunInvokes();
             RunRoutines(false);
             Broadcast("LateUpdate");
             RunRoutines(true);
@@ -274,7 +272,7 @@ namespace UnityEngine
         }
 
         // ---- Instantiate ----
-        internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        internal static Object Clone(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -289,7 +287,6 @@ namespace UnityEngine
                     GameObject copy = new GameObject(g.name) { tag = g.tag, layer = g.layer };
                     copy.m_activeSelf = g.m_activeSelf;
                     copy.m_isAsset = false;
-                    copy.m_scene = parent != null ? parent.gameObject.m_scene : SceneManager.ActiveHandle;
                     map[g] = copy;
                     map[g.transform] = copy.transform;
                     foreach (Component c in g.m_components)
@@ -306,8 +303,6 @@ namespace UnityEngine
                 }
                 GameObject root = (GameObject)map[source];
                 if (parent != null) root.transform.SetParent(parent, false);
-                if (position.HasValue) { root.transform.position = position.Value; root.transform.rotation = rotation.Value; }
-                else if (parent != null && worldSpace) { root.transform.position = source.transform.position; root.transform.rotation = source.transform.rotation; }
             }
             finally { s_deferDepth--; }
             if (!Deferred) AwakenObjects(tree.Select(g => (GameObject)map[g]));
@@ -395,28 +390,27 @@ namespace UnityEngine
         {
             public MonoBehaviour Owner;
             public Coroutine Handle;
-            public IEnumerator Root;
-            public string Method;
             public readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
             public object Wait;
             public float WaitUntil;
+            public int WaitFrame;
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!owner.gameObject.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!"); return null; }
-            Routine r = new Routine { Owner = owner, Handle = new Coroutine(), Root = routine };
-            r.Method = routine.GetType().Name;
+            Routine r = new Routine { Owner = owner, Handle = new Coroutine() };
             r.Stack.Push(routine);
             s_routines.Add(r);
             Step(r);
             return r.Handle;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine handle, IEnumerator routine, string method = null, bool all = false)
+        /// <summary>Stops the owner's coroutine `handle`, or all of the owner's when it is null.</summary>
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine handle)
         {
-            foreach (Routine r in s_routines.Where(r => r.Owner == owner && (all || r.Handle == handle && handle != null || r.Root == routine && routine != null || method != null && r.Method.Contains("<" + method + ">"))).ToList())
+            foreach (Routine r in s_routines.Where(r => r.Owner == owner && (handle == null || r.Handle == handle)).ToList())
             {
                 s_routines.Remove(r);
                 r.Handle.m_done = true;
@@ -428,13 +422,10 @@ namespace UnityEngine
             object w = r.Wait;
             if (w is WaitForEndOfFrame) return endOfFrame;
             if (endOfFrame) return false;
-            if (w == null) return true;
             if (w is WaitForSeconds) return Time.time >= r.WaitUntil - 1e-5f;
-            if (w is WaitForSecondsRealtime) return Time.realtimeSinceStartup >= r.WaitUntil - 1e-5f;
             if (w is AsyncOperation op) return op.isDone;
             if (w is Coroutine c) return c.m_done;
-            if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
-            return true;
+            return Time.frameCount > r.WaitFrame;
         }
 
         static void RunRoutines(bool endOfFrame)
@@ -456,60 +447,25 @@ namespace UnityEngine
                 if (!s_routines.Contains(r)) return;
                 if (!more) { r.Stack.Pop(); continue; }
                 object y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { r.Stack.Push(nested); continue; }
+                if (y is IEnumerator nested) { r.Stack.Push(nested); continue; }
                 r.Wait = y;
+                r.WaitFrame = Time.frameCount;
                 if (y is WaitForSeconds ws) r.WaitUntil = Time.time + ws.m_seconds;
-                if (y is WaitForSecondsRealtime wr) r.WaitUntil = Time.realtimeSinceStartup + wr.m_seconds;
                 return;
             }
             s_routines.Remove(r);
             r.Handle.m_done = true;
-        }
-
-        // ---- Invoke ----
-        class Invocation { public MonoBehaviour Owner; public string Method; public float At; public float Repeat; }
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            s_invokes.Add(new Invocation { Owner = owner, Method = method, At = Time.time + time, Repeat = repeat });
-        }
-        internal static void CancelInvoke(MonoBehaviour owner, string method) { s_invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method)); }
-        internal static bool IsInvoking(MonoBehaviour owner, string method) { return s_invokes.Any(i => i.Owner == owner && i.Method == method); }
-        static void RunInvokes()
-        {
-            foreach (Invocation i in s_invokes.ToList())
-            {
-                if (i.Owner.m_destroyed) { s_invokes.Remove(i); continue; }
-                if (Time.time < i.At - 1e-5f || !i.Owner.gameObject.activeInHierarchy) continue;
-                if (i.Repeat > 0f) i.At += i.Repeat; else s_invokes.Remove(i);
-                Invoke(i.Owner, i.Method, null);
-            }
         }
     }
 
     public class YieldInstruction { }
     public sealed class Coroutine : YieldInstruction { internal bool m_done; }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal float m_seconds; public WaitForSeconds(float seconds) { m_seconds = seconds; } }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        internal float m_seconds;
-        public WaitForSecondsRealtime(float time) { m_seconds = time; }
-        public override bool keepWaiting { get { return false; } }
-    }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
-        internal void Complete() { isDone = true; completed?.Invoke(this); }
+        internal void Complete() { isDone = true; }
     }
 }

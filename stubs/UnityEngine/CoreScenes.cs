@@ -15,7 +15,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get; internal set; }
         public bool isLoaded { get { return SceneManager.IsLoaded(m_handle); } }
         public bool IsValid() { return m_handle != 0; }
-        public int handle { get { return m_handle; } }
         public static bool operator ==(Scene a, Scene b) { return a.m_handle == b.m_handle; }
         public static bool operator !=(Scene a, Scene b) { return a.m_handle != b.m_handle; }
         public override bool Equals(object o) { return o is Scene s && s == this; }
@@ -35,8 +34,6 @@ namespace UnityEngine.SceneManagement
         static Scene s_active;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCount { get { return s_loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return s_build.Count; } }
         internal static int ActiveHandle { get { return s_active.m_handle; } }
 
         internal static void AddBuildScene(string name, Action build) { s_build.Add(new BuildScene { Name = name, Build = build }); }
@@ -52,9 +49,7 @@ namespace UnityEngine.SceneManagement
         }
 
         public static Scene GetActiveScene() { return s_active; }
-        public static Scene GetSceneAt(int index) { return s_loaded[index]; }
         public static Scene GetSceneByName(string name) { return s_loaded.FirstOrDefault(s => s.name == name); }
-        public static bool SetActiveScene(Scene scene) { if (!scene.isLoaded) return false; s_active = scene; return true; }
 
         static int IndexOf(string name)
         {
@@ -65,7 +60,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName) { LoadScene(IndexOf(sceneName), LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(IndexOf(sceneName), mode); }
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Queue(sceneBuildIndex, mode); }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Queue(sceneBuildIndex, LoadSceneMode.Single); }
@@ -82,8 +76,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) { return Unload(GetSceneByName(sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return Unload(s_loaded.FirstOrDefault(s => s.buildIndex == sceneBuildIndex)); }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) { return Unload(scene); }
         static AsyncOperation Unload(Scene scene)
         {
             if (!scene.IsValid() || !scene.isLoaded) return null;
@@ -108,7 +100,7 @@ namespace UnityEngine.SceneManagement
                 }
                 Scene scene = new Scene { m_handle = s_nextHandle++, name = s_build[p.Index].Name, buildIndex = p.Index };
                 s_loaded.Add(scene);
-                if (p.Mode == LoadSceneMode.Single) { s_active = scene; Time.s_levelLoadTime = Time.time; }
+                if (p.Mode == LoadSceneMode.Single) s_active = scene;
                 Engine.s_deferDepth++;
                 int previous = Engine.s_buildingScene;
                 Engine.s_buildingScene = scene.m_handle;

@@ -13,16 +13,13 @@ namespace UnityEngine
         internal static float s_fixedAccumulator;
         internal static bool s_inFixed;
         static float s_delta;
-        public const float FrameSeconds = 0.02f;
+        const float FrameSeconds = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime { get { return s_inFixed ? fixedDeltaTime : s_delta; } }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time - s_levelLoadTime; } }
-        internal static float s_levelLoadTime;
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame()
@@ -31,13 +28,12 @@ namespace UnityEngine
             unscaledDeltaTime = FrameSeconds;
             s_delta = FrameSeconds * timeScale;
             time += s_delta;
-            unscaledTime += FrameSeconds;
             realtimeSinceStartup += FrameSeconds;
         }
         internal static void ResetTime()
         {
-            timeScale = 1f; fixedDeltaTime = 0.02f; s_delta = 0f; unscaledDeltaTime = 0f; time = 0f; unscaledTime = 0f;
-            realtimeSinceStartup = 0f; frameCount = 0; s_fixedAccumulator = 0f; s_inFixed = false; s_levelLoadTime = 0f;
+            timeScale = 1f; fixedDeltaTime = 0.02f; s_delta = 0f; unscaledDeltaTime = 0f; time = 0f;
+            realtimeSinceStartup = 0f; frameCount = 0; s_fixedAccumulator = 0f; s_inFixed = false;
         }
     }
 
@@ -51,20 +47,13 @@ namespace UnityEngine
         }
         public static void Log(object message) { Write("", message); }
         public static void Log(object message, Object context) { Write("", message); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
-        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
-        public static void LogWarningFormat(string format, params object[] args) { Write("Warning: ", string.Format(format, args)); }
         public static void LogError(object message) { Write("Error: ", message); }
         public static void LogError(object message, Object context) { Write("Error: ", message); }
         public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
-        public static void LogException(Exception e) { Write("Exception: ", e); }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
     }
 
     /// <summary>Prefabs the host registered under a path, else files under the output's Resources folder.</summary>
@@ -81,10 +70,10 @@ namespace UnityEngine
             string name = Path.GetFileNameWithoutExtension(file);
             switch (Path.GetExtension(file).ToLowerInvariant())
             {
-                case ".txt": case ".json": case ".csv": case ".xml": case ".bytes": o = new TextAsset(File.ReadAllText(file)); break;
-                case ".png": case ".jpg": o = new Sprite(); break;
-                case ".wav": case ".ogg": case ".mp3": o = new AudioClip(); break;
-                case ".ttf": case ".otf": o = new Font(); break;
+                case ".txt": case ".json": case ".csv": o = new TextAsset(File.ReadAllText(file)); break;
+                case ".png": o = new Sprite(); break;
+                case ".wav": o = new AudioClip(); break;
+                case ".ttf": o = new Font(); break;
                 default: return null;
             }
             o.name = name;
@@ -163,7 +152,6 @@ namespace UnityEngine
                 Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
         }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
@@ -249,7 +237,6 @@ namespace UnityEngine
 
         public static int touchCount { get { return s_touches.Count; } }
         public static Touch GetTouch(int index) { return s_touches[index]; }
-        public static Touch[] touches { get { return s_touches.ToArray(); } }
         public static bool GetMouseButton(int button) { return button == 0 && s_mouse; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_mouse && !s_mouseWas; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !s_mouse && s_mouseWas; }

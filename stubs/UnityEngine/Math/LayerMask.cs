@@ -26,12 +26,6 @@ namespace UnityEngine
             return -1;
         }
 
-        public static string LayerToName(int layer)
-        {
-            string name;
-            return s_layers.TryGetValue(layer, out name) ? name : "";
-        }
-
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;

@@ -32,7 +32,6 @@ namespace UnityEngine
         internal Material() { }
 
         public void SetVector(string name, Vector4 value) { m_vectors[name] = value; }
-        public Vector4 GetVector(string name) { Vector4 v; return m_vectors.TryGetValue(name, out v) ? v : default(Vector4); }
     }
 
     public class Font : Object { }

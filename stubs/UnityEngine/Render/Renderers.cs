@@ -46,7 +46,6 @@ namespace UnityEngine
     {
         Vector3[] m_positions = new Vector3[2];
 
-        public int positionCount { get { return m_positions.Length; } }
         public void SetPosition(int index, Vector3 position)
         {
             if (index < 0 || index >= m_positions.Length) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
@@ -59,10 +58,9 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public int particleCount { get; private set; }
         public float emissionRate { get; set; } = 10f;
 
         public void Play() { isPlaying = true; }
-        public void Emit(int count) { particleCount += count; }
+        public void Emit(int count) { }
     }
 }

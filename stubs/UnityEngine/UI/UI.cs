@@ -31,7 +31,7 @@ namespace UnityEngine.UI
         public float fillAmount { get { return m_fillAmount; } set { m_fillAmount = Mathf.Clamp01(value); } }
     }
 
-    public class Button : MonoBehaviour, IPointerClickHandler
+    public class Button : MonoBehaviour
     {
         [System.Serializable]
         public class ButtonClickedEvent : UnityEvent { }
@@ -39,11 +39,6 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
-        /// <summary>A click on an active, enabled and interactable button fires onClick.</summary>
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            if (isActiveAndEnabled && interactable) onClick.Invoke();
-        }
     }
 
     /// <summary>Keeps its content, velocity and scroll position (0 left, 1 right); there is no drag, inertia or layout.</summary>
