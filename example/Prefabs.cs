@@ -307,7 +307,7 @@ public static class Prefabs
 }
 
 /// <summary>Small builders shared by the prefab and scene code.</summary>
-internal static class Kit
+public static class Kit
 {
     public static readonly int PipeLayer = LayerMask.NameToLayer("Pipe");
     public static readonly int TiplerLayer = LayerMask.NameToLayer("Tipler");

@@ -53,6 +53,7 @@ public abstract class GameTest : IDisposable
     }
 
     protected static GameObject Find(string name) { return GameObject.Find(name); }
+    protected static string TextOf(string name) { return Find(name).GetComponent<UnityEngine.UI.Text>().text; }
 
     protected static void Tap(bool right, int holdFrames = 1)
     {

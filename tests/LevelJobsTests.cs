@@ -79,7 +79,6 @@ public abstract class LevelTest : GameTest, IDisposable
     protected static void Let(bool right) { Engine.Release(right ? 2 : 1); Engine.Frame(); }
     protected static void Click(string name) { Assert.True(Engine.Click(Find(name)), name); Engine.Frame(); }
     protected static void Event(string name, string function) { Engine.AnimationEvent(Find(name), function); Engine.Frame(); }
-    protected static string TextOf(string name) { return Find(name).GetComponent<Text>().text; }
     protected static bool Shown(string name) { return Find(name) != null; }
 
     /// <summary>
@@ -130,62 +129,43 @@ public abstract class LevelTest : GameTest, IDisposable
         return go;
     }
 
-    protected static GameObject Child(GameObject parent, string name, float x = 0f, float y = 0f, bool active = true)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        go.transform.localPosition = new Vector3(x, y, 0f);
-        go.SetActive(active);
-        return go;
-    }
-
-    protected static BoxCollider2D Box(GameObject go, float w, float h, bool trigger = true, float oy = 0f)
-    {
-        BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-        box.size = new Vector2(w, h);
-        box.offset = new Vector2(0f, oy);
-        box.isTrigger = trigger;
-        return box;
-    }
-
     /// <summary>A pipe as the scene builders make it: solid box on the child "Collider" (layer Pipe), top at y.</summary>
     protected static T Pipe<T>(string name, float x, float width, float y = 0f) where T : PipeBase
     {
         GameObject go = Root(name, x, y);
         T pipe = go.AddComponent<T>();
-        GameObject collider = Child(go, "Collider");
+        GameObject collider = Kit.Obj("Collider", go.transform);
         collider.layer = LayerMask.NameToLayer("Pipe");
-        pipe.m_pipeCollider = Box(collider, width, 2f, false, -1f);
-        pipe.m_spriteObj = Child(go, "PipeSprite", 0f, -1f);
+        pipe.m_pipeCollider = Kit.Box(collider, width, 2f, 0f, -1f, false);
+        pipe.m_spriteObj = Kit.Obj("PipeSprite", go.transform, 0f, -1f);
         return pipe;
     }
 
     protected static TiplerDetector Detector(GameObject parent, string name, float w, float h)
     {
-        GameObject go = Child(parent, name, 0f, 2f);
-        Box(go, w, h);
+        GameObject go = Kit.Obj(name, parent.transform, 0f, 2f);
+        Kit.Box(go, w, h, 0f, 0f, true);
         return go.AddComponent<TiplerDetector>();
     }
 
-    protected static SFXPlayer Sfx(GameObject parent) { return Child(parent, "SFX").AddComponent<SFXPlayer>(); }
 
     /// <summary>Chase water under the level (a kill trigger on its top) and a chase wall at wallX.</summary>
     protected static void BuildChase(float waterY, float wallX)
     {
         GameObject go = Root("ChaseWater", 0f, waterY);
         ChaseWater water = go.AddComponent<ChaseWater>();
-        GameObject top = Child(go, "ChaseWaterTop");
+        GameObject top = Kit.Obj("ChaseWaterTop", go.transform);
         water.m_topWaterSprite = top.AddComponent<SpriteRenderer>();
-        Box(top, 200f, 1f);
+        Kit.Box(top, 200f, 1f, 0f, 0f, true);
         top.AddComponent<KillTipler>().m_deathType = LevelController.DeathType.Water;
-        water.m_sprite = Child(go, "ChaseWaterBody", 0f, -10f).AddComponent<SpriteRenderer>();
-        water.m_waterLayer = Child(go, "ChaseWaterLayer", 0f, 0f, false);
-        water.m_tropicalWaterSFX = Sfx(go);
-        water.m_nuclearWaterSFX = Sfx(go);
-        water.m_hellWaterSFX = Sfx(go);
+        water.m_sprite = Kit.Obj("ChaseWaterBody", go.transform, 0f, -10f).AddComponent<SpriteRenderer>();
+        water.m_waterLayer = Kit.Obj("ChaseWaterLayer", go.transform, 0f, 0f, false);
+        water.m_tropicalWaterSFX = Kit.Sfx(go.transform, "SFX");
+        water.m_nuclearWaterSFX = Kit.Sfx(go.transform, "SFX");
+        water.m_hellWaterSFX = Kit.Sfx(go.transform, "SFX");
         go.SetActive(true);
         GameObject wall = Root("ChaseWall", wallX, 3f);
-        Box(wall, 2f, 20f);
+        Kit.Box(wall, 2f, 20f, 0f, 0f, true);
         wall.AddComponent<ChaseWallCollider>();
         wall.SetActive(true);
     }
@@ -197,9 +177,9 @@ public abstract class LevelTest : GameTest, IDisposable
         JumpTutorial tutorial = go.AddComponent<JumpTutorial>();
         tutorial.m_tutorialSaveKey = key;
         tutorial.m_fireTutorialCompleteStatEvent = statEvent;
-        tutorial.m_enableObjects = new[] { Child(go, "JumpPrompt", 0f, 0f, false) };
-        GameObject zone = Child(go, "JumpTutorialZone");
-        Box(zone, 1f, 3f);
+        tutorial.m_enableObjects = new[] { Kit.Obj("JumpPrompt", go.transform, 0f, 0f, false) };
+        GameObject zone = Kit.Obj("JumpTutorialZone", go.transform);
+        Kit.Box(zone, 1f, 3f, 0f, 0f, true);
         zone.AddComponent<TutorialZone>().tutorial = tutorial;
         go.SetActive(true);
         return tutorial;
@@ -427,7 +407,7 @@ public class LevelJobsTests : LevelTest
         OnLoad(PlainLevel, () =>
         {
             GameObject go = Root("CameraZone", 72f, 5f);
-            Box(go, 24f, 20f);
+            Kit.Box(go, 24f, 20f, 0f, 0f, true);
             CameraZone zone = go.AddComponent<CameraZone>();
             zone.m_cameraPosition = CameraZone.CameraZonePosition.Bottom;
             zone.m_adjustCameraZoom = true;
@@ -603,8 +583,8 @@ public class LevelJobsTests : LevelTest
         {
             GameObject go = Root("ThemeSets", 0f, 0f);
             WorldObjectSwapper swapper = go.AddComponent<WorldObjectSwapper>();
-            swapper.m_tropicalObjs = new[] { Child(go, "TropicalSet") };
-            swapper.m_nuclearObjs = new[] { Child(go, "NuclearSet", 0f, 0f, false) };
+            swapper.m_tropicalObjs = new[] { Kit.Obj("TropicalSet", go.transform) };
+            swapper.m_nuclearObjs = new[] { Kit.Obj("NuclearSet", go.transform, 0f, 0f, false) };
             swapper.m_hellObjs = new GameObject[0];
             swapper.m_scifiObjs = new GameObject[0];
             swapper.m_christmasObjs = new GameObject[0];
@@ -644,10 +624,10 @@ public class LevelJobsTests : LevelTest
         GameObject go = Root("Polygon", 0f, 20f);
         DistributeOnPolygon polygon = go.AddComponent<DistributeOnPolygon>();
         polygon.prefab = new GameObject("Dot");
-        polygon.nodesRoot = Child(go, "Nodes").transform;
+        polygon.nodesRoot = Kit.Obj("Nodes", go.transform).transform;
         go.SetActive(true);
         Assert.False(polygon.enabled);
-        Child(polygon.nodesRoot.gameObject, "OldNode");
+        Kit.Obj("OldNode", polygon.nodesRoot);
         polygon.polygonNodes.AddRange(new[] { new Vector3(5, 0), new Vector3(10, 5), new Vector3(5, 10), new Vector3(0, 5) });
         polygon.gap = new Vector2(4f, 4f);
         polygon.StartCoroutine(polygon.Distribute());
@@ -659,8 +639,8 @@ public class LevelJobsTests : LevelTest
         GameObject lineObj = Root("Line", 0f, 0f);
         DottedLine line = lineObj.AddComponent<DottedLine>();
         line.m_lineRenderer = lineObj.AddComponent<LineRenderer>();
-        line.m_pointA = Child(lineObj, "A", 1f, 2f);
-        line.m_pointB = Child(lineObj, "B", 5f, 6f);
+        line.m_pointA = Kit.Obj("A", lineObj.transform, 1f, 2f);
+        line.m_pointB = Kit.Obj("B", lineObj.transform, 5f, 6f);
         lineObj.SetActive(true);
         Engine.Frame();
         Assert.Equal(new Vector3(5f, 6f, 1f), line.m_lineRenderer.GetPosition(1));

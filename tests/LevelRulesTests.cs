@@ -494,11 +494,11 @@ public class LevelRulesTests : LevelTest
         OnLoad("Tropical_2_Lvl2", () =>
         {
             GameObject go = Root("Intro", 56f, 1.5f);
-            Box(go, 1f, 3f);
+            Kit.Box(go, 1f, 3f, 0f, 0f, true);
             Intro intro = go.AddComponent<Intro>();
             intro.m_introStrings = new[] { "INTRO_LINE1", "INTRO_LINE2" };
-            intro.m_tutorialObj = Child(go, "IntroPanel", 0f, 0f, false);
-            intro.m_text = Child(intro.m_tutorialObj, "IntroText").AddComponent<Text>();
+            intro.m_tutorialObj = Kit.Obj("IntroPanel", go.transform, 0f, 0f, false);
+            intro.m_text = Kit.Obj("IntroText", intro.m_tutorialObj.transform).AddComponent<Text>();
             go.SetActive(true);
         });
         Play("Tropical_2_Lvl2");

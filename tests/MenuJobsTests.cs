@@ -10,7 +10,6 @@ public abstract class MenuTest : GameTest
 {
     protected static GameDataManager Data { get { return GameDataManager.instance; } }
     protected static string Scene { get { return SceneManager.GetActiveScene().name; } }
-    protected static string TextOf(string name) { return Find(name).GetComponent<Text>().text; }
     protected static LevelItem Item(string name) { return Engine.All<LevelItem>().First(i => i.name == name); }
 
     protected static void Click(string name, int frames = 1) { Click(Find(name), frames); }
