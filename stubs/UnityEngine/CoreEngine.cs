@@ -95,9 +95,33 @@ namespace UnityEngine
                 Guard(() => b.onClick.Invoke());
                 return true;
             }
-            IPointerDownHandler[] handlers = go.GetComponents<IPointerDownHandler>().Where(h => !(h is Behaviour hb) || hb.enabled).ToArray();
+            IPointerDownHandler[] handlers = Handlers<IPointerDownHandler>(go);
             foreach (IPointerDownHandler h in handlers) Guard(() => h.OnPointerDown(new PointerEventData(null)));
             return handlers.Length > 0;
+        }
+
+        static T[] Handlers<T>(GameObject go) { return go.GetComponents<T>().Where(h => !(h is Behaviour hb) || hb.enabled).ToArray(); }
+
+        /// <summary>
+        /// Drags a UI object as a finger would: begin-drag at the screen's centre, the finger moved dx screen units
+        /// sideways over `frames` frames, held still `holdFrames` frames, then lifted (end-drag); each event goes to
+        /// the object's handlers. False when nothing there takes a drag.
+        /// </summary>
+        public static bool Drag(GameObject go, float dx, int frames = 10, int holdFrames = 20)
+        {
+            if (go == null || !go.activeInHierarchy || Handlers<IBeginDragHandler>(go).Length == 0) return false;
+            Vector2 start = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+            PointerEventData finger = new PointerEventData(null) { position = start };
+            foreach (IBeginDragHandler h in Handlers<IBeginDragHandler>(go)) Guard(() => h.OnBeginDrag(finger));
+            for (int i = 1; i <= frames; i++)
+            {
+                finger.position = start + new Vector2(dx * i / frames, 0f);
+                foreach (IDragHandler h in Handlers<IDragHandler>(go)) Guard(() => h.OnDrag(finger));
+                Frame();
+            }
+            Frame(holdFrames);
+            foreach (IEndDragHandler h in Handlers<IEndDragHandler>(go)) Guard(() => h.OnEndDrag(finger));
+            return true;
         }
 
         /// <summary>Calls an animation event on the object, as an animation clip would.</summary>
