@@ -58,6 +58,7 @@ public static class WorldScenes
         ScrollRect scroll = scrollObj.AddComponent<ScrollRect>();
         scroll.content = Kit.Obj("WorldMapContent", scrollObj.transform).transform;
         sm.m_worldScrollViewSnapper = scrollObj.AddComponent<WorldScrollViewSnapper>();
+        DragTrigger(scrollObj, sm.m_worldScrollViewSnapper.OnDrag, sm.m_worldScrollViewSnapper.OnDragEnd);
         Transform home = Kit.Obj("HomePage", scroll.content, 0f).transform;
         Transform tropicalPage = Kit.Obj("TropicalPage", scroll.content, 1920f).transform;
         Transform nuclearPage = Kit.Obj("NuclearPage", scroll.content, 3840f).transform;
@@ -332,9 +333,9 @@ public static class WorldScenes
         shop.m_unlovedTabImage = Kit.Button(t, "UnlovedTab", shop.UnlovedTabClicked).GetComponent<Image>();
         shop.m_worthyTabImage = Kit.Button(t, "WorthyTab", shop.WorthyTabClicked).GetComponent<Image>();
         shop.m_superiorTabImage = Kit.Button(t, "SuperiorTab", shop.SuperiorTabClicked).GetComponent<Image>();
-        shop.m_unlovedScrollRect = CostumeScroll(t, "Unloved", out shop.m_unlovedContent);
-        shop.m_worthyScrollRect = CostumeScroll(t, "Worthy", out shop.m_worthyContent);
-        shop.m_superiorScrollRect = CostumeScroll(t, "Superior", out shop.m_superiorContent);
+        shop.m_unlovedScrollRect = CostumeScroll(shop, "Unloved", out shop.m_unlovedContent);
+        shop.m_worthyScrollRect = CostumeScroll(shop, "Worthy", out shop.m_worthyContent);
+        shop.m_superiorScrollRect = CostumeScroll(shop, "Superior", out shop.m_superiorContent);
         shop.m_selectedCostumePosition = Kit.Obj("SelectedCostumePosition", t);
 
         shop.m_costumeNameText = Label(t, "CostumeNameText");
@@ -367,14 +368,27 @@ public static class WorldScenes
         return shop;
     }
 
-    static ScrollRect CostumeScroll(Transform parent, string tab, out GameObject content)
+    static ScrollRect CostumeScroll(CharacterSelectController shop, string tab, out GameObject content)
     {
-        GameObject go = Kit.Obj(tab + "Scroll", parent);
+        GameObject go = Kit.Obj(tab + "Scroll", shop.transform);
         ScrollRect scroll = go.AddComponent<ScrollRect>();
+        DragTrigger(go, shop.OnDrag, shop.OnDragEnd);
         content = Kit.Obj(tab + "Content", go.transform);
         content.AddComponent<HorizontalLayoutGroup>().spacing = 300f;
         scroll.content = content.transform;
         return scroll;
+    }
+
+    /// <summary>The scroll view's event trigger: a finger starting and ending a drag on it calls begin and end.</summary>
+    static void DragTrigger(GameObject go, UnityAction begin, UnityAction end)
+    {
+        EventTrigger trigger = go.AddComponent<EventTrigger>();
+        EventTrigger.Entry beginEntry = new EventTrigger.Entry { eventID = EventTriggerType.BeginDrag };
+        beginEntry.callback.AddListener(e => begin());
+        EventTrigger.Entry endEntry = new EventTrigger.Entry { eventID = EventTriggerType.EndDrag };
+        endEntry.callback.AddListener(e => end());
+        trigger.triggers.Add(beginEntry);
+        trigger.triggers.Add(endEntry);
     }
 
     static GamblingScreenController BuildGamblingScreen(Transform parent, GamblingItem tropical, GamblingItem nuclear, GamblingItem hell)
