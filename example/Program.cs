@@ -18,7 +18,7 @@ public static class Program
         Game.Setup(dataPath);
         Engine.Boot(0);
         Engine.Frame(10);
-        Console.WriteLine("booted; profile in " + dataPath + "; commands: frames N, hold|release|tap left|right, click NAME, event NAME FUNCTION [ARG], print, quit");
+        Console.WriteLine("booted; profile in " + dataPath + "; commands: frames N, hold|release|tap left|right, click NAME [N], drag NAME DX, event NAME FUNCTION [ARG], print, quit");
         ShowErrors();
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -63,11 +63,22 @@ public static class Program
                 return "tapped " + w[1];
             case "click":
                 {
-                    GameObject go = GameObject.Find(string.Join(" ", w.Skip(1)));
-                    if (go == null) return "no active object named " + string.Join(" ", w.Skip(1));
+                    // A last word that is a number picks the Nth active object of that name (1 the first).
+                    int n = 1;
+                    bool numbered = w.Length > 2 && int.TryParse(w[w.Length - 1], out n);
+                    string name = string.Join(" ", w.Skip(1).Take(w.Length - (numbered ? 2 : 1)));
+                    GameObject go = Engine.All<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy).ElementAtOrDefault(n - 1);
+                    if (go == null) return "no active object named " + name + (numbered ? " number " + n : "");
                     bool done = Engine.Click(go);
                     Engine.Frame();
-                    return done ? "clicked " + go.name : go.name + " takes no click";
+                    return done ? "clicked " + go.name + (numbered ? " number " + n : "") : go.name + " takes no click";
+                }
+            case "drag":
+                {
+                    GameObject go = GameObject.Find(w[1]);
+                    if (go == null) return "no active object named " + w[1];
+                    bool done = Engine.Drag(go, float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture));
+                    return done ? "dragged " + go.name + " by " + w[2] : go.name + " takes no drag";
                 }
             case "event":
                 {
@@ -92,6 +103,7 @@ public static class Program
             s.AppendLine("level state: " + LevelController.instance.LevelState + ", coins this level: " + LevelController.instance.CoinsCollected + ", pineapples: " + LevelController.instance.TotalPineapplesCollected);
         if (TiplerController.instance != null && TiplerController.instance.gameObject.activeInHierarchy)
             s.AppendLine("hero: " + TiplerController.instance.transform.position + " " + TiplerController.instance.State);
+        if (Camera.main != null) s.AppendLine("camera: " + Camera.main.transform.position);
         if (GameDataManager.instance != null)
             s.AppendLine("coins: " + GameDataManager.instance.TotalCoins + ", lives: " + GameDataManager.instance.GetLives() + ", costume: " + GameDataManager.instance.PlayerCostume);
         if (LevelDatabase.instance != null && GameDataManager.instance != null && !string.IsNullOrEmpty(GameDataManager.instance.GetLastLevelPlayed()))
@@ -106,7 +118,9 @@ public static class Program
             .Select(g => g.name).Distinct();
         s.AppendLine("screens: " + string.Join(", ", screens));
         var texts = Engine.All<Text>().Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)).Select(t => t.name + "=\"" + t.text + "\"");
-        s.Append("texts: " + string.Join(", ", texts));
+        s.AppendLine("texts: " + string.Join(", ", texts));
+        var sounds = Engine.All<AudioSource>().Where(a => a.isPlaying).Select(a => a.name + "=" + a.clip.name + " (" + a.volume.ToString("0.##") + ")");
+        s.Append("sounds: " + string.Join(", ", sounds));
         return s.ToString();
     }
 
