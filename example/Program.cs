@@ -67,7 +67,7 @@ public static class Program
                     int n = 1;
                     bool numbered = w.Length > 2 && int.TryParse(w[w.Length - 1], out n);
                     string name = string.Join(" ", w.Skip(1).Take(w.Length - (numbered ? 2 : 1)));
-                    GameObject go = Engine.All<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy).ElementAtOrDefault(n - 1);
+                    GameObject go = FindNth(name, n);
                     if (go == null) return "no active object named " + name + (numbered ? " number " + n : "");
                     bool done = Engine.Click(go);
                     Engine.Frame();
@@ -93,6 +93,12 @@ public static class Program
             default:
                 return "unknown command: " + w[0];
         }
+    }
+
+    /// <summary>The Nth active object of that name in the order they were made (1 the first), or null.</summary>
+    public static GameObject FindNth(string name, int n)
+    {
+        return Engine.All<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy).ElementAtOrDefault(n - 1);
     }
 
     public static string Describe()

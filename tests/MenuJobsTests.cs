@@ -12,6 +12,9 @@ public abstract class MenuTest : GameTest
     protected static string Scene { get { return SceneManager.GetActiveScene().name; } }
     protected static LevelItem Item(string name) { return Engine.All<LevelItem>().First(i => i.name == name); }
 
+    /// <summary>One of the example's commands, as a player types it.</summary>
+    protected static string Run(string command) { return Program.Run(command.Split(' ')); }
+
     protected static void Click(string name, int frames = 1) { Click(Find(name), frames); }
     protected static void Click(GameObject go, int frames = 1)
     {
@@ -116,6 +119,13 @@ public class MenuJobsTests : MenuTest
         Assert.True(second.m_pipePiece.m_waterImage.fillAmount >= 1f);
         Assert.True(Data.GetWorldScreenNotifiedLevel("Tropical_2_Lvl2"));
         Assert.Equal(second.m_levelUnlockedColor, second.m_levelFillImage.color);
+
+        // A drag of a page and a half snaps the map to the Nuclear page, locked: pineapples have/need.
+        Assert.Null(Find("LockedScreen"));
+        Run("drag WorldScrollView -3000");
+        Engine.Frame(40);
+        Assert.Equal(2f / 3f, Find("WorldScrollView").GetComponent<ScrollRect>().horizontalNormalizedPosition, 3);
+        Assert.Equal("3/20", TextOf("LockedPineapplesText"));
     }
 
     [Fact]
@@ -143,7 +153,7 @@ public class MenuJobsTests : MenuTest
     {
         World(d => { d.AddCoinsCollected(1000); d.SetCostumePurchased(Costume.Tipler, false); });
         Click("CharacterIslandButton", 5);
-        Find("UnlovedContent").transform.localPosition = new Vector3(-300f, 0f, 0f);
+        Run("drag UnlovedScroll -300");
         Engine.Frame(5);
         Assert.Equal("Scarecrow", TextOf("CostumeNameText"));
         Assert.Equal("150", TextOf("CostumePriceText"));
@@ -154,9 +164,9 @@ public class MenuJobsTests : MenuTest
         Assert.Equal("scarecrow", Data.PlayerCostume);
         Assert.Equal("Selected", TextOf("CostumeStatusText"));
 
-        Click(Engine.All<CostumeItem>().First(c => c.m_costume == "bob").gameObject);
+        Run("click CostumeItem 1");
         Assert.Equal("bob", Data.PlayerCostume);
-        Click(Engine.All<CostumeItem>().First(c => c.m_costume == "scarecrow").gameObject);
+        Run("click CostumeItem 2");
         Assert.Equal("scarecrow", Data.PlayerCostume);
 
         Load("Tropical_1_Dim_Lvl1", 5);
@@ -216,10 +226,10 @@ public class MenuJobsTests : MenuTest
 
         Click("CreditsBackButton");
         Click("DebugButton", 2);
-        DebugLoadScene[] icons = Engine.All<DebugLoadScene>().ToArray();
-        Assert.Equal(LevelDatabase.instance.GetWorldLevelOrder(LevelTheme.Tropical).Count * 3 + 5, icons.Length);
-        Click(icons.First(i => i.m_text.text == "Hell_3_Lvl3").gameObject, 5);
-        Assert.Equal("Hell_3_Lvl3", Scene);
+        Assert.Equal(LevelDatabase.instance.GetWorldLevelOrder(LevelTheme.Tropical).Count * 3 + 5, Engine.All<DebugLoadScene>().Count());
+        Run("click DebugLevelIcon 20");
+        Engine.Frame(5);
+        Assert.Equal("Nuclear_6_Lvl6", Scene);
     }
 
     [Fact]

@@ -25,7 +25,7 @@ public class MenuRulesTests : MenuTest
         World();
         Assert.Equal(100, Data.TotalCoins);
         Click("CharacterIslandButton", 5);
-        Find("UnlovedContent").transform.localPosition = new Vector3(-300f, 0f, 0f);
+        Run("drag UnlovedScroll -300");
         Engine.Frame(2);
         Assert.Equal("150", TextOf("CostumePriceText"));
         Assert.Null(Find("NeedCoinsScreen"));
@@ -59,7 +59,9 @@ public class MenuRulesTests : MenuTest
             for (int i = 0; i < 6; i++) d.SavePineapplesCollected(Tropical[i], 3);
             d.SavePineapplesCollected(Tropical[6], 1);
         });
-        ScreenManager.instance.OpenWorldScreenToSpecificWorld(LevelTheme.Nuclear);
+        // Reached without the pineapples, the map has scrolled itself one page on, once for this world.
+        Engine.Frame(30);
+        Run("drag WorldScrollView -1920");
         Engine.Frame(2);
         Assert.False(Item("Nuclear_Level1").Unlocked);
         Assert.NotNull(Find("LockedScreen"));
@@ -68,7 +70,7 @@ public class MenuRulesTests : MenuTest
 
         Data.SavePineapplesCollected(Tropical[6], 2);
         Load("WorldScreen", 10);
-        ScreenManager.instance.OpenWorldScreenToSpecificWorld(LevelTheme.Nuclear);
+        Run("drag WorldScrollView -3840");
         Engine.Frame(2);
         Assert.True(Item("Nuclear_Level1").Unlocked);
         Assert.Null(Find("LockedScreen"));
@@ -80,7 +82,8 @@ public class MenuRulesTests : MenuTest
     {
         World(d => d.SavePineapplesCollected("Tropical_2_Lvl2", 2));
         Click("DebugButton", 2);
-        DebugLoadScene icon = Engine.All<DebugLoadScene>().Single(i => i.m_sceneToLoad == "Tropical_2_Lvl2");
+        DebugLoadScene icon = Program.FindNth("DebugLevelIcon", 2).GetComponent<DebugLoadScene>();
+        Assert.Equal("Tropical_2_Lvl2", icon.m_text.text);
         Assert.Equal(new[] { 1f, 1f, 0f }, new[] { icon.m_pineapple1.color.a, icon.m_pineapple2.color.a, icon.m_pineapple3.color.a });
     }
 
@@ -126,7 +129,7 @@ public class MenuRulesTests : MenuTest
         Assert.Equal("500", TextOf("CostumePriceText"));
         Assert.Equal("X10", TextOf("PineapplesUnlockAmountText"));
         Assert.Null(Find("PreviewVOButton"));
-        Find("WorthyContent").transform.localPosition = new Vector3(-300f, 0f, 0f);
+        Run("drag WorthyScroll -300");
         Engine.Frame(2);
         Assert.Equal("Chef", TextOf("CostumeNameText"));
         Assert.Equal("2/3", TextOf("CostumeNumberText"));
