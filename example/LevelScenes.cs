@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// level end; gambling scenes lead straight into a bonus run; the mini-game runs between two reverse
 /// pipes. World units: pipe tops at y = 0, the hero's centre 1.5 above a pipe he stands on, water at -10.
 /// </summary>
-public static class LevelScenes
+public static partial class LevelScenes
 {
     static readonly List<GameObject> s_roots = new List<GameObject>();
 
@@ -100,7 +100,7 @@ public static class LevelScenes
         Pipe<PipeBase>(level, "LevelEndPipe", 204f, 20f).m_levelMarkup = PipeBase.LevelMarkup.LevelEndPiece;
 
         BuildGallery(level);
-        if (sceneName == "Tropical_1_Dim_Lvl1") BuildIntro();
+        BuildExtras(sceneName);
         Done();
     }
 
@@ -213,6 +213,7 @@ public static class LevelScenes
         root.tag = "BonusRoot";
         Transform t = root.transform;
         Pipe<PipeBase>(t, "BonusStartPipe", 0f, 10f).m_levelMarkup = PipeBase.LevelMarkup.BonusStartPiece;
+        BonusExtras(sceneName, t);
 
         if (sceneName == "NormalFinish")
         {

@@ -21,6 +21,8 @@ public abstract class LevelTest : GameTest, IDisposable
     }
 
     protected const string PlainLevel = "Tropical_2_Lvl2";
+    /// <summary>The tutorial level: the generic layout 250 to the left, the intro and the tutorials on it.</summary>
+    protected const string TutorialLevel = "Tropical_1_Dim_Lvl1";
 
     /// <summary>A fixed seed makes the bonus runs (boulder rows, prizes) the same on every run.</summary>
     protected LevelTest() { UnityEngine.Random.InitState(1); }
@@ -82,8 +84,9 @@ public abstract class LevelTest : GameTest, IDisposable
     protected static bool Shown(string name) { return Find(name) != null; }
 
     /// <summary>
-    /// The bonus run from the cannon's launch event to the win or a death, jumping a boulder row when
-    /// staying would be hit and a jump would not (boulders run left at 50, the hero right at 26).
+    /// The bonus run from the cannon's launch event to the win or a death, tapping while the first run's
+    /// tutorial asks for taps, then jumping a boulder row when staying would be hit and a jump would not
+    /// (boulders run left at 50, the hero right at 26).
     /// </summary>
     protected static void RunBonus(Action landed = null)
     {
@@ -93,7 +96,8 @@ public abstract class LevelTest : GameTest, IDisposable
             if (landed != null && Hero.State == TiplerController.TiplerState.CannonLaunched && Hero.IsLanded) { landed(); landed = null; }
             Boulder[] rows = Engine.All<Boulder>().Where(b => b.gameObject.activeInHierarchy && b.transform.position.x > X - 3f).ToArray();
             float y = Hero.transform.position.y, vy = Hero.IsLanded ? 0f : Hero.CurretVelocity.y;
-            if (Hero.State == TiplerController.TiplerState.CannonLaunched && Hit(rows, y, vy) && !Hit(rows, y, 22f)) Tap(true, 6);
+            if (Shown("BonusGameTutorialPrompt")) Tap(true, 2);
+            else if (Hero.State == TiplerController.TiplerState.CannonLaunched && Hit(rows, y, vy) && !Hit(rows, y, 22f)) Tap(true, 6);
             else Engine.Frame();
         }
     }
@@ -168,21 +172,6 @@ public abstract class LevelTest : GameTest, IDisposable
         Kit.Box(wall, 2f, 20f, 0f, 0f, true);
         wall.AddComponent<ChaseWallCollider>();
         wall.SetActive(true);
-    }
-
-    /// <summary>A jump tutorial over the pipe top at x: its zone freezes the hero until a right touch.</summary>
-    protected static JumpTutorial JumpTutorialAt(float x, string key, bool statEvent = false)
-    {
-        GameObject go = Root("JumpTutorial", x, 1.5f);
-        JumpTutorial tutorial = go.AddComponent<JumpTutorial>();
-        tutorial.m_tutorialSaveKey = key;
-        tutorial.m_fireTutorialCompleteStatEvent = statEvent;
-        tutorial.m_enableObjects = new[] { Kit.Obj("JumpPrompt", go.transform, 0f, 0f, false) };
-        GameObject zone = Kit.Obj("JumpTutorialZone", go.transform);
-        Kit.Box(zone, 1f, 3f, 0f, 0f, true);
-        zone.AddComponent<TutorialZone>().tutorial = tutorial;
-        go.SetActive(true);
-        return tutorial;
     }
 }
 
@@ -378,26 +367,25 @@ public class LevelJobsTests : LevelTest
     [Fact]
     public void Job20_Tutorial_FreezesTheHeroUntilTheTouchSavesItAndDoesNotReturn()
     {
-        OnLoad(PlainLevel, () => JumpTutorialAt(30f, "TutorialJump"));
-        Play();
-        Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.Tutorial, 200));
-        Assert.True(Shown("JumpPrompt"));
+        BootToWorld();
+        Click("TapToPlayButton"); // a new player goes into the tutorial level
+        Assert.True(RunUntil(() => Level.LevelState == LevelController.LevelStates.Playing && Hero != null, 200));
+        Assert.Equal(LocalisationSystem.Instance.GetText("INTRO_LINE1"), TextOf("IntroText"));
+        Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.Tutorial, 300));
+        Assert.True(Shown("JumpTutorialPrompt"));
         float x = X;
         Tap(true, 3); // too soon: the tutorial waits 0.75 s
         Seconds(1f);
         Assert.Equal(x, X, 2);
         Tap(true, 3);
-        Assert.Equal(TiplerController.TiplerState.Normal, Hero.State);
         Assert.False(Shown("JumpTutorial"));
         Assert.True(Hero.CurretVelocity.y > 0f);
-        Seconds(0.5f);
-        Assert.True(X > x + 5f);
+        Assert.True(Data.GetTutorialCompleted("TutorialJump"));
 
         Restart();
-        OnLoad(PlainLevel, () => JumpTutorialAt(30f, "TutorialJump"));
-        Play();
+        Play(TutorialLevel);
         Assert.False(Shown("JumpTutorial"));
-        RunTo(35f);
+        RunTo(x + 2f);
         Assert.Equal(TiplerController.TiplerState.Normal, Hero.State);
     }
 
@@ -476,10 +464,8 @@ public class LevelJobsTests : LevelTest
     [Fact]
     public void Job23_Achievements_StatEventsCountAreSavedReportedAndKeptAfterRestart()
     {
-        OnLoad(PlainLevel, () => JumpTutorialAt(30f, "TutorialJump", true));
-        Play();
-        RunTo(25f);
-        Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.Tutorial, 200));
+        Play(TutorialLevel);
+        Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.Tutorial, 300)); // the jump tutorial, after 3 coins
         Seconds(1f);
         Tap(true, 3);
         var reported = new System.Collections.Generic.Dictionary<string, double>();
@@ -655,30 +641,32 @@ public class LevelJobsTests : LevelTest
     }
 
     [Fact]
-    public void Issue4_CommandFile_PlaysTheFirstLevelJumpsTakesACoinFinishesAndSaves()
+    public void Issue4_CommandFile_PlaysTheTutorialsFinishesTheLevelAndReplaysItWithoutThem()
     {
         string dir = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(dir, "example", "first-level.txt"))) dir = Path.GetDirectoryName(dir);
         BootToWorld(); // as Program.Main
-        string all = "";
-        bool jumped = false;
+        var outputs = new System.Collections.Generic.List<string>();
         foreach (string line in File.ReadAllLines(Path.Combine(dir, "example", "first-level.txt")))
         {
             string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (w.Length == 0 || w[0].StartsWith("#")) continue;
             if (w[0] == "quit") break;
-            all += Program.Run(w) + "\n";
-            if (w[0] == "tap") jumped = Hero.CurretVelocity.y > 5f;
+            outputs.Add(Program.Run(w));
         }
-        Assert.True(jumped, "the tap did not jump");
+        foreach (string tutorial in new[] { "Jump", "Fart", "Duck", "SlamJump", "Slam", "OnFire", "Cow" })
+            Assert.Contains(") Tutorial\n", outputs.First(o => o.Contains(tutorial + "TutorialText=")));
+        string all = string.Join("\n", outputs);
         Assert.Contains("screens: LevelEndScreen", all);
-        Assert.Contains("coins this level: 4", all);
-        Assert.Equal("WorldScreen", SceneManager.GetActiveScene().name);
+        Assert.Contains("coins this level: 14", all); // 4 on the run, 10 for the slam on the coin pipe
+        Assert.Equal(TutorialLevel, SceneManager.GetActiveScene().name); // the replay, past the gap
+        Assert.True(X > -195f && Hero.State == TiplerController.TiplerState.Normal, "replay at " + X);
         Restart();
         BootToWorld();
-        Assert.True(Data.LoadLevelDataForScene("Tropical_1_Dim_Lvl1").LevelCompleted);
+        Assert.True(Data.LoadLevelDataForScene(TutorialLevel).LevelCompleted);
         Assert.True(Data.GetIntroWatched());
-        Assert.Equal(4, Data.TotalCoins);
+        Assert.True(Data.GetTutorialCompleted("TutorialCow"));
+        Assert.Equal(14, Data.TotalCoins);
     }
 
     [Fact]
