@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules under the tutorials the example's scenes hold: tutorials met early, skipped or touched too
-/// soon, the bonus run's tap count.
+/// The rules under the tutorials and decorations the example's scenes hold: tutorials met early, skipped
+/// or touched too soon, the bonus run's tap count, decorations that follow the view.
 /// </summary>
 public class ExtrasRulesTests : LevelTest
 {
@@ -92,5 +92,30 @@ public class ExtrasRulesTests : LevelTest
         Tap(true, 2);
         Assert.False(Shown("BonusGameTutorialPrompt"));
         Assert.True(Data.GetTutorialCompleted("TutorialBonusGame"));
+    }
+
+    [Fact]
+    public void Decorations_FollowTheViewTheirTimersAndTheirEvents()
+    {
+        Play();
+        Assert.True(Shown("Cloud"));
+        Assert.False(Shown("Smoke")); // the island at x 140 is far out of view
+        Assert.Equal(20, Find("WaterBubbles").transform.childCount);
+        float birdZ = Find("Bird").transform.position.z;
+        Sprite frame = Find("Waterfall").GetComponent<MeshSprite>().sprite;
+        Engine.Frame(13);
+        Assert.NotSame(frame, Find("Waterfall").GetComponent<MeshSprite>().sprite);
+
+        JumpGap();
+        RunTo(75f);
+        Assert.False(Shown("Cloud")); // out of view once, off for good
+        Assert.True(Shown("Smoke") && Shown("CalmWater")); // near the view, and not a chase level
+        Assert.True(Find("Smoke").GetComponent<Animator>().enabled);
+        Assert.Equal("Foreground", Find("SmokeParticles").GetComponent<Renderer>().sortingLayerName);
+        Assert.True(Find("Bird").transform.position.z > birdZ);
+
+        Assert.False(Find("SeaMonsterJaw").GetComponent<Animator>().enabled);
+        Event("SeaMonster", "Activate");
+        Assert.True(Find("SeaMonsterJaw").GetComponent<Animator>().enabled);
     }
 }

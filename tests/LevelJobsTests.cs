@@ -102,12 +102,13 @@ public abstract class LevelTest : GameTest, IDisposable
         }
     }
 
+    /// <summary>Whether the hero's path (jumping at vy, or running on at 0) comes within 2 of a boulder (1.75 touches).</summary>
     static bool Hit(Boulder[] rows, float y, float vy)
     {
         for (float t = 0f; t < 0.7f; t += 0.02f)
         {
             Vector2 hero = new Vector2(X + 26f * t, Mathf.Max(1.5f, y + vy * t - 49f * t * t) - 0.25f);
-            if (rows.Any(b => (new Vector2(b.transform.position.x - 50f * t, b.transform.position.y) - hero).sqrMagnitude < 2.6f * 2.6f)) return true;
+            if (rows.Any(b => (new Vector2(b.transform.position.x - 50f * t, b.transform.position.y) - hero).sqrMagnitude < 2f * 2f)) return true;
         }
         return false;
     }
@@ -565,22 +566,9 @@ public class LevelJobsTests : LevelTest
     [Fact]
     public void Job27_Themes_BonusPipeSpritesAndBackgroundFollowTheThemeAndPoolsReuse()
     {
-        OnLoad("Nuclear_4_Lvl4", () =>
-        {
-            GameObject go = Root("ThemeSets", 0f, 0f);
-            WorldObjectSwapper swapper = go.AddComponent<WorldObjectSwapper>();
-            swapper.m_tropicalObjs = new[] { Kit.Obj("TropicalSet", go.transform) };
-            swapper.m_nuclearObjs = new[] { Kit.Obj("NuclearSet", go.transform, 0f, 0f, false) };
-            swapper.m_hellObjs = new GameObject[0];
-            swapper.m_scifiObjs = new GameObject[0];
-            swapper.m_christmasObjs = new GameObject[0];
-            WorldAnimatorStateSwapper states = go.AddComponent<WorldAnimatorStateSwapper>();
-            states.m_animator = go.AddComponent<Animator>();
-            states.m_nuclearState = "NuclearIdle";
-            go.SetActive(true);
-        });
         Play("Nuclear_4_Lvl4");
         Assert.Equal("Pipe_Nuclear_StraightMedium", Find("BonusStartPipe").GetComponent<EditorPipeControl>().m_spriteRenderer.sprite.name);
+        Assert.Equal("Pipe_Nuclear_JointUp", Find("BonusStartJoint").GetComponent<SpriteRenderer>().sprite.name);
         Assert.True(Shown("NuclearSet"));
         Assert.False(Shown("TropicalSet"));
         Assert.True(Find("ThemeSets").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("NuclearIdle"));
@@ -607,37 +595,28 @@ public class LevelJobsTests : LevelTest
         pipe.SetPipeSprite(true);
         Assert.Equal("Pipe_Hell_StraightMedium", pipe.m_spriteRenderer.sprite.name);
 
-        GameObject go = Root("Polygon", 0f, 20f);
-        DistributeOnPolygon polygon = go.AddComponent<DistributeOnPolygon>();
-        polygon.prefab = new GameObject("Dot");
-        polygon.nodesRoot = Kit.Obj("Nodes", go.transform).transform;
-        go.SetActive(true);
+        // The flower bed stands as the editor spread it; at play it is off and has dropped its outline.
+        DistributeOnPolygon polygon = Find("FlowerBed").GetComponent<DistributeOnPolygon>();
         Assert.False(polygon.enabled);
-        Kit.Obj("OldNode", polygon.nodesRoot);
-        polygon.polygonNodes.AddRange(new[] { new Vector3(5, 0), new Vector3(10, 5), new Vector3(5, 10), new Vector3(0, 5) });
-        polygon.gap = new Vector2(4f, 4f);
+        Assert.Null(polygon.GetComponent<MeshRenderer>());
+        Assert.Equal(new Vector3(8f, 4f, 0f), polygon.nodesRoot.Find("1").localPosition);
+        polygon.polygonNodes.AddRange(new[] { new Vector3(0, 0), new Vector3(10, 0), new Vector3(10, 10), new Vector3(0, 10) });
         polygon.StartCoroutine(polygon.Distribute());
         Engine.Frame(2);
-        // Of the grid x, y = 0, 4, 8 the diamond holds (4, 4), (8, 4) and (4, 8), named in that order.
-        Assert.Equal(3, polygon.nodesRoot.childCount);
-        Assert.Equal(new Vector3(8f, 4f, 0f), polygon.nodesRoot.Find("1").localPosition);
+        // Of the grid x, y = 0, 4, 8 the square holds x 4 and 8 (its left edge is outside), named row by row.
+        Assert.Equal(6, polygon.nodesRoot.childCount);
+        Assert.Equal(new Vector3(8f, 8f, 0f), polygon.nodesRoot.Find("5").localPosition);
 
-        GameObject lineObj = Root("Line", 0f, 0f);
-        DottedLine line = lineObj.AddComponent<DottedLine>();
-        line.m_lineRenderer = lineObj.AddComponent<LineRenderer>();
-        line.m_pointA = Kit.Obj("A", lineObj.transform, 1f, 2f);
-        line.m_pointB = Kit.Obj("B", lineObj.transform, 5f, 6f);
-        lineObj.SetActive(true);
-        Engine.Frame();
-        Assert.Equal(new Vector3(5f, 6f, 1f), line.m_lineRenderer.GetPosition(1));
-
-        GameObject spinner = Root("Spinner", 20f, 5f);
-        RotateObject rotate = spinner.AddComponent<RotateObject>();
-        spinner.SetActive(true);
+        // The rope follows the windmill's tip as it turns at 30 degrees a second; a death turns it back.
+        Transform windmill = Find("Windmill").transform;
+        float start = windmill.eulerAngles.z;
         Seconds(1f);
-        Assert.Equal(30f, spinner.transform.eulerAngles.z, 0);
-        rotate.RestoreState();
-        Assert.Equal(0f, spinner.transform.eulerAngles.z, 1);
+        Assert.Equal(start + 30f, windmill.eulerAngles.z, 0);
+        Vector3 tip = Find("WindmillTip").transform.position;
+        Assert.Equal(new Vector3(tip.x, tip.y, 1f), Find("WindmillRope").GetComponent<LineRenderer>().GetPosition(1));
+        Assert.True(RunUntil(() => Hero.TiplerDead(), 300), "no fall at the gap");
+        Assert.True(RunUntil(() => X < 5f, 300), "no restore");
+        Assert.InRange(windmill.eulerAngles.z, 0f, 5f); // as at the level's first checkpoint
     }
 
     [Fact]
