@@ -3,8 +3,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// What the levels hold beside the run: the intro and the tutorials of the tutorial level, one of each
-/// decoration and level helper in every level (none has a collider), and the bonus run's themed start
-/// piece and tutorial.
+/// decoration and level helper in every level (none has a collider), the input overlay of
+/// Tropical_3_Lvl3, the bonus run's themed start piece and tutorial, and the debug list's voice test.
 /// </summary>
 public static partial class LevelScenes
 {
@@ -15,6 +15,7 @@ public static partial class LevelScenes
     static void BuildExtras(string sceneName)
     {
         BuildDecorations();
+        if (sceneName == "Tropical_3_Lvl3") BuildInputOverlay();
         if (sceneName != "Tropical_1_Dim_Lvl1") return;
         BuildTutorials();
         BuildIntro();
@@ -198,5 +199,34 @@ public static partial class LevelScenes
         bubble.m_spriteRenderer = Kit.SpriteOn(root, "Bubble");
         bubble.m_screenSpacedPositioned = true;
         Kit.Serialize(root);
+    }
+
+    /// <summary>The input test overlay: touch sections and the hero's ground state as texts, refreshed each frame.</summary>
+    static void BuildInputOverlay()
+    {
+        GameObject go = Root("InputTestOverlay");
+        go.AddComponent<Canvas>();
+        Transform t = go.transform;
+        InputManagerTestScript overlay = go.AddComponent<InputManagerTestScript>();
+        overlay.m_leftTouched = Kit.Text(t, "LeftTouchedText");
+        overlay.m_leftHeld = Kit.Text(t, "LeftHeldText");
+        overlay.m_leftReleased = Kit.Text(t, "LeftReleasedText");
+        overlay.m_rightTouched = Kit.Text(t, "RightTouchedText");
+        overlay.m_rightHeld = Kit.Text(t, "RightHeldText");
+        overlay.m_rightReleased = Kit.Text(t, "RightReleasedText");
+        overlay.m_isLanded = Kit.Text(t, "IsLandedText");
+        overlay.m_isGrounded = Kit.Text(t, "IsGroundedText");
+        overlay.m_isDucked = Kit.Text(t, "IsDuckedText");
+        overlay.m_inPipeCollider = Kit.Text(t, "InPipeColliderText");
+        overlay.m_tiplerController = s_roots.Find(r => r.name == "Tipler").GetComponent<TiplerController>();
+        overlay.m_colliderChecker = overlay.m_tiplerController.m_jumpThroughCollisionChecker;
+    }
+
+    /// <summary>The debug list's voice test: plays the localised clip "test" when the list first opens.</summary>
+    public static void BuildVOTest(Transform debugScreen)
+    {
+        AudioSource source = Kit.Obj("VOTest", debugScreen).AddComponent<AudioSource>();
+        source.playOnAwake = false;
+        source.gameObject.AddComponent<TestVOLocalisation>().m_audioSource = source;
     }
 }

@@ -89,7 +89,7 @@ public static class Program
                     return "sent " + w[2] + " to " + go.name;
                 }
             case "print":
-                return Describe();
+                return w.Length > 1 ? Show(string.Join(" ", w.Skip(1))) : Describe();
             default:
                 return "unknown command: " + w[0];
         }
@@ -127,6 +127,26 @@ public static class Program
         s.AppendLine("texts: " + string.Join(", ", texts));
         var sounds = Engine.All<AudioSource>().Where(a => a.isPlaying).Select(a => a.name + "=" + a.clip.name + " (" + a.volume.ToString("0.##") + ")");
         s.Append("sounds: " + string.Join(", ", sounds));
+        return s.ToString();
+    }
+
+    /// <summary>One object: position, turn, active children, and what its renderers, animators and sound hold.</summary>
+    static string Show(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        if (go == null) return "no active object named " + name;
+        var s = new System.Text.StringBuilder(go.name + ": at " + go.transform.position + ", turned " + go.transform.eulerAngles.z.ToString("0"));
+        var children = go.transform.Cast<Transform>().Where(c => c.gameObject.activeSelf).GroupBy(c => c.name).Select(g => g.Count() > 1 ? g.Key + " x" + g.Count() : g.Key);
+        s.Append("; active children: " + string.Join(", ", children));
+        foreach (Component c in go.GetComponents<Component>())
+        {
+            if (c is SpriteRenderer sr) s.Append("; sprite " + (sr.sprite == null ? "none" : sr.sprite.name) + (sr.enabled ? "" : " (off)") + " alpha " + sr.color.a.ToString("0.00"));
+            else if (c is LineRenderer lr) s.Append("; line " + lr.GetPosition(0) + " to " + lr.GetPosition(1));
+            else if (c is Renderer r && !(c is MeshRenderer)) s.Append("; drawn in layer " + r.sortingLayerName + " order " + r.sortingOrder);
+            else if (c is Animator a) s.Append("; animator " + (a.enabled ? "on" : "off") + " at " + a.GetCurrentAnimatorStateInfo(0).normalizedTime.ToString("0.00"));
+            else if (c is ParticleSprites ps) s.Append("; mesh sprite " + ps.sprite.name);
+            else if (c is AudioSource au && au.clip != null) s.Append("; sound " + au.clip.name + (au.isPlaying ? " playing" : " stopped"));
+        }
         return s.ToString();
     }
 

@@ -144,6 +144,7 @@ public static class WorldScenes
         Kit.Button(debug, "UnlockAllButton", sm.UnlockAll);
         Kit.Button(debug, "DeleteDataButton", sm.DeleteData);
         Kit.Button(debug, "DebugBackButton", sm.OpenWorldScreenWithSFX);
+        LevelScenes.BuildVOTest(debug);
 
         GameObject needCoins = Kit.Obj("NeedCoinsScreen", ui, 0f, 0f, false);
         sm.m_needCoinScreen = needCoins.AddComponent<NeedCoinsScreen>();

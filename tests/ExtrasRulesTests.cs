@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules under the tutorials and decorations the example's scenes hold: tutorials met early, skipped
-/// or touched too soon, the bonus run's tap count, decorations that follow the view.
+/// The rules under what issue 15 put into the example's scenes: tutorials met early, skipped or touched
+/// too soon, the bonus run's tap count, decorations that follow the view, the input overlay.
 /// </summary>
 public class ExtrasRulesTests : LevelTest
 {
@@ -117,5 +117,20 @@ public class ExtrasRulesTests : LevelTest
         Assert.False(Find("SeaMonsterJaw").GetComponent<Animator>().enabled);
         Event("SeaMonster", "Activate");
         Assert.True(Find("SeaMonsterJaw").GetComponent<Animator>().enabled);
+    }
+
+    [Fact]
+    public void InputOverlay_ShowsTheTouchesAndTheHerosGroundState()
+    {
+        Play("Tropical_3_Lvl3");
+        Assert.Equal("Is Grounded: True", TextOf("IsGroundedText"));
+        Hold(false);
+        Engine.Frame(2); // the hero reads the sections the frame after
+        Assert.Equal("Left Held: True", TextOf("LeftHeldText"));
+        Assert.Equal("Is Ducked: True", TextOf("IsDuckedText"));
+        Let(false);
+        Tap(true, 3);
+        Engine.Frame(5);
+        Assert.Equal("Is Grounded: False", TextOf("IsGroundedText"));
     }
 }

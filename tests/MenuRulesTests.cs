@@ -39,15 +39,13 @@ public class MenuRulesTests : MenuTest
     }
 
     [Fact]
-    public void Issue06_TestVOLocalisation_PlaysTheLocalisedTestClip()
+    public void Issue06_TestVOLocalisation_PlaysTheLocalisedTestClipWhenTheDebugListOpens()
     {
-        BootToWorld();
-        GameObject go = new GameObject("VOTest");
-        TestVOLocalisation test = go.AddComponent<TestVOLocalisation>();
-        test.m_audioSource = go.AddComponent<AudioSource>();
-        Engine.Frame();
-        Assert.Equal("test", test.m_audioSource.clip.name);
-        Assert.True(test.m_audioSource.isPlaying);
+        World();
+        Click("DebugButton");
+        AudioSource source = Find("VOTest").GetComponent<AudioSource>();
+        Assert.Equal("test", source.clip.name);
+        Assert.True(source.isPlaying);
     }
 
     [Fact]
