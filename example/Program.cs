@@ -130,7 +130,7 @@ public static class Program
         return s.ToString();
     }
 
-    /// <summary>One object: position, turn, active children, and what its renderers, animators and sound hold.</summary>
+    /// <summary>One object: position, turn, active children, and what its renderers and animators hold.</summary>
     static string Show(string name)
     {
         GameObject go = GameObject.Find(name);
@@ -145,7 +145,6 @@ public static class Program
             else if (c is Renderer r && !(c is MeshRenderer)) s.Append("; drawn in layer " + r.sortingLayerName + " order " + r.sortingOrder);
             else if (c is Animator a) s.Append("; animator " + (a.enabled ? "on" : "off") + " at " + a.GetCurrentAnimatorStateInfo(0).normalizedTime.ToString("0.00"));
             else if (c is ParticleSprites ps) s.Append("; mesh sprite " + ps.sprite.name);
-            else if (c is AudioSource au && au.clip != null) s.Append("; sound " + au.clip.name + (au.isPlaying ? " playing" : " stopped"));
         }
         return s.ToString();
     }
