@@ -92,6 +92,7 @@ public static class Program
             s.AppendLine("level state: " + LevelController.instance.LevelState + ", coins this level: " + LevelController.instance.CoinsCollected + ", pineapples: " + LevelController.instance.TotalPineapplesCollected);
         if (TiplerController.instance != null && TiplerController.instance.gameObject.activeInHierarchy)
             s.AppendLine("hero: " + TiplerController.instance.transform.position + " " + TiplerController.instance.State);
+        if (Camera.main != null) s.AppendLine("camera: " + Camera.main.transform.position);
         if (GameDataManager.instance != null)
             s.AppendLine("coins: " + GameDataManager.instance.TotalCoins + ", lives: " + GameDataManager.instance.GetLives() + ", costume: " + GameDataManager.instance.PlayerCostume);
         if (LevelDatabase.instance != null && GameDataManager.instance != null && !string.IsNullOrEmpty(GameDataManager.instance.GetLastLevelPlayed()))
