@@ -4,20 +4,21 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The gameplay scenes, built in code as Unity's scene files would hold them: every level shares one
-/// small layout; the end scenes (NormalFinish and the cannon bonus runs) are loaded additively at the
-/// level end; gambling scenes lead straight into a bonus run; the mini-game runs between two reverse
-/// pipes. World units: pipe tops at y = 0, the hero's centre 1.5 above a pipe he stands on, water at -10.
+/// small opening, then runs one of four small courses; the end scenes (NormalFinish and the cannon bonus
+/// runs) are loaded additively at the level end; gambling scenes lead straight into a bonus run; the
+/// mini-game runs between two reverse pipes. World units: pipe tops at y = 0, the hero's centre 1.5 above
+/// a pipe he stands on, water at -10.
 /// </summary>
 public static class LevelScenes
 {
     static readonly List<GameObject> s_roots = new List<GameObject>();
 
     /// <summary>
-    /// Start pipe at x 0 (hero there), coins at x 15, 18, 21 (y 1.5), a gap from x 50 to 54 with a coin
-    /// above it, pineapples at 40, 64, 70, the checkpoint pipe at 84, then one of each special pipe that
-    /// does not stop the run (coin, drop-through, double jump, power jump, burn, hydrant, rock, hulk,
-    /// bounce, switch), the level end piece at 204 where the end scene joins, and the gallery of the
-    /// other special pipes at y 40.
+    /// Every level opens alike: start pipe at x 0 (hero there), coins at x 15, 18, 21 (y 1.5), a gap from
+    /// x 50 to 54 with a coin above it, pineapples at 40, 64, 70, the checkpoint pipe at 84. From x 94 the
+    /// run follows the level's number (any theme): 5 the hazards, 6 the chase, 7 the turns, any other the
+    /// special pipes that do not stop the run. Each run ends with the level end piece, where the end
+    /// scene joins.
     /// </summary>
     public static void BuildLevel(string sceneName)
     {
@@ -40,6 +41,30 @@ public static class LevelScenes
 
         Checkpoint(level, "CheckpointPipe", 84f, 20f);
 
+        int number = LevelNumber(sceneName);
+        if (number == 5) BuildHazardRun(level);
+        else if (number == 6) BuildChaseRun(level);
+        else if (number == 7) BuildTurnRun(level);
+        else BuildPipeRun(level);
+
+        if (sceneName == "Tropical_1_Dim_Lvl1") BuildIntro();
+        Done();
+    }
+
+    /// <summary>The number after "Lvl" in a level's scene name (0 for none).</summary>
+    static int LevelNumber(string sceneName)
+    {
+        int at = sceneName.LastIndexOf("_Lvl"), number;
+        return at >= 0 && int.TryParse(sceneName.Substring(at + 4), out number) ? number : 0;
+    }
+
+    /// <summary>
+    /// One of each special pipe that does not stop the run: coin (x 99), drop-through (109), double jump
+    /// (119), power jump (129), burn (139), hydrant (149), rock (159), hulk (169), bounce (179), a plain
+    /// pipe (189) and the level end piece at 204.
+    /// </summary>
+    static void BuildPipeRun(Transform level)
+    {
         CoinPipe coinPipe = Pipe<CoinPipe>(level, "CoinPipe", 99f, 10f);
         Kit.Box(coinPipe.gameObject, 10f, 0.6f, 0f, 0.2f, true);
         coinPipe.m_collectAnimation = Kit.Anim(coinPipe.transform, "CoinPipeCoins");
@@ -80,28 +105,8 @@ public static class LevelScenes
 
         Trigger<BouncePipeDector>(Pipe<PipeBase>(level, "BouncePipe", 179f, 10f), "BounceDetector");
 
-        // A slam on the switch plate shows the bridge pipe floating at y 6 over the level end pipe (off
-        // at the start: Switchable off, no flip on Awake).
-        SwitchPipe switchPipe = Pipe<SwitchPipe>(level, "SwitchPipe", 189f, 10f);
-        switchPipe.m_dontFlipOnAwake = true;
-        switchPipe.gameObject.AddComponent<Animator>();
-        switchPipe.m_activateSFX = Kit.Sfx(switchPipe.transform, "SwitchSFX");
-        GameObject plate = Kit.Obj("SwitchActivator", switchPipe.transform);
-        plate.layer = Kit.PipeLayer;
-        Kit.Box(plate, 4f, 0.3f, 0f, -0.15f, false);
-        plate.AddComponent<SwitchActivator>().m_switchPipe = switchPipe;
-        PipeBase bridge = Pipe<PipeBase>(level, "SwitchBridgePipe", 204f, 10f);
-        bridge.transform.localPosition = new Vector3(204f, 6f, 0f);
-        Switchable switchable = bridge.gameObject.AddComponent<Switchable>();
-        switchable.m_on = false;
-        switchable.m_toggleObjects = new[] { bridge.m_pipeCollider.gameObject, bridge.m_spriteObj };
-        switchPipe.m_activateObjects = new[] { switchable };
-
-        Pipe<PipeBase>(level, "LevelEndPipe", 204f, 20f).m_levelMarkup = PipeBase.LevelMarkup.LevelEndPiece;
-
-        BuildGallery(level);
-        if (sceneName == "Tropical_1_Dim_Lvl1") BuildIntro();
-        Done();
+        Pipe<PipeBase>(level, "Pipe4", 189f, 10f);
+        LevelEnd(level, 204f);
     }
 
     /// <summary>
@@ -121,46 +126,23 @@ public static class LevelScenes
     }
 
     /// <summary>
-    /// Special pipes that would stop or kill a hero on the run, laid out of the way on a row at y 40 for
-    /// a test to drop the hero onto (each pipe is an island): reverse (x 0, sends him left), swinger
-    /// (30), swords (60), gun (90, fires left at a hero coming over its lead-in pipe from x 65), fire
-    /// (120), vertical moving (150, between y 36 and 48), horizontal moving (180, between x 175 and 195),
-    /// and a plain landing pipe (215).
+    /// The hazards (level 5): past a gap a short burn pipe with low flames (a double jump from before the
+    /// gap clears it, a held one lands in it, and no hydrant follows: he burns out on the level end
+    /// piece), the gun at x 139 firing left at a hero coming along its floor (ducking passes under the
+    /// arrow), the swinger (157, ducking passes under the ball), the swords (173) and the fire pipe (187;
+    /// double jumps clear both) and the level end piece at 204.
     /// </summary>
-    static void BuildGallery(Transform level)
+    static void BuildHazardRun(Transform level)
     {
-        Transform row = Kit.Obj("Gallery", level, 0f, 40f).transform;
+        // gap from x 94 to 98
+        Trigger<BurnPipeDetector>(Pipe<PipeBase>(level, "BurnPipe", 101f, 6f), "BurnDetector", 1f);
+        Pipe<PipeBase>(level, "HazardPipe1", 119f, 30f);
 
-        Reverse(row, "GalleryReversePipe", 0f, 1f);
-
-        SwingerPipe swinger = Pipe<SwingerPipe>(row, "GallerySwingerPipe", 30f, 10f);
-        swinger.m_enableDistance = new Vector2(40f, 20f);
-        swinger.m_ballObj = Kit.Obj("SwingerArm", swinger.transform, 0f, 0.5f);
-        GameObject ball = Kit.Obj("SwingerBall", swinger.m_ballObj.transform, 0f, 4f);
-        Kit.Circle(ball, 1f, true);
-        ball.AddComponent<KillTipler>().m_deathType = LevelController.DeathType.Ball;
-
-        SwordPipe swords = Pipe<SwordPipe>(row, "GallerySwordPipe", 60f, 10f);
-        swords.m_spearSprite = Kit.Asset("Spear");
-        swords.m_swordSFX = Kit.Sfx(swords.transform, "SwordSFX");
-        swords.m_spearSFX = Kit.Sfx(swords.transform, "SpearSFX");
-        swords.m_swords = new Sword[3];
-        for (int i = 0; i < swords.m_swords.Length; i++)
-        {
-            GameObject blade = Kit.Obj("Sword" + (i + 1), swords.transform, -3f + 3f * i, 0f);
-            Sword sword = blade.AddComponent<Sword>();
-            sword.m_spriteRenderer = Kit.SpriteOn(blade, "Sword");
-            sword.m_boxCollider2D = Kit.Box(blade, 0.6f, 2f, 0f, -1.2f, true);
-            blade.AddComponent<KillTipler>().m_deathType = LevelController.DeathType.Sword;
-            swords.m_swords[i] = sword;
-        }
-
-        Pipe<PipeBase>(row, "GalleryGunLeadPipe", 75f, 20f);
-        GunPipe gun = Pipe<GunPipe>(row, "GalleryGunPipe", 90f, 10f);
+        GunPipe gun = Pipe<GunPipe>(level, "GunPipe", 139f, 10f);
         gun.m_projectileType = GunPipe.ProjectileType.Arrow;
-        gun.m_tiplerDector = Detector(gun.transform, "GalleryGunDetector", -15f, 2f, 20f, 6f);
+        gun.m_tiplerDector = Detector(gun.transform, "GunDetector", -15f, 2f, 20f, 6f);
         gun.m_tiplerDector.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
-        gun.m_gunObject = Kit.Obj("Gun", gun.transform, 0f, 1.5f);
+        gun.m_gunObject = Kit.Obj("Gun", gun.transform, 0f, 2.2f);
         gun.m_animator = gun.m_gunObject.AddComponent<Animator>();
         gun.m_animator.enabled = false;
         gun.m_gunObject.AddComponent<GunHiddenAnimationLinker>().m_gunPipe = gun;
@@ -171,33 +153,161 @@ public static class LevelScenes
         gun.m_legRenderer = Kit.SpriteOn(Kit.Obj("GunLeg", gun.m_gunObject.transform, 0f, -1f), "GunLeg");
         gun.m_baseSprite = gun.m_baseRenderer.sprite;
         gun.m_legSprite = gun.m_legRenderer.sprite;
+        Pipe<PipeBase>(level, "HazardPipe2", 148f, 8f);
 
-        FirePipe fire = Pipe<FirePipe>(row, "GalleryFirePipe", 120f, 10f);
+        SwingerPipe swinger = Pipe<SwingerPipe>(level, "SwingerPipe", 157f, 10f);
+        swinger.m_enableDistance = new Vector2(35f, 20f);
+        swinger.m_ballObj = Kit.Obj("SwingerArm", swinger.transform, 0f, 0.5f);
+        GameObject ball = Kit.Obj("SwingerBall", swinger.m_ballObj.transform, 0f, 4f);
+        Kit.Circle(ball, 1f, true);
+        ball.AddComponent<KillTipler>().m_deathType = LevelController.DeathType.Ball;
+        Pipe<PipeBase>(level, "HazardPipe3", 165f, 6f);
+
+        SwordPipe swords = Pipe<SwordPipe>(level, "SwordPipe", 173f, 10f);
+        swords.m_spearSprite = Kit.Asset("Spear");
+        swords.m_swordSFX = Kit.Sfx(swords.transform, "SwordSFX");
+        swords.m_spearSFX = Kit.Sfx(swords.transform, "SpearSFX");
+        swords.m_swords = new Sword[3];
+        for (int i = 0; i < swords.m_swords.Length; i++)
+        {
+            GameObject blade = Kit.Obj("Sword" + (i + 1), swords.transform, -2.5f + 2.5f * i, 0f);
+            Sword sword = blade.AddComponent<Sword>();
+            sword.m_spriteRenderer = Kit.SpriteOn(blade, "Sword");
+            sword.m_boxCollider2D = Kit.Box(blade, 0.6f, 2f, 0f, -1.2f, true);
+            blade.AddComponent<KillTipler>().m_deathType = LevelController.DeathType.Sword;
+            swords.m_swords[i] = sword;
+        }
+        Pipe<PipeBase>(level, "HazardPipe4", 181f, 6f);
+
+        FirePipe fire = Pipe<FirePipe>(level, "FirePipe", 187f, 6f);
         fire.m_onFire = true;
-        fire.m_fireObject = Kit.Obj("Fire", fire.transform, 0f, 1f, false);
-        Kit.Box(fire.m_fireObject, 10f, 2f, 0f, 0f, true);
+        fire.m_fireObject = Kit.Obj("Fire", fire.transform, 0f, 0.5f, false);
+        Kit.Box(fire.m_fireObject, 6f, 1f, 0f, 0f, true);
         fire.m_fireObject.AddComponent<KillTipler>().m_deathType = LevelController.DeathType.Fire;
         fire.m_animators = new[] { fire.m_fireObject.AddComponent<Animator>() };
-
-        VerticalMovingPipe vertical = Pipe<VerticalMovingPipe>(row, "GalleryVerticalMovingPipe", 150f, 10f);
-        vertical.m_rigidBody = vertical.gameObject.AddComponent<Rigidbody2D>();
-        vertical.m_rigidBody.isKinematic = true;
-        vertical.m_maxY = Kit.Obj("VerticalMaxY", row, 150f, 8f);
-        vertical.m_minY = Kit.Obj("VerticalMinY", row, 150f, -4f);
-        MovingPipeSetup(vertical);
-
-        HorizontalMovingPipe horizontal = Pipe<HorizontalMovingPipe>(row, "GalleryHorizontalMovingPipe", 180f, 10f);
-        horizontal.m_minX = Kit.Obj("HorizontalMinX", row, 175f, 0f);
-        horizontal.m_maxX = Kit.Obj("HorizontalMaxX", row, 195f, 0f);
-        MovingPipeSetup(horizontal);
-
-        Pipe<PipeBase>(row, "GalleryLandingPipe", 215f, 20f);
+        Pipe<PipeBase>(level, "HazardPipe5", 192f, 4f);
+        LevelEnd(level, 204f);
     }
 
-    static void MovingPipeSetup(MovingPipe pipe)
+    /// <summary>
+    /// The chase (level 6): chase water rising from y -12 at 1.5 a second with a kill trigger on its top;
+    /// from x 94 four steps, each 20 wide and 1.5 above the one before, with a chase wall on each riser
+    /// (a held jump lands on the step, running on hits the wall); a landing pipe and the level end piece
+    /// at 204, y 6. A camera zone over the start (x -4 to 76, where the hero stands at load) locks the
+    /// camera's x and lets it draw back until the zone's edges show.
+    /// </summary>
+    static void BuildChaseRun(Transform level)
+    {
+        for (int i = 1; i <= 4; i++)
+        {
+            float x = 84f + 20f * i, y = 1.5f * i;
+            Pipe<PipeBase>(level, "StepPipe" + i, x, 20f, y);
+            GameObject wall = Kit.Obj("ChaseWall" + i, level, x - 10.25f, y - 1.125f);
+            Kit.Box(wall, 0.5f, 0.75f, 0f, 0f, true);
+            wall.AddComponent<ChaseWallCollider>();
+        }
+        Pipe<PipeBase>(level, "StepPipe5", 184f, 20f, 6f);
+        CameraZone zone = Zone(level, "ChaseCameraZone", 36f, 80f, CameraZone.CameraZonePosition.Middle);
+        zone.m_lockX = true;
+        zone.m_lockedXPosition = 36f;
+        zone.m_autoZoomToFitScreenSize = true;
+        zone.m_adjustCameraZoom = true; // the backgrounds are sized for the furthest zone zoom
+        zone.m_cameraZoom = -40f;
+        LevelEnd(level, 204f, 6f);
+
+        GameObject go = Kit.Obj("ChaseWater", level, 100f, -12f);
+        ChaseWater water = go.AddComponent<ChaseWater>();
+        water.m_speed = 1.5f;
+        GameObject top = Kit.Obj("ChaseWaterTop", go.transform);
+        water.m_topWaterSprite = Kit.SpriteOn(top, "ChaseWaterTop");
+        Kit.Box(top, 400f, 1f, 0f, 0f, true);
+        top.AddComponent<KillTipler>().m_deathType = LevelController.DeathType.Water;
+        water.m_sprite = Kit.SpriteOn(Kit.Obj("ChaseWaterBody", go.transform, 0f, -10f), "ChaseWaterTropical");
+        water.m_nuclearWaterSprite = Kit.Asset("ChaseWaterNuclear");
+        water.m_hellWaterSprite = Kit.Asset("ChaseWaterHell");
+        water.m_waterLayer = Kit.Obj("ChaseWaterLayer", go.transform, 0f, 0f, false);
+        water.m_tropicalWaterSFX = Kit.Sfx(go.transform, "TropicalWaterSFX");
+        water.m_nuclearWaterSFX = Kit.Sfx(go.transform, "NuclearWaterSFX");
+        water.m_hellWaterSFX = Kit.Sfx(go.transform, "HellWaterSFX");
+        foreach (SFXPlayer sfx in new[] { water.m_tropicalWaterSFX, water.m_nuclearWaterSFX, water.m_hellWaterSFX }) sfx.gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// The turns (level 7): past a gap the reverse pipe at x 133 sends the hero back left; off the gap's
+    /// edge he drops to the lower pipe (top -5) where a mirrored reverse pipe at 60 sends him right again,
+    /// under the way he came, to the lift (a vertical moving pipe from -5 to 0 that starts when he lands
+    /// on it), a second checkpoint, the sliding pipe (horizontal moving) over a gap, the switch (a slam on
+    /// its plate shows the bridge over the next gap) and the level end piece at 256. A camera zone over
+    /// the turn locks the camera's x at 100 and zooms out; one over the switch lifts the view.
+    /// </summary>
+    static void BuildTurnRun(Transform level)
+    {
+        // gap from x 94 to 102
+        Pipe<PipeBase>(level, "TurnPipe", 115f, 26f);
+        Reverse(level, "ReversePipe", 133f, 1f);
+        Reverse(level, "ReverseBackPipe", 60f, -1f, -5f);
+        Pipe<PipeBase>(level, "LowerPipe", 107.5f, 85f, -5f);
+        CameraZone turnZone = Zone(level, "TurnCameraZone", 100f, 80f, CameraZone.CameraZonePosition.Middle);
+        turnZone.m_adjustCameraZoom = true;
+        turnZone.m_cameraZoom = -50f;
+        turnZone.m_lockX = true;
+        turnZone.m_lockedXPosition = 100f;
+
+        VerticalMovingPipe lift = Pipe<VerticalMovingPipe>(level, "LiftPipe", 156f, 12f, -5f);
+        lift.m_rigidBody = lift.gameObject.AddComponent<Rigidbody2D>();
+        lift.m_rigidBody.isKinematic = true;
+        lift.m_activateWhenLandedOn = true;
+        lift.m_speed = 8f;
+        lift.m_maxY = Kit.Obj("LiftMaxY", level, 156f, 0f);
+        lift.m_minY = Kit.Obj("LiftMinY", level, 156f, -5f);
+        MovingPipeSetup(lift, 12f);
+        Checkpoint(level, "Checkpoint2Pipe", 171f, 18f);
+
+        // gap from x 180 to 210, the sliding pipe going between x 190 and 200
+        HorizontalMovingPipe slide = Pipe<HorizontalMovingPipe>(level, "SlidePipe", 190f, 10f);
+        slide.m_minX = Kit.Obj("SlideMinX", level, 190f, 0f);
+        slide.m_maxX = Kit.Obj("SlideMaxX", level, 200f, 0f);
+        MovingPipeSetup(slide, 10f);
+        slide.m_enableDistance = new Vector2(20f, 30f);
+
+        // A slam on the plate shows the bridge over the gap from x 226 to 246 (off at the start:
+        // Switchable off, no flip on Awake).
+        SwitchPipe switchPipe = Pipe<SwitchPipe>(level, "SwitchPipe", 218f, 16f);
+        switchPipe.m_dontFlipOnAwake = true;
+        switchPipe.gameObject.AddComponent<Animator>();
+        switchPipe.m_activateSFX = Kit.Sfx(switchPipe.transform, "SwitchSFX");
+        GameObject plate = Kit.Obj("SwitchActivator", switchPipe.transform);
+        plate.layer = Kit.PipeLayer;
+        Kit.Box(plate, 4f, 0.3f, 0f, -0.15f, false);
+        plate.AddComponent<SwitchActivator>().m_switchPipe = switchPipe;
+        PipeBase bridge = Pipe<PipeBase>(level, "SwitchBridgePipe", 236f, 20f);
+        Switchable switchable = bridge.gameObject.AddComponent<Switchable>();
+        switchable.m_on = false;
+        switchable.m_toggleObjects = new[] { bridge.m_pipeCollider.gameObject, bridge.m_spriteObj };
+        switchPipe.m_activateObjects = new[] { switchable };
+        Zone(level, "SwitchCameraZone", 231f, 40f, CameraZone.CameraZonePosition.Bottom);
+        LevelEnd(level, 256f);
+    }
+
+    /// <summary>A camera zone: a trigger that wide and 12 high around the pipe tops at x.</summary>
+    static CameraZone Zone(Transform level, string name, float x, float width, CameraZone.CameraZonePosition position)
+    {
+        GameObject go = Kit.Obj(name, level, x, 0f);
+        Kit.Box(go, width, 12f, 0f, 0f, true);
+        CameraZone zone = go.AddComponent<CameraZone>();
+        zone.m_cameraPosition = position;
+        return zone;
+    }
+
+    static void LevelEnd(Transform level, float x, float y = 0f)
+    {
+        Pipe<PipeBase>(level, "LevelEndPipe", x, 20f, y).m_levelMarkup = PipeBase.LevelMarkup.LevelEndPiece;
+    }
+
+    static void MovingPipeSetup(MovingPipe pipe, float width)
     {
         pipe.m_enableDistance = new Vector2(30f, 30f);
-        Kit.Box(pipe.gameObject, 10f, 3f, 0f, 0.5f, true);
+        Kit.Box(pipe.gameObject, width, 3f, 0f, 0.5f, true);
         pipe.m_sfx = Kit.Sfx(pipe.transform, "MovingPipeSFX");
     }
 
@@ -462,9 +572,9 @@ public static class LevelScenes
     /// A straight pipe of that width whose top is at the pipe's y: the solid box is on the child
     /// "Collider" (layer Pipe) so pipes that hide their collider keep their own scripts running.
     /// </summary>
-    static T Pipe<T>(Transform parent, string name, float x, float width) where T : PipeBase
+    static T Pipe<T>(Transform parent, string name, float x, float width, float y = 0f) where T : PipeBase
     {
-        GameObject go = Kit.Obj(name, parent, x, 0f);
+        GameObject go = Kit.Obj(name, parent, x, y);
         T pipe = go.AddComponent<T>();
         GameObject colliderObj = Kit.Obj("Collider", go.transform);
         colliderObj.layer = Kit.PipeLayer;
@@ -477,11 +587,11 @@ public static class LevelScenes
         return pipe;
     }
 
-    /// <summary>A trigger over the pipe's top (as wide as the pipe, 3 high) carrying the detector T.</summary>
-    static T Trigger<T>(PipeBase pipe, string name) where T : MonoBehaviour
+    /// <summary>A trigger over the pipe's top (as wide as the pipe, 3 high unless said) carrying the detector T.</summary>
+    static T Trigger<T>(PipeBase pipe, string name, float height = 3f) where T : MonoBehaviour
     {
-        GameObject go = Kit.Obj(name, pipe.transform, 0f, 1.5f);
-        Kit.Box(go, pipe.m_pipeCollider.size.x, 3f, 0f, 0f, true);
+        GameObject go = Kit.Obj(name, pipe.transform, 0f, height / 2f);
+        Kit.Box(go, pipe.m_pipeCollider.size.x, height, 0f, 0f, true);
         return go.AddComponent<T>();
     }
 
@@ -527,9 +637,9 @@ public static class LevelScenes
     }
 
     /// <summary>A reverse pipe; facing 1 sends the hero left, -1 (mirrored) sends him right.</summary>
-    static ReversePipe Reverse(Transform parent, string name, float x, float facing)
+    static ReversePipe Reverse(Transform parent, string name, float x, float facing, float y = 0f)
     {
-        ReversePipe reverse = Pipe<ReversePipe>(parent, name, x, 10f);
+        ReversePipe reverse = Pipe<ReversePipe>(parent, name, x, 10f, y);
         reverse.transform.localScale = new Vector3(facing, 1f, 1f);
         reverse.m_reverseColliderDetector = Detector(reverse.transform, name + "Detector", 0f, 2f, 4f, 4f);
         reverse.m_animator = reverse.gameObject.AddComponent<Animator>();

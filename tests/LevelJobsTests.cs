@@ -63,16 +63,51 @@ public abstract class LevelTest : GameTest, IDisposable
     /// <summary>Jumps the gap of the generic level (x 50 to 54); the gap coin is taken on the way.</summary>
     protected static void JumpGap() { RunTo(47f); Tap(true, 5); }
 
-    /// <summary>Jump, then hold left until he is down again: a butt slam.</summary>
-    protected static void Slam(int air = 8)
+    /// <summary>Jump (right held that many frames), then hold left until he is down again: a butt slam.</summary>
+    protected static void Slam(int air = 8, int jump = 1)
     {
-        Tap(true);
+        Tap(true, jump);
         Engine.Frame(air);
         Engine.Press(1, new Vector2(Screen.width * 0.1f, Screen.height * 0.1f));
         Engine.Frame(2);
         RunUntil(() => Hero.IsLanded || Hero.transform.position.y < -5f, 60);
         Engine.Release(1);
         Engine.Frame();
+    }
+
+    /// <summary>Two held jumps, the second just past the start of the fall: the highest jump.</summary>
+    protected static void DoubleJump() { Tap(true, 8); Engine.Frame(2); Tap(true, 8); }
+
+    protected static void Duck(int frames) { Hold(false); Engine.Frame(frames); Let(false); }
+
+    /// <summary>Runs to x, making each move at its x on the way (those behind the hero are past).</summary>
+    protected static void Moves(float to, params (float x, Action move)[] moves)
+    {
+        foreach (var (x, move) in moves)
+            if (x >= X && x < to) { RunTo(x); move(); }
+        RunTo(to);
+    }
+
+    /// <summary>
+    /// Level 5 as a player passes it, up to x: the gap, a double jump over the burn pipe (a held one only
+    /// reaches it when burn is set), ducking under the arrow and the swinger's ball, double jumps over
+    /// the swords and the fire pipe.
+    /// </summary>
+    protected static void Hazards(float to, bool burn = false)
+    {
+        Moves(to, (47f, () => Tap(true, 5)), (92f, burn ? () => Tap(true, 8) : DoubleJump), (112f, () => Duck(30)),
+            (150f, () => Duck(30)), (163f, DoubleJump), (178.4f, DoubleJump));
+    }
+
+    /// <summary>
+    /// Level 7 as a player passes it, up to x: over the gaps onto the turn pipe, round by the reverse
+    /// pipes and the lower pipe, up the lift, a double jump onto the sliding pipe, a hop to the switch
+    /// and a slam on its plate.
+    /// </summary>
+    protected static void Turns(float to)
+    {
+        Moves(to, (47f, () => Tap(true, 5)), (92f, () => Tap(true, 8)), (179.1f, DoubleJump), (200.3f, () => Tap(true, 8)),
+            (211.1f, () => Slam(4, 4)));
     }
 
     protected static void Hold(bool right) { Engine.Press(right ? 2 : 1, new Vector2(Screen.width * (right ? 0.9f : 0.1f), Screen.height * 0.1f)); Engine.Frame(); }
@@ -127,47 +162,6 @@ public abstract class LevelTest : GameTest, IDisposable
         go.SetActive(false);
         go.transform.position = new Vector3(x, y, 0f);
         return go;
-    }
-
-    /// <summary>A pipe as the scene builders make it: solid box on the child "Collider" (layer Pipe), top at y.</summary>
-    protected static T Pipe<T>(string name, float x, float width, float y = 0f) where T : PipeBase
-    {
-        GameObject go = Root(name, x, y);
-        T pipe = go.AddComponent<T>();
-        GameObject collider = Kit.Obj("Collider", go.transform);
-        collider.layer = LayerMask.NameToLayer("Pipe");
-        pipe.m_pipeCollider = Kit.Box(collider, width, 2f, 0f, -1f, false);
-        pipe.m_spriteObj = Kit.Obj("PipeSprite", go.transform, 0f, -1f);
-        return pipe;
-    }
-
-    protected static TiplerDetector Detector(GameObject parent, string name, float w, float h)
-    {
-        GameObject go = Kit.Obj(name, parent.transform, 0f, 2f);
-        Kit.Box(go, w, h, 0f, 0f, true);
-        return go.AddComponent<TiplerDetector>();
-    }
-
-
-    /// <summary>Chase water under the level (a kill trigger on its top) and a chase wall at wallX.</summary>
-    protected static void BuildChase(float waterY, float wallX)
-    {
-        GameObject go = Root("ChaseWater", 0f, waterY);
-        ChaseWater water = go.AddComponent<ChaseWater>();
-        GameObject top = Kit.Obj("ChaseWaterTop", go.transform);
-        water.m_topWaterSprite = top.AddComponent<SpriteRenderer>();
-        Kit.Box(top, 200f, 1f, 0f, 0f, true);
-        top.AddComponent<KillTipler>().m_deathType = LevelController.DeathType.Water;
-        water.m_sprite = Kit.Obj("ChaseWaterBody", go.transform, 0f, -10f).AddComponent<SpriteRenderer>();
-        water.m_waterLayer = Kit.Obj("ChaseWaterLayer", go.transform, 0f, 0f, false);
-        water.m_tropicalWaterSFX = Kit.Sfx(go.transform, "SFX");
-        water.m_nuclearWaterSFX = Kit.Sfx(go.transform, "SFX");
-        water.m_hellWaterSFX = Kit.Sfx(go.transform, "SFX");
-        go.SetActive(true);
-        GameObject wall = Root("ChaseWall", wallX, 3f);
-        Kit.Box(wall, 2f, 20f, 0f, 0f, true);
-        wall.AddComponent<ChaseWallCollider>();
-        wall.SetActive(true);
     }
 
     /// <summary>A jump tutorial over the pipe top at x: its zone freezes the hero until a right touch.</summary>
@@ -237,21 +231,23 @@ public class LevelJobsTests : LevelTest
     }
 
     [Fact]
-    public void Job14_SpecialPipes_BurnHydrantRockHulkAndBounceChangeTheHero()
+    public void Job14_SpecialPipes_ReversePipesLiftSlideAndSwitchBridgeCarryTheHeroThroughLevel7()
     {
-        Play();
-        JumpGap();
-        Assert.True(RunUntil(() => Hero.OnFire || X > 140f), "burn pipe");
-        Assert.False(Shown("HydrantSpray"));
-        Assert.True(RunUntil(() => !Hero.OnFire || X > 150f), "hydrant");
-        Assert.True(Shown("HydrantSpray"));
-        Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.SlowedDown || X > 162f), "rock");
-        Engine.Frame();
-        Assert.Equal(10f, Hero.CurretVelocity.x, 3);
-        Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.SpeedUp || X > 172f), "hulk");
-        Engine.Frame();
-        Assert.Equal(40f, Hero.CurretVelocity.x, 3);
-        Assert.True(RunUntil(() => Hero.CurretVelocity.y > 10f || X > 184f), "bounce");
+        Play("Tropical_7_Lvl7");
+        Turns(100f);
+        Assert.True(RunUntil(() => Hero.Direction < 0f, 100), "no turn");
+        Assert.InRange(X, 128f, 135f);
+        Assert.True(RunUntil(() => Hero.Direction > 0f, 300), "no turn back");
+        Assert.Equal(-3.5f, Hero.transform.position.y, 1); // dropped to the lower pipe
+        RunTo(163f);
+        Assert.Equal(1.5f, Hero.transform.position.y, 0); // the lift took him up to the checkpoint pipe
+        Turns(203f);
+        Assert.True(Find("SlidePipe").transform.position.x < 200f, "the slide did not move"); // he came over on it
+        Assert.False(Find("SwitchBridgePipe").transform.Find("Collider").gameObject.activeSelf);
+        Turns(221f);
+        Assert.True(Find("SwitchBridgePipe").transform.Find("Collider").gameObject.activeSelf);
+        Assert.True(RunUntil(() => State == LevelController.LevelStates.EndScreen), "no end at " + X);
+        Assert.Equal(25, Data.GetLives());
     }
 
     [Fact]
@@ -354,25 +350,35 @@ public class LevelJobsTests : LevelTest
     }
 
     [Fact]
-    public void Job19_Chase_WaterRisesWhilePlayingAndTheWallKills()
+    public void Job19_Chase_WaterRisesWhilePlayingTheWallKillsAndTheLevelEnds()
     {
-        OnLoad("Tropical_2_Lvl2", () => BuildChase(-30f, 40f));
-        Play("Tropical_2_Lvl2");
+        Play("Tropical_6_Lvl6");
         Assert.True(Level.IsChaselevel);
-        Assert.True(CameraFollow.m_cameraSetup);
+        Assert.StartsWith("TropicalChaseBackground", GameObject.FindGameObjectWithTag("ThemeBackground").name);
+        // The start zone holds the camera's x at 36 and draws it back until the zone's left edge (x -4) shows.
+        Camera camera = Camera.main;
+        Assert.Equal(36f, camera.transform.position.x, 1);
+        Assert.True(camera.transform.position.z < -35f);
+        Assert.InRange(camera.WorldToViewportPoint(new Vector3(-4f, 0f, 0f)).x, 0f, 0.05f);
         ChaseWater water = UnityEngine.Object.FindObjectOfType<ChaseWater>();
         Assert.True(water.m_waterLayer.activeSelf);
         float y = water.transform.position.y;
         Seconds(1f);
-        Assert.Equal(y + 3f, water.transform.position.y, 1);
+        Assert.Equal(y + 1.5f, water.transform.position.y, 1);
         Level.SetState(LevelController.LevelStates.Paused);
         y = water.transform.position.y;
         Seconds(0.5f);
         Assert.Equal(y, water.transform.position.y, 3);
         Level.SetState(LevelController.LevelStates.Playing);
-        Assert.True(RunUntil(() => Hero.TiplerDead(), 300), "wall did not kill");
+
+        JumpGap();
+        Assert.True(RunUntil(() => Hero.TiplerDead(), 300), "the first step's wall did not kill"); // no jump at it
         Assert.Equal(TiplerController.TiplerState.SpinDeath, Hero.State);
         Assert.Equal(24, Data.GetLives());
+        Assert.True(RunUntil(() => Hero.enabled && Time.timeScale == 1f && !Hero.TiplerDead(), 300));
+        foreach (float x in new[] { 88f, 108f, 128f, 148f }) { RunTo(x); Tap(true, 8); }
+        Assert.True(RunUntil(() => State == LevelController.LevelStates.EndScreen), "no end at " + X);
+        Assert.True(water.transform.position.y < 6f, "the water reached the last step"); // it rose behind him
     }
 
     [Fact]
@@ -402,37 +408,24 @@ public class LevelJobsTests : LevelTest
     }
 
     [Fact]
-    public void Job21_Camera_KeepsTheHeroInPlaceAndAZoneChangesOffsetZoomAndLock()
+    public void Job21_Camera_KeepsTheHeroInPlaceAndZonesChangeLockZoomAndOffset()
     {
-        OnLoad(PlainLevel, () =>
-        {
-            GameObject go = Root("CameraZone", 72f, 5f);
-            Kit.Box(go, 24f, 20f, 0f, 0f, true);
-            CameraZone zone = go.AddComponent<CameraZone>();
-            zone.m_cameraPosition = CameraZone.CameraZonePosition.Bottom;
-            zone.m_adjustCameraZoom = true;
-            zone.m_cameraZoom = -50f;
-            zone.m_lockX = true;
-            zone.m_lockedXPosition = 75f;
-            go.SetActive(true);
-        });
-        Play();
+        Play("Tropical_7_Lvl7");
         RunTo(25f);
         Camera camera = Camera.main;
         float place = camera.WorldToViewportPoint(Hero.transform.position).x;
         Assert.InRange(place, 0.15f, 0.35f); // at 0.15 plus the follow's lag
         RunTo(34f);
         Assert.Equal(place, camera.WorldToViewportPoint(Hero.transform.position).x, 2);
-        JumpGap();
-        RunTo(60f);
-        Seconds(1f);
-        Assert.Equal(75f, camera.transform.position.x, 0);
+        Turns(110f); // the turn zone (x 60 to 140): x locked at 100, zoom -50
+        Seconds(0.5f);
+        Assert.Equal(100f, camera.transform.position.x, 0);
         Assert.Equal(-50f, camera.transform.position.z, 0);
-        Assert.InRange(camera.transform.position.y - Hero.transform.position.y, 11f, 13f); // offset 12.5 up
-        RunTo(100f);
-        Seconds(1.5f);
+        Turns(178f); // round the turn and up the lift, out of the zone
         Assert.Equal(-30f, camera.transform.position.z, 0);
         Assert.Equal(place, camera.WorldToViewportPoint(Hero.transform.position).x, 2);
+        Turns(236f); // on the bridge, in the switch zone: the view 12.5 up
+        Assert.InRange(camera.transform.position.y - Hero.transform.position.y, 11f, 13f);
 
         CameraShake.Instance.DoCameraShake(100f, 10f, 0.3f);
         Assert.True(CameraShake.Instance.GetIsCameraShaking());
@@ -657,19 +650,8 @@ public class LevelJobsTests : LevelTest
     [Fact]
     public void Issue4_CommandFile_PlaysTheFirstLevelJumpsTakesACoinFinishesAndSaves()
     {
-        string dir = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "example", "first-level.txt"))) dir = Path.GetDirectoryName(dir);
-        BootToWorld(); // as Program.Main
-        string all = "";
         bool jumped = false;
-        foreach (string line in File.ReadAllLines(Path.Combine(dir, "example", "first-level.txt")))
-        {
-            string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (w.Length == 0 || w[0].StartsWith("#")) continue;
-            if (w[0] == "quit") break;
-            all += Program.Run(w) + "\n";
-            if (w[0] == "tap") jumped = Hero.CurretVelocity.y > 5f;
-        }
+        string all = PlayFile("first-level.txt", w => { if (w[0] == "tap") jumped = Hero.CurretVelocity.y > 5f; });
         Assert.True(jumped, "the tap did not jump");
         Assert.Contains("screens: LevelEndScreen", all);
         Assert.Contains("coins this level: 4", all);
@@ -679,6 +661,38 @@ public class LevelJobsTests : LevelTest
         Assert.True(Data.LoadLevelDataForScene("Tropical_1_Dim_Lvl1").LevelCompleted);
         Assert.True(Data.GetIntroWatched());
         Assert.Equal(4, Data.TotalCoins);
+    }
+
+    [Fact]
+    public void Issue14_CommandFile_BurnsOutHitsAChaseWallCrossesCameraZonesAndEndsLevels5To7()
+    {
+        string all = PlayFile("hazards-chase-turns.txt");
+        Assert.Contains("hero: (200.0, 1.5, 0.0) PopDeath", all); // burnt out on the level end pipe
+        Assert.Contains("SpinDeath", all); // the chase wall
+        Assert.Contains("camera: (36.0, 2.9, -39.0)", all); // the chase start zone
+        Assert.Contains("camera: (100.0, -3.4, -50.0)", all); // the turn zone
+        Assert.Contains("camera: (243.1, 13.2, -30.0)", all); // over the switch bridge
+        foreach (string level in new[] { "Tropical_5_Lvl5", "Tropical_6_Lvl6", "Tropical_7_Lvl7" })
+            Assert.True(Data.LoadLevelDataForScene(level).LevelCompleted, level);
+        Assert.Equal(23, Data.GetLives());
+    }
+
+    /// <summary>Boots as Program.Main and runs the example's command file; returns what the commands printed.</summary>
+    string PlayFile(string name, Action<string[]> after = null)
+    {
+        string dir = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "example", name))) dir = Path.GetDirectoryName(dir);
+        BootToWorld();
+        string all = "";
+        foreach (string line in File.ReadAllLines(Path.Combine(dir, "example", name)))
+        {
+            string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 0 || w[0].StartsWith("#")) continue;
+            if (w[0] == "quit") break;
+            all += Program.Run(w) + "\n";
+            if (after != null) after(w);
+        }
+        return all;
     }
 
     [Fact]

@@ -265,18 +265,48 @@ public class LevelRulesTests : LevelTest
     }
 
     [Fact]
-    public void SwitchPipe_SlamOnThePlateShowsTheBridgeOnceAndARestoreHidesItAgain()
+    public void SpecialPipes_BurnHydrantRockHulkAndBounceChangeTheHeroOnTheRun()
     {
         Play();
-        Finder bridge = new Finder("SwitchBridgePipe");
-        Assert.False(bridge.ColliderOn);
         JumpGap();
-        RunTo(183.5f);
-        Hero.HorizontalSpeed = 20f; // leave the hulk's speed-up so the slam lands on the plate (x 187 to 191)
-        Slam();
+        Assert.True(RunUntil(() => Hero.OnFire || X > 140f), "burn pipe");
+        Assert.False(Shown("HydrantSpray"));
+        Assert.True(RunUntil(() => !Hero.OnFire || X > 150f), "hydrant");
+        Assert.True(Shown("HydrantSpray"));
+        Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.SlowedDown || X > 162f), "rock");
+        Engine.Frame();
+        Assert.Equal(10f, Hero.CurretVelocity.x, 3);
+        Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.SpeedUp || X > 172f), "hulk");
+        Engine.Frame();
+        Assert.Equal(40f, Hero.CurretVelocity.x, 3);
+        Assert.True(RunUntil(() => Hero.CurretVelocity.y > 10f || X > 184f), "bounce");
+    }
+
+    [Fact]
+    public void BurnPipe_WithNoHydrantAheadHeBurnsOutFiveSecondsAfterCatchingFire()
+    {
+        Play("Tropical_5_Lvl5");
+        Hazards(95f, true);
+        Assert.True(RunUntil(() => Hero.OnFire, 50), "not on fire");
+        float x = X;
+        Hazards(195f);
+        Assert.True(Hero.OnFire && !Hero.TiplerDead());
+        Assert.True(RunUntil(() => Hero.TiplerDead(), 100), "did not burn out");
+        Assert.InRange(X - x, 98f, 102f); // 5 s at 20 a second
+        Assert.Equal(24, Data.GetLives());
+    }
+
+    [Fact]
+    public void SwitchPipe_SlamOnThePlateShowsTheBridgeAndARestoreHidesItAgain()
+    {
+        Play("Tropical_7_Lvl7");
+        Finder bridge = new Finder("SwitchBridgePipe");
+        Turns(210f);
+        Assert.False(bridge.ColliderOn);
+        Turns(221f);
         Assert.True(bridge.ColliderOn);
         Level.Death(LevelController.DeathType.Normal);
-        Assert.True(RunUntil(() => Hero.enabled && X < 90f, 200));
+        Assert.True(RunUntil(() => Hero.enabled && X < 175f, 200));
         Assert.False(bridge.ColliderOn);
     }
 
@@ -288,48 +318,44 @@ public class LevelRulesTests : LevelTest
     }
 
     [Fact]
-    public void ReversePipe_TurnsTheHeroAndMirrorsTheCameraAnchor()
+    public void ReversePipe_TurnsTheHeroAndMirrorsTheCameraAnchorAndTheMirroredOneTurnsHimBack()
     {
-        Play();
-        Put(-4f);
-        Assert.True(RunUntil(() => Hero.Direction < 0f, 30));
+        Play("Tropical_7_Lvl7");
+        Turns(100f);
+        Assert.True(RunUntil(() => Hero.Direction < 0f, 100));
         Engine.Frame();
         Assert.Equal(-20f, Hero.CurretVelocity.x, 3);
         Assert.Equal(-1f, Hero.transform.localScale.x);
         Assert.Equal(0.85f, CameraFollow.instance.m_screenXPercentage, 3);
-    }
-
-    /// <summary>Drops the hero onto the gallery row (pipe tops at y 40) and snaps the camera to him.</summary>
-    static void Put(float x)
-    {
-        Hero.transform.position = new Vector3(x, 41.5f, 0f);
-        Hero.GetComponent<CollisionFixerUpper>().RestoreState(); // as after a checkpoint restore: no sweep along the move
-        CameraFollow.instance.SetCameraToTargetPosition();
+        Assert.True(RunUntil(() => Hero.Direction > 0f, 300));
         Engine.Frame();
+        Assert.Equal(20f, Hero.CurretVelocity.x, 3);
+        Assert.Equal(1f, Hero.transform.localScale.x);
+        Assert.Equal(0.15f, CameraFollow.instance.m_screenXPercentage, 3);
     }
 
     [Fact]
-    public void Swinger_SpinsOnlyWithTheHeroInRangeAndRestoresItsAngle()
+    public void Swinger_SpinsOnlyWithTheHeroInRangeHitsAStandingHeroAndRestoresItsAngle()
     {
-        Play();
+        Play("Tropical_5_Lvl5");
         Transform arm = Find("SwingerArm").transform;
         Quaternion start = arm.rotation;
-        Seconds(0.5f);
-        Assert.Equal(start, arm.rotation); // the hero is 38 below: out of range
-        Put(26f);
-        Hero.SetTiplerInTutorial(); // held still beside it
-        Seconds(0.5f);
-        Assert.InRange(arm.eulerAngles.z, 74f, 86f); // 160 degrees a second
-        Find("GallerySwingerPipe").GetComponent<SwingerPipe>().RestoreState();
+        Hazards(110f);
+        Assert.Equal(start, arm.rotation); // out of range
+        Hazards(140f);
+        Assert.InRange(arm.eulerAngles.z, 140f, 148f); // 160 degrees a second since x 122
+        Assert.True(RunUntil(() => Hero.TiplerDead(), 100), "not hit");
+        Assert.InRange(X, 152f, 162f);
+        Assert.True(RunUntil(() => Hero.enabled && X < 90f, 200));
         Assert.Equal(start, arm.rotation);
     }
 
     [Fact]
     public void Swords_RiseFastSinkSlowlyOnTheirTimersAndKill()
     {
-        Play();
-        Put(52f);
-        Hero.SetTiplerInTutorial();
+        Play("Tropical_5_Lvl5");
+        Hazards(160f);
+        Hero.SetTiplerInTutorial(); // held still beside them
         Transform sword = Find("Sword1").transform;
         float top = 0f, after = 0f;
         for (int i = 0; i < 100; i++)
@@ -340,57 +366,63 @@ public class LevelRulesTests : LevelTest
         }
         Assert.InRange(top, 1.5f, 1.81f); // 1.5, passed by up to one step
         Assert.InRange(after, 0.6f, 1.1f); // sinking at 3 a second
-        Hero.EndTutorialState();
-        Assert.True(RunUntil(() => Hero.TiplerDead() || X > 66f, 100));
+        RunUntil(() => sword.localPosition.y <= 0f, 60);
+        RunUntil(() => sword.localPosition.y > 0f, 60);
+        Hero.EndTutorialState(); // let go as the first sword rises: he meets it on its way down
+        Assert.True(RunUntil(() => Hero.TiplerDead() || X > 178f, 100));
+        Assert.InRange(X, 168f, 171f);
         Assert.Equal(24, Data.GetLives());
     }
 
     [Fact]
-    public void GunPipe_FiresOnceAtAHeroInSightAndTheArrowKills()
+    public void GunPipe_FiresOnceAtAHeroInSightTheArrowKillsAndARestoreReloadsIt()
     {
-        Play();
-        Put(66f);
-        Assert.True(RunUntil(() => Hero.TiplerDead(), 100), "not shot");
+        Play("Tropical_5_Lvl5");
+        Hazards(100f);
+        Assert.True(RunUntil(() => Hero.TiplerDead(), 100), "not shot"); // no duck
         GunProjectile[] fired = Engine.All<GunProjectile>().Where(p => p.gameObject.activeInHierarchy && p.transform.parent == null).ToArray();
         Assert.Single(fired);
         Assert.True(fired[0].m_horizontalSpeed > 0f); // flies left
+        Assert.Equal(24, Data.GetLives());
+        Assert.True(RunUntil(() => Hero.enabled && Time.timeScale == 1f && !Hero.TiplerDead(), 300));
+        Hazards(140f); // ducking under the second arrow
+        Assert.False(Hero.TiplerDead());
         Assert.Equal(24, Data.GetLives());
     }
 
     [Fact]
     public void FirePipe_ShowsFireForItsSpriteAnimatesOnlyOnScreenAndBurns()
     {
-        Play();
-        Transform fire = Find("Gallery").transform.Find("GalleryFirePipe");
+        Play("Tropical_5_Lvl5");
+        Transform fire = Find("FirePipe").transform;
         Assert.True(fire.Find("Fire").gameObject.activeSelf);
         Assert.False(fire.Find("PipeSprite").gameObject.activeSelf);
         Seconds(0.5f);
         Animator flames = fire.Find("Fire").GetComponent<Animator>();
         Assert.False(flames.enabled);
-        Put(116f);
-        Seconds(0.4f);
+        Hazards(175f);
         Assert.True(flames.enabled);
-        Assert.True(Hero.TiplerDead());
+        Assert.True(RunUntil(() => Hero.TiplerDead(), 100)); // no jump
         Assert.Equal(TiplerController.TiplerState.PopDeath, Hero.State);
+        Assert.InRange(X, 180f, 186f);
     }
 
     [Fact]
-    public void MovingPipes_MoveOnlyWithTheHeroNearAndTurnAtTheirMarkers()
+    public void MovingPipes_TheLiftWaitsToBeLandedOnTheSlideForTheHeroNearAndBothTurn()
     {
-        Play();
-        Transform horizontal = Find("GalleryHorizontalMovingPipe").transform;
-        Transform vertical = Find("GalleryVerticalMovingPipe").transform;
-        Seconds(0.5f);
-        Assert.Equal(180f, horizontal.localPosition.x, 3);
-        Assert.Equal(0f, vertical.localPosition.y, 3);
-        Put(165f);
-        Hero.SetTiplerInTutorial();
-        float maxX = 0f, maxY = 0f;
-        for (int i = 0; i < 150; i++) { Engine.Frame(); maxX = Mathf.Max(maxX, horizontal.localPosition.x); maxY = Mathf.Max(maxY, vertical.localPosition.y); }
-        Assert.InRange(maxX, 195f, 195.3f);
-        Assert.True(horizontal.localPosition.x < 194f, "did not turn at 195");
-        Assert.InRange(maxY, 8f, 8.3f);
-        Assert.True(vertical.localPosition.y < 7.5f, "did not turn at 48");
+        Play("Tropical_7_Lvl7");
+        Transform lift = Find("LiftPipe").transform, slide = Find("SlidePipe").transform;
+        Turns(140f); // back on the lower pipe, within 30 of the lift
+        Assert.Equal(-5f, lift.position.y, 3);
+        float top = -5f;
+        Assert.True(RunUntil(() => { top = Mathf.Max(top, lift.position.y); return X > 169f; }, 200));
+        Assert.InRange(top, 0f, 0.3f);
+        Assert.True(lift.position.y < -0.5f, "did not turn at 0");
+        Assert.Equal(190f, slide.position.x, 3); // the hero still 21 short
+        Turns(196f); // he came onto it as it reached 200
+        float x = slide.position.x;
+        Engine.Frame();
+        Assert.InRange(slide.position.x, 190f, x - 0.1f); // turned: going back to 190
     }
 
     [Fact]
@@ -517,8 +549,7 @@ public class LevelRulesTests : LevelTest
     [Fact]
     public void VerticalBackground_StacksEnoughCopiesToCoverTheViewHeight()
     {
-        OnLoad("Tropical_2_Lvl2", () => BuildChase(-30f, 400f));
-        Play("Tropical_2_Lvl2");
+        Play("Tropical_6_Lvl6");
         Seconds(0.5f);
         VerticalBackgroundLayer stack = GameObject.FindGameObjectWithTag("ThemeBackground").GetComponent<VerticalBackgroundLayer>();
         Camera camera = Camera.main;
