@@ -180,7 +180,7 @@ public abstract class LevelTest : GameTest, IDisposable
     }
 }
 
-/// <summary>One test a job of shared/jobs.md (12 to 28), plus the runs issues 4 and 8 ask for.</summary>
+/// <summary>One test a job of shared/jobs.md (12 to 28), plus the runs issues 4, 8 and 14 ask for.</summary>
 public class LevelJobsTests : LevelTest
 {
     [Fact]
