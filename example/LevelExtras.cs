@@ -93,7 +93,7 @@ public static partial class LevelScenes
     /// <summary>
     /// One of each decoration, above or below the run (x as in the level layout): a windmill turning at
     /// 30 degrees a second with a rope from an anchor to its tip, a cloud at x 25 that goes once out of
-    /// view, a palm starting its sway at a random time, a theme set per level theme, a waterfall of three
+    /// view, a palm starting its sway at a random time (animated only near the view), a theme set per level theme, a waterfall of three
     /// frames, a bird flying off into the distance, twenty bubbles on the water, a flower bed spread over
     /// its polygon, an island at x 140 whose smoke and calm water (hidden in chase levels) show only near
     /// the view, and a sea monster at x 175 whose jaw an animation event wakes.
@@ -118,6 +118,7 @@ public static partial class LevelScenes
         AnimationBeginRandomiser sway = palm.AddComponent<AnimationBeginRandomiser>();
         sway.m_animator = palm.AddComponent<Animator>();
         sway.m_animator.Play("Sway");
+        palm.AddComponent<OnScreenAnimatorEnabler>().m_animators = new[] { sway.m_animator };
 
         GameObject sets = Root("ThemeSets", 20f, 10f);
         WorldObjectSwapper swapper = sets.AddComponent<WorldObjectSwapper>();

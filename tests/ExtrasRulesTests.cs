@@ -109,6 +109,7 @@ public class ExtrasRulesTests : LevelTest
         JumpGap();
         RunTo(75f);
         Assert.False(Shown("Cloud")); // out of view once, off for good
+        Assert.False(Find("PalmTree").GetComponent<Animator>().enabled); // animated only near the view
         Assert.True(Shown("Smoke") && Shown("CalmWater")); // near the view, and not a chase level
         Assert.True(Find("Smoke").GetComponent<Animator>().enabled);
         Assert.Equal("Foreground", Find("SmokeParticles").GetComponent<Renderer>().sortingLayerName);
