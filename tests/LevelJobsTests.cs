@@ -7,9 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Drives a level as a player would (touches through the stand-in Input) and builds the odd object a
-/// job needs that the generic level lacks, the way the scene builders do: inactive root, real
-/// components, fields set, then activated.
+/// Drives the example's levels as a player would (touches through the stand-in Input).
 /// </summary>
 public abstract class LevelTest : GameTest, IDisposable
 {
@@ -153,20 +151,6 @@ public abstract class LevelTest : GameTest, IDisposable
     {
         JumpGap();
         Assert.True(RunUntil(() => State == LevelController.LevelStates.EndScreen), "no end at " + X);
-    }
-
-    /// <summary>Builds objects into the scene when it loads, before the game's own sceneLoaded handlers (subscribe before BootToWorld).</summary>
-    protected static void OnLoad(string scene, Action build)
-    {
-        SceneManager.sceneLoaded += (s, m) => { if (s.name == scene) build(); };
-    }
-
-    protected static GameObject Root(string name, float x, float y)
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        go.transform.position = new Vector3(x, y, 0f);
-        return go;
     }
 }
 

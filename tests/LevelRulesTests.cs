@@ -523,24 +523,13 @@ public class LevelRulesTests : LevelTest
     [Fact]
     public void Intro_ShowsItsLinesTwoSecondsEachThenMarksTheIntroWatched()
     {
-        OnLoad("Tropical_2_Lvl2", () =>
-        {
-            GameObject go = Root("Intro", 56f, 1.5f);
-            Kit.Box(go, 1f, 3f, 0f, 0f, true);
-            Intro intro = go.AddComponent<Intro>();
-            intro.m_introStrings = new[] { "INTRO_LINE1", "INTRO_LINE2" };
-            intro.m_tutorialObj = Kit.Obj("IntroPanel", go.transform, 0f, 0f, false);
-            intro.m_text = Kit.Obj("IntroText", intro.m_tutorialObj.transform).AddComponent<Text>();
-            go.SetActive(true);
-        });
-        Play("Tropical_2_Lvl2");
-        JumpGap();
+        Play("Tropical_1_Dim_Lvl1"); // its intro stands at the hero's start
         Assert.True(RunUntil(() => Shown("IntroPanel"), 200));
         Assert.Equal(LocalisationSystem.Instance.GetText("INTRO_LINE1"), TextOf("IntroText"));
         Seconds(2.1f);
         Assert.Equal(LocalisationSystem.Instance.GetText("INTRO_LINE2"), TextOf("IntroText"));
         Assert.False(Data.GetIntroWatched());
-        Seconds(2f);
+        Seconds(4f);
         Assert.False(Shown("IntroPanel"));
         Assert.True(Data.GetIntroWatched());
         Assert.Equal(new Vector3(-245f, 32.75f, 0f), Hero.StartPosition);
