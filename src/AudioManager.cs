@@ -173,8 +173,7 @@ public class AudioManager : MonoBehaviour {
 
 	public void ToggleBGMMusic() {
 		ToggleSFX();
-		// This is an exact comparison, so a ducked level of 0.4 counts as off and toggles to 1.
-		if (m_bgmMasterVolumeLevel == 1.0f) {
+		if (GameDataManager.instance.GetBGMMusicEnable()) {
 			m_bgmMasterVolumeLevel = 0.0f;
 			GameDataManager.instance.SetBGMMusicEnabled(false);
 			m_musicOffSFX.PlayClip(true);
@@ -217,7 +216,7 @@ public class AudioManager : MonoBehaviour {
 	}
 
 	public void ToggleSFX() {
-			if (m_sfxMasterVolumeLevel == 1.0f) {
+			if (GameDataManager.instance.GetSFXEnable()) {
 					m_sfxMasterVolumeLevel = 0.0f;
 					GameDataManager.instance.SetSFXEnabled(false);
 					m_sfxOffSFX.PlayClip(true);
@@ -233,7 +232,7 @@ public class AudioManager : MonoBehaviour {
 	}
 
 	public void ToggleVO() {
-			if (m_voMasterVolumeLevel == 1.0f) {
+			if (GameDataManager.instance.GetVOEnable()) {
 					m_voMasterVolumeLevel = 0.0f;
 					GameDataManager.instance.SetVOEnabled(false);
 			} else {

@@ -316,7 +316,7 @@ public class LevelController : MonoBehaviour {
             else if (deathType == DeathType.Water)
             {
                 TiplerVisual.instance.Pop();
-                m_walldeathSFX.PlayClip();
+                m_waterdeathSFX.PlayClip();
             }
             else if (deathType == DeathType.Wall)
             {

@@ -47,6 +47,7 @@ public class VOManager : MonoBehaviour
 
     Dictionary<string, AudioClip[]> m_folderClipMapping;
     string m_currentVOLanguage = string.Empty;
+    string m_buyVOLanguage = string.Empty;
 
     /// <summary>
     /// Set while music is lowered for a line; Update resumes the music once the source stops.
@@ -154,6 +155,7 @@ public class VOManager : MonoBehaviour
         if (langauge != m_currentVOLanguage)
         {
             m_currentVOLanguage = langauge;
+            m_buyVOLanguage = langauge;
             m_folderClipMapping = new Dictionary<string, AudioClip[]>();
 
             for (int i = 0; i < m_folders.Count; i++)
@@ -176,8 +178,9 @@ public class VOManager : MonoBehaviour
             lang = LocalisationSystem.m_currentLanguage.ToString();
         }
 
-        if (lang != m_currentVOLanguage)
+        if (lang != m_buyVOLanguage)
         {
+            m_buyVOLanguage = lang;
             if (m_folderClipMapping.ContainsKey(BUY_COSTUME))
             {
                 m_folderClipMapping.Remove(BUY_COSTUME);

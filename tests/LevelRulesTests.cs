@@ -139,6 +139,15 @@ public class LevelRulesTests : LevelTest
     }
 
     [Fact]
+    public void Issue18_Death_AFallIntoTheWaterPlaysTheWaterDeathSound()
+    {
+        Play();
+        Assert.True(RunUntil(() => Hero.TiplerDead(), 300)); // into the gap, down to the water
+        Assert.True(Find("WaterDeathSFX").GetComponent<AudioSource>().isPlaying);
+        Assert.False(Find("WallDeathSFX").GetComponent<AudioSource>().isPlaying);
+    }
+
+    [Fact]
     public void OutOfLives_CloseInALevelReturnsToTheWorldMap()
     {
         Play();

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The mended faults (issues 3, 5, 6, 7, 9), then the rules, branches and error paths that jobs 1-11 rest on.
+/// The mended faults (issues 3, 5, 6, 7, 9, 18), then the rules, branches and error paths that jobs 1-11 rest on.
 /// </summary>
 public class MenuRulesTests : MenuTest
 {
@@ -185,6 +185,59 @@ public class MenuRulesTests : MenuTest
         Assert.Equal(1f, homeSource.volume);
         AudioManager.instance.QuietMusicForVO();
         Assert.Equal(0.4f, homeSource.volume, 3);
+    }
+
+    [Fact]
+    public void Issue18_SoundToggles_FlipTheSavedSettingWhileAVoiceLinePlaysOrTheGameIsPaused()
+    {
+        BootToWorld();
+        Data.SetIntroWatched();
+        Restart();
+        BootToWorld();
+        Click("TapToPlayButton");
+        Assert.Equal(0.4f, AudioManager.instance.MasterVolume, 3);
+        Click("MusicToggleButton");
+        Assert.False(Data.GetBGMMusicEnable() || Data.GetSFXEnable());
+        Assert.Equal(0f, AudioManager.instance.m_bgmAudioSource.volume);
+
+        Load("Tropical_2_Lvl2");
+        Click("PauseButton");
+        Click("PauseVoiceButton");
+        Click("PauseMusicButton");
+        Assert.False(Data.GetVOEnable());
+        Assert.True(Data.GetBGMMusicEnable() && Data.GetSFXEnable());
+    }
+
+    [Fact]
+    public void Issue18_BuyLine_SpeaksTheBoughtCostumesLanguage()
+    {
+        World(d => { d.AddCoinsCollected(1500); d.SetWorldScreenNotifiedLevel(Tropical[0]); foreach (string scene in Tropical) d.SavePineapplesCollected(scene, 2); });
+        Click("CharacterIslandButton", 3);
+        Click("WorthyTab", 3);
+        Run("drag WorthyScroll -300");
+        Engine.Frame(2);
+        Click("PurchaseButton");
+        Assert.Equal("chef", Data.PlayerCostume);
+        Assert.Equal("vo_fr_BuyCostume", VOManager.instance.m_audioSource.clip.name);
+
+        VOManager.instance.StopVO();
+        Click("UnlovedTab", 3);
+        Run("drag UnlovedScroll -300");
+        Engine.Frame(2);
+        Click("PurchaseButton");
+        Assert.Equal("scarecrow", Data.PlayerCostume);
+        Assert.Equal("vo_en_BuyCostume", VOManager.instance.m_audioSource.clip.name);
+
+        // A level in the Chef loads every folder in French; the Astronaut's line is English again.
+        Data.SetPlayerCostume("chef");
+        Load("Tropical_2_Lvl2");
+        Load("WorldScreen", 10);
+        VOManager.instance.StopVO();
+        Click("CharacterIslandButton", 3);
+        Click("WorthyTab", 3);
+        Click("PurchaseButton");
+        Assert.Equal("astronaut", Data.PlayerCostume);
+        Assert.Equal("vo_en_BuyCostume", VOManager.instance.m_audioSource.clip.name);
     }
 
     // ---- the profile ----
