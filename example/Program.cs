@@ -143,7 +143,7 @@ public static class Program
             if (c is SpriteRenderer sr) s.Append("; sprite " + (sr.sprite == null ? "none" : sr.sprite.name) + (sr.enabled ? "" : " (off)") + " alpha " + sr.color.a.ToString("0.00"));
             else if (c is LineRenderer lr) s.Append("; line " + lr.GetPosition(0) + " to " + lr.GetPosition(1));
             else if (c is Renderer r && !(c is MeshRenderer)) s.Append("; drawn in layer " + r.sortingLayerName + " order " + r.sortingOrder);
-            else if (c is Animator a) s.Append("; animator " + (a.enabled ? "on" : "off") + " at " + a.GetCurrentAnimatorStateInfo(0).normalizedTime.ToString("0.00"));
+            else if (c is Animator a) s.Append("; animator " + (a.enabled ? "on" : "off") + (Engine.AnimatorState(a) == "" ? "" : " in " + Engine.AnimatorState(a)) + " at " + a.GetCurrentAnimatorStateInfo(0).normalizedTime.ToString("0.00"));
             else if (c is ParticleSprites ps) s.Append("; mesh sprite " + ps.sprite.name);
         }
         return s.ToString();

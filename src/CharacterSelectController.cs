@@ -165,8 +165,8 @@ public class CharacterSelectController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the "can buy" marker if any unpurchased costume is both unlocked by pineapples and
-	/// affordable; returns on the first match.
+	/// Shows the "can buy" marker if any unpurchased costume not tied to a world scene is both
+	/// unlocked by pineapples and affordable; returns on the first match.
 	/// </summary>
 	public void CheckCanBuyAnything()
 	{
@@ -182,7 +182,7 @@ public class CharacterSelectController : MonoBehaviour
 
 				bool purchased = GameDataManager.instance.GetCostumePurchased(costume);
 
-				if ((purchased == false) && (totalPineapples >= pineapplesToUnlock) && (coins >= purchasePrice))
+				if ((purchased == false) && (totalPineapples >= pineapplesToUnlock) && (coins >= purchasePrice) && string.IsNullOrEmpty(CostumeKing.GetLockedTheme(costume)))
 				{
 					m_canBuyNew.SetActive(true);
 					return;

@@ -137,7 +137,7 @@ public class CostumeItem : MonoBehaviour {
             else
             {
 
-                m_purchased = true;
+                SetPurchased();
                 m_locked = false;
                 // The save flag is checked again so the unlock screen appears only the first time
                 // the world completion is noticed, not every time the grid is rebuilt.

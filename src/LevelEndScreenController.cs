@@ -210,6 +210,7 @@ public class LevelEndScreenController : MonoBehaviour
                 // this level.
                 StaticClassesController.Reset();
                 ScreenManager.m_focusLevelOnStart = nextSceneName;
+                GameDataManager.instance.SetLastLevelPlayed(nextSceneName);
 
                 UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(nextSceneName);
             }

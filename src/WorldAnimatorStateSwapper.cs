@@ -30,7 +30,6 @@ public class WorldAnimatorStateSwapper : MonoBehaviour {
             // This reads .Value unchecked, so a scene missing from the database throws.
             LevelTheme theme = levelData.Value.LevelTheme;
 
-            // Tropical has no branch here, so that theme leaves the animator in its default state.
             if (theme == LevelTheme.Hell)
             {
                 m_animator.CrossFade(m_hellState, 0.0F);
@@ -48,6 +47,10 @@ public class WorldAnimatorStateSwapper : MonoBehaviour {
             else if (theme == LevelTheme.Christmas)
             {
                 m_animator.CrossFade(m_christmas, 0.0F);
+            }
+            else if (theme == LevelTheme.Tropical)
+            {
+                m_animator.CrossFade(m_tropicalState, 0.0F);
             }
 
         }

@@ -121,6 +121,15 @@ public class ExtrasRulesTests : LevelTest
     }
 
     [Fact]
+    public void Issue20_ThemeSets_TheAnimatorTakesTheStateOfTheLevelsThemeTropicalToo()
+    {
+        Play();
+        Assert.True(Find("ThemeSets").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("TropicalIdle"));
+        Load("Hell_2_Lvl2", 5);
+        Assert.True(Find("ThemeSets").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("HellIdle"));
+    }
+
+    [Fact]
     public void InputOverlay_ShowsTheTouchesAndTheHerosGroundState()
     {
         Play("Tropical_3_Lvl3");

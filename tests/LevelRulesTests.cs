@@ -521,6 +521,27 @@ public class LevelRulesTests : LevelTest
     }
 
     [Fact]
+    public void Issue20_NextLevel_IsSavedAsLastPlayedSoTheMapHasTheHandOnIt()
+    {
+        BootToWorld();
+        Data.SetLevelCompleted(TutorialLevel);
+        Data.SetWorldScreenNotifiedLevel(PlainLevel); // both unlocks seen before: no animation moves the hand
+        Data.SetWorldScreenNotifiedLevel("Tropical_3_Lvl3");
+        Load("WorldScreen", 10);
+        Click("Tropical_Level2");
+        Click("PlayButton");
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == PlainLevel && State == LevelController.LevelStates.Playing));
+        Finish();
+        Click("NextLevelButton");
+        Assert.True(RunUntil(() => State == LevelController.LevelStates.Playing, 100));
+        Click("PauseButton");
+        Click("MapButton");
+        Seconds(1f);
+        Assert.True(Shown("Tropical_Level3_SelectedHand"));
+        Assert.False(Shown("Tropical_Level2_SelectedHand"));
+    }
+
+    [Fact]
     public void Intro_ShowsItsLinesTwoSecondsEachThenMarksTheIntroWatched()
     {
         Play("Tropical_1_Dim_Lvl1"); // its intro stands at the hero's start

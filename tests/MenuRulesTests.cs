@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The mended faults (issues 3, 5, 6, 7, 9), then the rules, branches and error paths that jobs 1-11 rest on.
+/// The mended faults (issues 3, 5, 6, 7, 9, 20), then the rules, branches and error paths that jobs 1-11 rest on.
 /// </summary>
 public class MenuRulesTests : MenuTest
 {
@@ -83,6 +83,24 @@ public class MenuRulesTests : MenuTest
         DebugLoadScene icon = Program.FindNth("DebugLevelIcon", 2).GetComponent<DebugLoadScene>();
         Assert.Equal("Tropical_2_Lvl2", icon.m_text.text);
         Assert.Equal(new[] { 1f, 1f, 0f }, new[] { icon.m_pineapple1.color.a, icon.m_pineapple2.color.a, icon.m_pineapple3.color.a });
+    }
+
+    [Fact]
+    public void Issue20_CostumeShop_TheSnowmanIsNotForSaleAndShowsItsTickWhenGranted()
+    {
+        World(d => d.SetCostumePurchased(global::Costume.Tipler, false)); // owned, as after the splash
+        Click("CharacterIslandButton", 3);
+        Click("CharacterBackButton");
+        Assert.Null(Find("CanBuyNewIndicator"));
+        Data.AddCoinsCollected(150); // the Scarecrow's price
+        Click("CharacterIslandButton", 3);
+        Click("CharacterBackButton");
+        Assert.NotNull(Find("CanBuyNewIndicator"));
+
+        Data.SetLevelCompleted("Christmas_3_Lvl3");
+        Load("WorldScreen", 10);
+        Click("CharacterIslandButton", 3);
+        Assert.True(Costume("snowman").Purchased && Costume("snowman").m_tickIcon.activeSelf);
     }
 
     [Fact]

@@ -127,6 +127,9 @@ namespace UnityEngine
         /// <summary>Calls an animation event on the object, as an animation clip would.</summary>
         public static void AnimationEvent(GameObject go, string function, object arg = null) { go.SendMessage(function, arg, SendMessageOptions.DontRequireReceiver); }
 
+        /// <summary>The animator's current state by name ("" before any), as Unity's editor shows it.</summary>
+        public static string AnimatorState(Animator a) { return a.GetCurrentAnimatorStateInfo(0).m_name; }
+
         public static void ApplicationPause(bool paused)
         {
             foreach (MonoBehaviour mb in All<MonoBehaviour>()) if (mb.isActiveAndEnabled) Invoke(mb, "OnApplicationPause", paused);
