@@ -49,6 +49,7 @@ public static partial class LevelScenes
 
         BuildExtras(sceneName);
         Done();
+        ThemePipes(level, sceneName);
     }
 
     /// <summary>The number after "Lvl" in a level's scene name (0 for none).</summary>
@@ -384,6 +385,7 @@ public static partial class LevelScenes
         Coin(level, "Coin1", 15f, 1.5f);
         Pipe<PipeBase>(level, "LevelEndPipe", 20f, 20f).m_levelMarkup = PipeBase.LevelMarkup.LevelEndPiece;
         Done();
+        ThemePipes(level, sceneName);
     }
 
     /// <summary>
@@ -430,6 +432,7 @@ public static partial class LevelScenes
         mini.m_activePiece = easy1;
         mini.m_endPiece = end;
         Done();
+        ThemePipes(level, "MiniGame");
     }
 
     // ---- shared pieces ----
@@ -586,6 +589,14 @@ public static partial class LevelScenes
         control.m_pipeType = EditorPipeControl.PipeType.StraightMedium;
         control.m_spriteRenderer = Kit.SpriteOn(pipe.m_spriteObj, "MainSprites/Pipes/Pipe_Default_StraightMedium");
         return pipe;
+    }
+
+    /// <summary>The editor gives a level's pipes its theme's sprites before it saves the scene.</summary>
+    static void ThemePipes(Transform level, string sceneName)
+    {
+        EditorPipeControl.LevelTheme = LevelDatabase.instance.GetLevelDataForScene(sceneName).Value.LevelTheme.ToString();
+        EditorPipeControl[] pipes = level.GetComponentsInChildren<EditorPipeControl>(true);
+        for (int i = 0; i < pipes.Length; i++) pipes[i].SetPipeSprite(i == 0);
     }
 
     /// <summary>A trigger over the pipe's top (as wide as the pipe, 3 high unless said) carrying the detector T.</summary>

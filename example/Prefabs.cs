@@ -176,8 +176,8 @@ public static class Prefabs
         end.m_pineappleSFX2 = Kit.Sfx(t, "PineappleSFX3");
 
         end.m_presentUnfilled = Kit.Image(t, "PresentEmpty");
-        end.m_presentFilled = Kit.Obj("PresentFilled", t, 0, 0, false);
-        end.m_presentFilledStampAnim = Kit.Stamp(end.m_presentFilled);
+        end.m_presentFilledStampAnim = Kit.Stamp(Kit.Obj("PresentSlot", t));
+        end.m_presentFilled = Kit.Obj("PresentFilled", end.m_presentFilledStampAnim.transform, 0, 0, false);
         end.m_noDeathStarUnfilledImage = Kit.Image(t, "NoDeathStarEmpty");
         end.m_noDeathStarFilled = Kit.Obj("NoDeathStarFilled", t, 0, 0, false);
         end.m_noDeathStarFilledStampAnimation = Kit.Stamp(end.m_noDeathStarFilled);

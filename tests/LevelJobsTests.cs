@@ -119,7 +119,7 @@ public abstract class LevelTest : GameTest, IDisposable
     /// <summary>
     /// The bonus run from the cannon's launch event to the win or a death, tapping while the first run's
     /// tutorial asks for taps, then jumping a boulder row when staying would be hit and a jump would not
-    /// (boulders run left at 50, the hero right at 26).
+    /// (boulders run left at 50, the hero right at 26; a jump held 6 frames rises 3.4, as one at 26 with no hold).
     /// </summary>
     protected static void RunBonus(Action landed = null)
     {
@@ -130,7 +130,7 @@ public abstract class LevelTest : GameTest, IDisposable
             Boulder[] rows = Engine.All<Boulder>().Where(b => b.gameObject.activeInHierarchy && b.transform.position.x > X - 3f).ToArray();
             float y = Hero.transform.position.y, vy = Hero.IsLanded ? 0f : Hero.CurretVelocity.y;
             if (Shown("BonusGameTutorialPrompt")) Tap(true, 2);
-            else if (Hero.State == TiplerController.TiplerState.CannonLaunched && Hit(rows, y, vy) && !Hit(rows, y, 22f)) Tap(true, 6);
+            else if (Hero.State == TiplerController.TiplerState.CannonLaunched && Hit(rows, y, vy) && !Hit(rows, y, 26f)) Tap(true, 6);
             else Engine.Frame();
         }
     }
@@ -314,6 +314,9 @@ public class LevelJobsTests : LevelTest
         Assert.Equal(LevelController.LevelStates.EndScreen, State);
         Assert.Equal(25 * multiplier + Level.CoinsCollected, Data.TotalCoins);
         Assert.True(Data.GetPrizeCollected("Tropical_4_Lvl4"));
+        Event("LevelEndScreen", "ProgessSensitiveAnimations");
+        Seconds(3f);
+        Assert.True(Shown("PresentFilled"));
     }
 
     static void Finish4ToCannon()
@@ -567,10 +570,8 @@ public class LevelJobsTests : LevelTest
     public void Job28_EditingHelpers_PipeSpritesPolygonFillDottedLineAndRotation()
     {
         Play("Hell_1_Lvl1");
-        EditorPipeControl.LevelTheme = "Hell";
-        EditorPipeControl pipe = Find("Pipe1").GetComponent<EditorPipeControl>();
-        pipe.SetPipeSprite(true);
-        Assert.Equal("Pipe_Hell_StraightMedium", pipe.m_spriteRenderer.sprite.name);
+        // The level's own pipes come as the editor themed them.
+        Assert.Equal("Pipe_Hell_StraightMedium", Find("Pipe1").GetComponent<EditorPipeControl>().m_spriteRenderer.sprite.name);
 
         // The flower bed stands as the editor spread it; at play it is off and has dropped its outline.
         DistributeOnPolygon polygon = Find("FlowerBed").GetComponent<DistributeOnPolygon>();

@@ -121,6 +121,10 @@ public class LevelRulesTests : LevelTest
         Assert.Equal(0, Data.GetLevelDeathCount("Tropical_4_Lvl4"));
         Assert.True(RunUntil(() => State == LevelController.LevelStates.EndScreen, 150));
         Assert.True(Data.LoadLevelDataForScene("Tropical_4_Lvl4").LevelCompleted);
+        Event("LevelEndScreen", "ProgessSensitiveAnimations");
+        Seconds(3f);
+        Assert.True(Shown("PresentEmpty"));
+        Assert.False(Shown("PresentFilled")); // no prize won
     }
 
     [Fact]
