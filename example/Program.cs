@@ -18,7 +18,7 @@ public static class Program
         Game.Setup(dataPath);
         Engine.Boot(0);
         Engine.Frame(10);
-        Console.WriteLine("booted; profile in " + dataPath + "; commands: frames N, hold|release|tap left|right, click NAME [N], drag NAME DX, event NAME FUNCTION [ARG], print, quit");
+        Console.WriteLine("booted; profile in " + dataPath + "; commands: frames N, hold|release|tap left|right, click NAME [N], drag NAME DX, event NAME FUNCTION [ARG], seed N, print, quit");
         ShowErrors();
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -88,6 +88,9 @@ public static class Program
                     Engine.Frame();
                     return "sent " + w[2] + " to " + go.name;
                 }
+            case "seed":
+                UnityEngine.Random.InitState(int.Parse(w[1]));
+                return "random seed " + w[1];
             case "print":
                 return w.Length > 1 ? Show(string.Join(" ", w.Skip(1))) : Describe();
             default:

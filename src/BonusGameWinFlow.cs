@@ -241,6 +241,20 @@ public class BonusGameWinFlow : MonoBehaviour
 
         m_choosePresentScreen.SetActive(false);
 
+        if (m_presentSelectShownAmount > 1)
+        {
+            // A further present opens only after its ad, so its prize is chosen and saved here,
+            // before the reveal.
+            Prize p = ChoosePrize(true);
+
+            m_gold = p.m_coinPrize;
+            m_costume = p.m_costumePrize;
+            m_hearts = p.m_heartPrize;
+
+            SavePrizeToProfile(p);
+            SetupCostumePrize();
+        }
+
         m_present.SetActive(true);
         m_giftImage = presentSprite;
         m_presentColor = color;
@@ -335,16 +349,6 @@ public class BonusGameWinFlow : MonoBehaviour
 
 
             m_presentSelectShownAmount++;
-            // The next prize is chosen and saved before the player picks another present, so the
-            // reveal after the next click already knows its content.
-            Prize p = ChoosePrize();
-
-            m_gold = p.m_coinPrize;
-            m_costume = p.m_costumePrize;
-            m_hearts = p.m_heartPrize;
-
-            SavePrizeToProfile(p);
-            SetupCostumePrize();
 
             m_continueButton.gameObject.SetActive(true);
             m_possiblePrizesBar.gameObject.SetActive(true);

@@ -12,6 +12,7 @@ public class FireHydrantDetector : MonoBehaviour
             if (TiplerController.instance.OnFire)
             {
                 TiplerController.instance.SetNotOnFire(true);
+                StatSystem.StatEventHappened(StatEvent.CowPipeUsed);
                 m_activateObj.SetActive(true);
             }
         }

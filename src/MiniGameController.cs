@@ -133,6 +133,7 @@ public class MiniGameController : MonoBehaviour {
 					m_activePiece = m_endPiece;
 					m_activePiece.SetActive(true);
 					m_multiplier++;
+					m_gameUIController.SetMultiplierText(m_multiplier);
 					StartCoroutine(TurnOffSmokeafterDelay());
 
                     

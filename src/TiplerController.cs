@@ -757,7 +757,6 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
         {
             if (playSFX)
                 m_notOnFireSFX.PlayClip();
-            StatSystem.StatEventHappened(StatEvent.CowPipeUsed);
             TiplerVisual.instance.PainOver();
             TiplerVisual.instance.SetNotOnFire();
             m_onFire = false;

@@ -308,10 +308,10 @@ public class LevelJobsTests : LevelTest
         Click("PresentRed"); // the first present is free
         Event("BonusWinScreen", "stage3");
         Seconds(3.5f);
-        Assert.Equal(28, Data.GetLives());
         Assert.True(Shown("PresentGreenAdIcon"));
         Click("BonusContinueButton");
         Assert.Equal(LevelController.LevelStates.EndScreen, State);
+        Assert.Equal(25, Data.GetLives()); // no further prize without its ad
         Assert.Equal(25 * multiplier + Level.CoinsCollected, Data.TotalCoins);
         Assert.True(Data.GetPrizeCollected("Tropical_4_Lvl4"));
     }

@@ -283,7 +283,7 @@ public class LevelRulesTests : LevelTest
     }
 
     [Fact]
-    public void BurnPipe_WithNoHydrantAheadHeBurnsOutFiveSecondsAfterCatchingFire()
+    public void BurnPipe_WithNoHydrantAheadHeBurnsOutFiveSecondsAfterCatchingFireAndOnlyAHydrantCountsForThePipeMaster()
     {
         Play("Tropical_5_Lvl5");
         Hazards(95f, true);
@@ -294,6 +294,19 @@ public class LevelRulesTests : LevelTest
         Assert.True(RunUntil(() => Hero.TiplerDead(), 100), "did not burn out");
         Assert.InRange(X - x, 98f, 102f); // 5 s at 20 a second
         Assert.Equal(24, Data.GetLives());
+        Assert.True(RunUntil(() => Hero.enabled && !Hero.TiplerDead() && Time.timeScale == 1f, 300), "no restore");
+        Assert.Equal(0, PipeMaster()); // the restore puts the fire out; no hydrant did
+        Load(PlainLevel, 1);
+        RunUntil(() => State == LevelController.LevelStates.Playing);
+        JumpGap();
+        Assert.True(RunUntil(() => Hero.OnFire || X > 140f) && RunUntil(() => !Hero.OnFire || X > 150f), "hydrant");
+        Assert.Equal(1, PipeMaster());
+    }
+
+    static int PipeMaster()
+    {
+        Data.GetRequirementData("achievement_pipe_master", "Pipes", "CowPipeUsed", out int times, out bool done);
+        return times;
     }
 
     [Fact]
@@ -426,7 +439,7 @@ public class LevelRulesTests : LevelTest
     }
 
     [Fact]
-    public void BonusWin_PrizesComeInOrderCoinsByMultiplierHeartsThenAnUnownedCostume()
+    public void BonusWin_FirstPrizeSavedAtOnceAFurtherOneOnlyWhenItsPresentOpensAfterTheAd()
     {
         Play("Tropical_4_Lvl4");
         JumpGap();
@@ -435,33 +448,37 @@ public class LevelRulesTests : LevelTest
         Assert.True(Shown("BonusWinScreen"), "no win at " + X);
         int multiplier = int.Parse(TextOf("MultiplierText").Substring(1));
         Assert.Equal(25 * multiplier, Data.TotalCoins); // the first prize, saved at once
-        Assert.Equal(25, Data.GetLives());
         // The rows show the prizes still to come: the hearts and the costume.
         Assert.Contains(Engine.All<Text>(), t => t.name.EndsWith("LivesText") && t.text == "3");
         Assert.Contains(Engine.All<Image>(), i => i.name.EndsWith("Costume") && i.gameObject.activeSelf);
+        Func<Costume[]> won = () => Enum.GetValues(typeof(Costume)).Cast<Costume>().Where(c => Data.GetCostumePurchased(c)).ToArray();
 
         Event("BonusWinScreen", "stage2");
         Click("PresentBlue");
         Event("BonusWinScreen", "stage3");
         Seconds(3.5f);
-        Assert.Equal(28, Data.GetLives());
-        Click("PresentGreen");
+        Assert.True(Shown("ChoosePresentScreen"));
+        Assert.Equal(25, Data.GetLives()); // nothing more before an ad
+        Assert.Empty(won());
+        Click("PresentGreen"); // the stand-in's ad finishes: the present opens with its prize saved
+        bool hearts = Data.GetLives() == 28;
+        Assert.Equal(hearts ? 0 : 1, won().Length);
         Event("BonusWinScreen", "stage3");
-        Seconds(3.5f);
-        Costume[] won = Enum.GetValues(typeof(Costume)).Cast<Costume>().Where(c => Data.GetCostumePurchased(c)).ToArray();
-        Assert.Single(won); // saved as the last present is offered
-        Assert.Equal(CostumeTab.Unloved, CostumeKing.GetTab(won[0]));
-        Click("PresentRed");
-        Event("BonusWinScreen", "stage3");
-        Assert.True(Shown("PrizeCostumeScreen"));
-        Assert.Equal(LocalisationSystem.Instance.GetText(CostumeKing.GetDisplayLocalisationID(won[0])), TextOf("PrizeCostumeName"));
         Seconds(4.5f);
+        Click("PresentRed");
+        Assert.Equal(28, Data.GetLives());
+        Costume costume = Assert.Single(won());
+        Assert.Equal(CostumeTab.Unloved, CostumeKing.GetTab(costume));
+        Event("BonusWinScreen", "stage3");
+        Assert.Equal(hearts, Shown("PrizeCostumeScreen"));
+        Seconds(4.5f);
+        Assert.Equal(LocalisationSystem.Instance.GetText(CostumeKing.GetDisplayLocalisationID(costume)), Engine.All<Text>().Single(t => t.name == "PrizeCostumeName").text);
         Assert.Equal(LevelController.LevelStates.EndScreen, State); // no fourth present
         Assert.Equal(25 * multiplier + Level.CoinsCollected, Data.TotalCoins);
     }
 
     [Fact]
-    public void MiniGame_SectionsGoEasyMediumHardThenTheEndPieceEachRaisingTheMultiplier()
+    public void MiniGame_SectionsGoEasyMediumHardThenTheEndPieceEachRaisingTheMultiplierOnTheHud()
     {
         Play("MiniGame");
         MiniGameController mini = UnityEngine.Object.FindObjectOfType<MiniGameController>();
@@ -474,6 +491,7 @@ public class LevelRulesTests : LevelTest
         pieces = pieces.Where(p => !p.StartsWith("SectionEasy")).ToList();
         Assert.Equal(new[] { "SectionMedium1", "SectionHard1", "SectionEnd" }, pieces);
         Assert.Equal(5, mini.Multiplier); // four clears
+        Assert.Equal("X5", TextOf("MultiplierText"));
     }
 
     [Fact]
