@@ -230,31 +230,26 @@ public class MenuRulesTests : MenuTest
     public void Issue18_BuyLine_SpeaksTheBoughtCostumesLanguage()
     {
         World(d => { d.AddCoinsCollected(1500); d.SetWorldScreenNotifiedLevel(Tropical[0]); foreach (string scene in Tropical) d.SavePineapplesCollected(scene, 2); });
+        Action<string, string, string> buy = (tab, drag, costume) =>
+        {
+            VOManager.instance.StopVO();
+            Click(tab + "Tab", 3);
+            if (drag != null) { Run("drag " + tab + "Scroll " + drag); Engine.Frame(2); }
+            Click("PurchaseButton");
+            Assert.Equal(costume, Data.PlayerCostume);
+        };
         Click("CharacterIslandButton", 3);
-        Click("WorthyTab", 3);
-        Run("drag WorthyScroll -300");
-        Engine.Frame(2);
-        Click("PurchaseButton");
-        Assert.Equal("chef", Data.PlayerCostume);
+        buy("Worthy", "-300", "chef");
         Assert.Equal("vo_fr_BuyCostume", VOManager.instance.m_audioSource.clip.name);
-
-        VOManager.instance.StopVO();
-        Click("UnlovedTab", 3);
-        Run("drag UnlovedScroll -300");
-        Engine.Frame(2);
-        Click("PurchaseButton");
-        Assert.Equal("scarecrow", Data.PlayerCostume);
+        buy("Unloved", "-300", "scarecrow");
         Assert.Equal("vo_en_BuyCostume", VOManager.instance.m_audioSource.clip.name);
 
         // A level in the Chef loads every folder in French; the Astronaut's line is English again.
         Data.SetPlayerCostume("chef");
         Load("Tropical_2_Lvl2");
         Load("WorldScreen", 10);
-        VOManager.instance.StopVO();
         Click("CharacterIslandButton", 3);
-        Click("WorthyTab", 3);
-        Click("PurchaseButton");
-        Assert.Equal("astronaut", Data.PlayerCostume);
+        buy("Worthy", null, "astronaut");
         Assert.Equal("vo_en_BuyCostume", VOManager.instance.m_audioSource.clip.name);
     }
 
