@@ -41,7 +41,7 @@ public static partial class LevelScenes
 
         Checkpoint(level, "CheckpointPipe", 84f, 20f);
 
-        int number = LevelNumber(sceneName);
+        int number = LevelDatabase.instance.GetLevelDataForScene(sceneName).Value.LevelNumber;
         if (number == 5) BuildHazardRun(level);
         else if (number == 6) BuildChaseRun(level);
         else if (number == 7) BuildTurnRun(level);
@@ -50,13 +50,6 @@ public static partial class LevelScenes
         BuildExtras(sceneName);
         Done();
         ThemePipes(level, sceneName);
-    }
-
-    /// <summary>The number after "Lvl" in a level's scene name (0 for none).</summary>
-    static int LevelNumber(string sceneName)
-    {
-        int at = sceneName.LastIndexOf("_Lvl"), number;
-        return at >= 0 && int.TryParse(sceneName.Substring(at + 4), out number) ? number : 0;
     }
 
     /// <summary>
