@@ -134,6 +134,7 @@ public class AudioManager : MonoBehaviour {
 
 			AudioClip clip = Resources.Load<AudioClip>("Audio/bgm/" + track) as AudioClip;
 
+			StopAllCoroutines();
 			m_bgmAudioSource.clip = clip;
 			m_bgmAudioSource.volume = m_bgmMasterVolumeLevel;
 			m_bgmAudioSource.Play();
@@ -157,7 +158,7 @@ public class AudioManager : MonoBehaviour {
 
 	/// <summary>
 	/// Volume drops by fadeOutSpeed per second. For example, speed 2 from volume 1 takes about half
-	/// a second. Volume stays at 0 until the next PlayBGMTrack of a different track. Without a
+	/// a second. Volume stays at 0 until the next PlayBGMTrack of a different track, which also ends a fade still running. Without a
 	/// clip, the state goes straight to Stopped.
 	/// </summary>
 	private	IEnumerator FadeOutBGMMusic(float fadeOutSpeed)
@@ -199,7 +200,9 @@ public class AudioManager : MonoBehaviour {
 			m_sfxMasterVolumeLevel = 0.4f;
 		}
 
-		m_volumeChangedCB(m_bgmMasterVolumeLevel, m_sfxMasterVolumeLevel, m_voMasterVolumeLevel);
+		if (m_volumeChangedCB != null) {
+			m_volumeChangedCB(m_bgmMasterVolumeLevel, m_sfxMasterVolumeLevel, m_voMasterVolumeLevel);
+		}
 	}
 
 	public void ResumeMusicAfterVO()
@@ -212,7 +215,9 @@ public class AudioManager : MonoBehaviour {
 			m_sfxMasterVolumeLevel = 1.0f;
 		}
 
-		m_volumeChangedCB(m_bgmMasterVolumeLevel, m_sfxMasterVolumeLevel, m_voMasterVolumeLevel);
+		if (m_volumeChangedCB != null) {
+			m_volumeChangedCB(m_bgmMasterVolumeLevel, m_sfxMasterVolumeLevel, m_voMasterVolumeLevel);
+		}
 	}
 
 	public void ToggleSFX() {
@@ -238,6 +243,11 @@ public class AudioManager : MonoBehaviour {
 			} else {
 					m_voMasterVolumeLevel = 1.0f;
 					GameDataManager.instance.SetVOEnabled(true);
+			}
+			VOManager.instance.m_audioSource.volume = m_voMasterVolumeLevel;
+
+			if (m_volumeChangedCB != null) {
+					m_volumeChangedCB(m_bgmMasterVolumeLevel, m_sfxMasterVolumeLevel, m_voMasterVolumeLevel);
 			}
 	}
 

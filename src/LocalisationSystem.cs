@@ -90,14 +90,14 @@ public class LocalisationSystem
 
         for (int i = 1; i < lines.Length; i++) // Start @ 1 as we want to ignore the header
         {
-            List<string> parsedData = ParseLineData(lines[i]);
+            List<string> parsedData = ParseLineData(lines[i].TrimEnd('\r'));
             // Blank lines and rows holding only a key are skipped.
             if (parsedData.Count > 1)
             {
                 string key = parsedData[0];
-                string value = parsedData[currentLanguageIndex];
-                // Empty cells become MISSING_LOCALISATION, so GetText never finds an empty stored
-                // value.
+                string value = currentLanguageIndex < parsedData.Count ? parsedData[currentLanguageIndex] : string.Empty;
+                // Empty or missing cells become MISSING_LOCALISATION, so GetText never finds an
+                // empty stored value.
                 if(string.IsNullOrEmpty(value))
                 {
                     value = "MISSING_LOCALISATION";
@@ -159,7 +159,7 @@ public class LocalisationSystem
 
     /// <summary>
     /// Splits one row on commas outside double quotes and strips quote marks from each field's
-    /// ends. For a,"b,c",d the result is a, b,c and d.
+    /// ends. For a,"b,c",d the result is a, b,c and d; a row ending in a comma ends in an empty field.
     /// </summary>
     private List<string> ParseLineData(string input)
     {
@@ -174,14 +174,14 @@ public class LocalisationSystem
                 insideQuote = !insideQuote;
             }
             bool lastKeystroke = (i == input.Length - 1);
-            if (lastKeystroke)
-            {
-                parsedOutput.Add(input.Substring(currIndex).Trim(removeList));
-            }
-            else if (input[i] == ',' && !insideQuote)
+            if (input[i] == ',' && !insideQuote)
             {
                 parsedOutput.Add( input.Substring(currIndex, i - currIndex ).Trim(removeList) );
                 currIndex = i + 1;
+            }
+            if (lastKeystroke)
+            {
+                parsedOutput.Add(input.Substring(currIndex).Trim(removeList));
             }
         }
         return parsedOutput;

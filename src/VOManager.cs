@@ -178,6 +178,11 @@ public class VOManager : MonoBehaviour
             lang = LocalisationSystem.m_currentLanguage.ToString();
         }
 
+        if (lang.Equals("ChineseSimplified") || lang.Equals("ChineseTraditional"))
+        {
+            lang = "Chinese";
+        }
+
         if (lang != m_buyVOLanguage)
         {
             m_buyVOLanguage = lang;
@@ -377,8 +382,8 @@ public class VOManager : MonoBehaviour
 
     /// <summary>
     /// A costume in the current language reuses the loaded clips. Other languages are loaded
-    /// straight from Resources without touching the cache, retrying random folders until one has
-    /// clips.
+    /// straight from Resources without touching the cache, trying random folders until one has
+    /// clips; with none, nothing plays.
     /// </summary>
     public void PlayPreviewRandomVO(Costume costume)
     {
@@ -395,10 +400,18 @@ public class VOManager : MonoBehaviour
         else
         {
             AudioClip[] previewVOs = null;
+            List<string> folders = new List<string>(m_folders);
 
-            while (previewVOs == null || previewVOs.Length == 0)
+            while ((previewVOs == null || previewVOs.Length == 0) && folders.Count > 0)
             {
-                previewVOs = LoadVOFolder(m_folders[UnityEngine.Random.Range(0, m_folders.Count)], lang);
+                int folder = UnityEngine.Random.Range(0, folders.Count);
+                previewVOs = LoadVOFolder(folders[folder], lang);
+                folders.RemoveAt(folder);
+            }
+
+            if (previewVOs.Length == 0)
+            {
+                return;
             }
 
             PlayVO(previewVOs[UnityEngine.Random.Range(0, previewVOs.Length)], true);

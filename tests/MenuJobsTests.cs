@@ -242,6 +242,17 @@ public class MenuJobsTests : MenuTest
         Assert.Equal(0f, AudioManager.instance.m_bgmAudioSource.volume);
         Click("VoiceToggleButton");
         Assert.Equal(0f, AudioManager.instance.VOMasterVolume);
+        Assert.Equal(0f, VOManager.instance.m_audioSource.volume);
+
+        // A track started while another fades out keeps its level.
+        Click("MusicToggleButton");
+        AudioManager.instance.PlayBGMTrack("tropical_loop");
+        AudioManager.instance.FadeOutBGMTrack(1f);
+        Engine.Frame(10);
+        AudioManager.instance.PlayBGMTrack("BONUS_LOOP");
+        Engine.Frame(60);
+        Assert.Equal(1f, AudioManager.instance.m_bgmAudioSource.volume);
+        Click("MusicToggleButton");
 
         Restart();
         BootToWorld();

@@ -332,12 +332,15 @@ public class MenuRulesTests : MenuTest
             "GREETING,\"Hello, friend\",\"Bonjour, ami\"\n" +
             "BLANK,,Vide\n" +
             "GREETING,Again,Encore\n\nLONE\n" +
+            "QUOTED,Quoted,\"Cit\u00e9\"\r\nSHORT,Short\nTRAIL,Trail,\n" +
             "LAST,Last,Dernier");
 
         LocalisationSystem french = LoadLocalisation(root, SystemLanguage.French);
         Assert.Equal("Bonjour, ami", french.GetText("GREETING"));
         Assert.Equal("Dernier", french.GetText("LAST"));
         Assert.Equal("NO TEXT FOUND", french.GetText("LONE"));
+        Assert.Equal("Cit\u00e9", french.GetText("QUOTED"));
+        Assert.Equal("MISSING_LOCALISATION", french.GetText("SHORT"));
         Assert.Contains(Engine.Log, l => l.Contains("Multiple key GREETING"));
         Assert.Equal("FrenchFont", LocalisationSystem.m_font.name);
         Assert.True(LocalisationSystem.m_RightToLeft);
@@ -346,6 +349,7 @@ public class MenuRulesTests : MenuTest
         Assert.Equal(SystemLanguage.English, LocalisationSystem.m_currentLanguage);
         Assert.Equal("Hello, friend", fallback.GetText("GREETING"));
         Assert.Equal("MISSING_LOCALISATION", fallback.GetText("BLANK"));
+        Assert.Equal("Trail", fallback.GetText("TRAIL"));
         Assert.Null(LocalisationSystem.m_font);
     }
 
