@@ -148,6 +148,10 @@ public static partial class LevelScenes
         bird.m_animator = birdObj.AddComponent<Animator>();
         bird.m_spriteRenderer = Kit.SpriteOn(birdObj, "Bird");
         bird.m_screenSpacedPositioned = true;
+        GameObject worldBirdObj = Root("WorldBird", 60f, 15f); // screen-space positioning off: never put back in view
+        BirdAnimation worldBird = worldBirdObj.AddComponent<BirdAnimation>();
+        worldBird.m_animator = worldBirdObj.AddComponent<Animator>();
+        worldBird.m_spriteRenderer = Kit.SpriteOn(worldBirdObj, "Bird");
 
         GameObject bubbles = Root("WaterBubbles", 30f, -10f);
         CreateRandomBubbles maker = bubbles.AddComponent<CreateRandomBubbles>();

@@ -16,10 +16,7 @@ public class BirdAnimation : MonoBehaviour
 	
 	void Start () 
 	{
-		if (m_screenSpacedPositioned)
-		{
-			m_camera = Camera.main;
-		}
+		m_camera = Camera.main;
 		
 		Reset();
 		

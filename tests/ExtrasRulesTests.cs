@@ -102,6 +102,7 @@ public class ExtrasRulesTests : LevelTest
         Assert.False(Shown("Smoke")); // the island at x 140 is far out of view
         Assert.Equal(20, Find("WaterBubbles").transform.childCount);
         float birdZ = Find("Bird").transform.position.z;
+        Assert.Empty(Engine.Errors); // WorldBird, its screen-space positioning off, starts too
         Sprite frame = Find("Waterfall").GetComponent<MeshSprite>().sprite;
         Engine.Frame(13);
         Assert.NotSame(frame, Find("Waterfall").GetComponent<MeshSprite>().sprite);
