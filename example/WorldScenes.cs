@@ -63,7 +63,6 @@ public static class WorldScenes
         Transform tropicalPage = Kit.Obj("TropicalPage", scroll.content, 1920f).transform;
         Transform nuclearPage = Kit.Obj("NuclearPage", scroll.content, 3840f).transform;
         Transform hellPage = Kit.Obj("HellPage", scroll.content, 5760f).transform;
-        sm.m_tropical = tropicalPage.gameObject;
         Kit.Button(world, "RightArrowButton", sm.m_worldScrollViewSnapper.RightArrowClicked);
 
         LevelSelectSetup tropical = BuildWorld(tropicalPage, "Tropical", LevelTheme.Tropical, LevelTheme.Tropical, 14, false);
@@ -135,6 +134,10 @@ public static class WorldScenes
         CreditScreenController credits = sm.m_credits.AddComponent<CreditScreenController>();
         credits.m_credits = Label(sm.m_credits.transform, "CreditsRoll", "Thanks for playing!").gameObject;
         Kit.Button(sm.m_credits.transform, "CreditsBackButton", sm.OpenWorldScreenWithSFX);
+
+        sm.m_tropical = Kit.Obj("TropicalScreen", ui, 0f, 0f, false);
+        Kit.Button(home, "TropicalButton", sm.OpenTropicalScreen);
+        Kit.Button(sm.m_tropical.transform, "TropicalBackButton", sm.OpenWorldScreenWithSFX);
 
         sm.m_debugLevelSelect = Kit.Obj("DebugLevelSelectScreen", ui, 0f, 0f, false);
         Transform debug = sm.m_debugLevelSelect.transform;

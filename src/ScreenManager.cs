@@ -283,6 +283,7 @@ public class ScreenManager : MonoBehaviour {
         m_characterScreen.SetActive(false);
         m_arcadeScreen.SetActive(false);
         m_debugLevelSelect.SetActive(false);
+        m_tropical.SetActive(false);
         m_credits.SetActive(false);
         m_preLevelBar.InstantHideBar();
         m_intro.SetActive(false);

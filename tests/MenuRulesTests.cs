@@ -355,14 +355,15 @@ public class MenuRulesTests : MenuTest
     public void ScreenManager_OpensOneScreenAtATime_AchievementsReachSocial()
     {
         World();
-        string[] screens = { "WorldScreen", "CharacterScreen", "ArcadeScreen", "CreditsScreen", "DebugLevelSelectScreen", "ChristmasScreen" };
+        string[] screens = { "WorldScreen", "CharacterScreen", "ArcadeScreen", "CreditsScreen", "DebugLevelSelectScreen", "ChristmasScreen", "TropicalScreen" };
         Action<string> only = open => Assert.Equal(new[] { open }, screens.Where(s => Find(s) != null));
         foreach (string[] b in new[] {
             new[] { "CharacterIslandButton", "CharacterScreen", "CharacterBackButton" },
             new[] { "ArcadeButton", "ArcadeScreen", "ArcadeBackButton" },
             new[] { "CreditsIslandButton", "CreditsScreen", "CreditsBackButton" },
             new[] { "ChristmasButton", "ChristmasScreen", "ChristmasBackButton" },
-            new[] { "DebugButton", "DebugLevelSelectScreen", "DebugBackButton" } })
+            new[] { "DebugButton", "DebugLevelSelectScreen", "DebugBackButton" },
+            new[] { "TropicalButton", "TropicalScreen", "TropicalBackButton" } })
         {
             Click(b[0]);
             only(b[1]);
