@@ -210,6 +210,7 @@ public class VerticalBackgroundLayer : MonoBehaviour, iCheckpointRestoreable {
 
 					// Update top index to one of the top pieces
 					m_topPieceIndex = topLayerIndex;
+					m_bottomPieceIndex = (topLayerIndex + 1) % m_layers.Count;
 				}
 			}
 
@@ -237,6 +238,7 @@ public class VerticalBackgroundLayer : MonoBehaviour, iCheckpointRestoreable {
 
 					// Update bottom index to one of the bottom pieces
 					m_bottomPieceIndex = bottomLayerIndex;
+					m_topPieceIndex = (bottomLayerIndex + m_layers.Count - 1) % m_layers.Count;
 				}
 			}
 		}

@@ -594,10 +594,19 @@ public class LevelRulesTests : LevelTest
         Seconds(0.5f);
         VerticalBackgroundLayer stack = GameObject.FindGameObjectWithTag("ThemeBackground").GetComponent<VerticalBackgroundLayer>();
         Camera camera = Camera.main;
-        float z = -camera.transform.position.z + stack.m_layers[0].LayerDepth;
-        float bottom = camera.ViewportToWorldPoint(new Vector3(0.5f, 0f, z)).y, top = camera.ViewportToWorldPoint(new Vector3(0.5f, 1f, z)).y;
-        Assert.True(stack.m_layers.Min(l => l.Piece.CurrentRenderer.bounds.min.y) <= bottom);
-        Assert.True(stack.m_layers.Max(l => l.Piece.CurrentRenderer.bounds.max.y) >= top);
+        Action covered = () =>
+        {
+            float z = -camera.transform.position.z + stack.m_layers[0].LayerDepth;
+            float bottom = camera.ViewportToWorldPoint(new Vector3(0.5f, 0f, z)).y, top = camera.ViewportToWorldPoint(new Vector3(0.5f, 1f, z)).y;
+            Assert.True(stack.m_layers.Min(l => l.Piece.CurrentRenderer.bounds.min.y) <= bottom);
+            Assert.True(stack.m_layers.Max(l => l.Piece.CurrentRenderer.bounds.max.y) >= top);
+        };
+        covered();
+        // The camera rises a piece and a half (the top piece goes round) and comes back down.
+        camera.GetComponent<CameraFollow>().enabled = false;
+        foreach (float dy in new[] { 1f, -1f })
+            for (int i = 0; i < 30; i++) { camera.transform.position += new Vector3(0f, dy, 0f); Engine.Frame(); }
+        covered();
     }
 
     [Fact]
