@@ -220,8 +220,8 @@ public class VerticalBackgroundLayer : MonoBehaviour, iCheckpointRestoreable {
 				if (currentLayer.Piece.CurrentRenderer.bounds.min.y > (cameraMin.y - 1.0f)) {
 					// Get bottom layer index
 					int bottomLayerIndex = 0;
-					// The layer before the bottom, wrapping to the last, is moved below it by the
-					// piece height plus 0.2.
+					// The layer before the bottom, wrapping to the last, is moved below it. It overlaps
+					// the bottom by 0.2.
 					if (i == 0) {
 						bottomLayerIndex = m_layers.Count - 1;
 					} else {
@@ -233,7 +233,7 @@ public class VerticalBackgroundLayer : MonoBehaviour, iCheckpointRestoreable {
 
 					// Position supplied bottom layer below
 					m_workVector3 = currentLayer.transform.position;
-					m_workVector3.y -= m_backgroundLayer.m_sectionPiece.SmallestPieceHeight + 0.2f;
+					m_workVector3.y -= m_backgroundLayer.m_sectionPiece.SmallestPieceHeight - 0.2f;
 					bottomLayer.transform.position = m_workVector3;
 
 					// Update bottom index to one of the bottom pieces
