@@ -9,7 +9,7 @@ public class BonusRoundText : MonoBehaviour
 	private float m_delay= 0.05f;
 	
 	private float m_lastColorChangeTime;
-	private Color m_workColor = new Color();
+	private Color m_workColor = new Color(0f, 0f, 0f, 1f);
 	public Animator m_animator;
 	public SFXPlayer m_sfx;
 	

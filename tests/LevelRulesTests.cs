@@ -452,6 +452,16 @@ public class LevelRulesTests : LevelTest
     }
 
     [Fact]
+    public void Issue27_BonusRoundText_CyclesColoursItCanBeSeenIn()
+    {
+        Play("Tropical_4_Lvl4");
+        JumpGap();
+        Assert.True(RunUntil(() => Shown("BonusRoundLabel")), "no bonus round text at " + X);
+        Engine.Frame(2);
+        Assert.True(Find("BonusRoundLabel").GetComponent<Text>().color.a > 0.9f);
+    }
+
+    [Fact]
     public void BonusWin_FirstPrizeSavedAtOnceAFurtherOneOnlyWhenItsPresentOpensAfterTheAd()
     {
         Play("Tropical_4_Lvl4");
