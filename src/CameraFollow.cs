@@ -260,6 +260,7 @@ public class CameraFollow : MonoBehaviour
         if (m_lockY && !m_absLockY)
         {
             m_cameraTop.z = -transform.position.z;
+            m_cameraBottom.z = m_cameraTop.z;
             Vector3 top = GameCamera.ViewportToWorldPoint(m_cameraTop);
             Vector3 bottom = GameCamera.ViewportToWorldPoint(m_cameraBottom);
             if (TiplerController.instance.transform.position.y + (top.y - bottom.y) / 2 > m_maxY)
@@ -267,7 +268,6 @@ public class CameraFollow : MonoBehaviour
                 yPos = transform.position.y - (top.y - m_maxY);
             }
 
-            m_cameraBottom.z = m_cameraTop.z;
             if (TiplerController.instance.transform.position.y - (top.y - bottom.y) / 2 < m_minY)
             {
                 yPos = transform.position.y + (m_minY - bottom.y);
