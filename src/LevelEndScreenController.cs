@@ -84,12 +84,11 @@ public class LevelEndScreenController : MonoBehaviour
     }
     
     /// <summary>
-    /// Reads m_currentlevelData.Value without a HasValue check, so it throws when the active scene
-    /// has no level data.
+    /// A scene with no level data has no bonus game.
     /// </summary>
     private bool HasBonusGame()
     {
-        bool hasBonusGame = !string.IsNullOrEmpty(m_currentlevelData.Value.EndLevelScene);
+        bool hasBonusGame = m_currentlevelData.HasValue && !string.IsNullOrEmpty(m_currentlevelData.Value.EndLevelScene);
         if (hasBonusGame)
         {
             // "NormalFinish" is the one end scene that counts as having no bonus game, the same
