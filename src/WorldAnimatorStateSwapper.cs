@@ -27,7 +27,11 @@ public class WorldAnimatorStateSwapper : MonoBehaviour {
         {
             LevelData? levelData = LevelDatabase.instance.GetLevelDataForActiveScene();
 
-            // This reads .Value unchecked, so a scene missing from the database throws.
+            // A scene missing from the database leaves the animator in its default state.
+            if (levelData == null)
+            {
+                return;
+            }
             LevelTheme theme = levelData.Value.LevelTheme;
 
             if (theme == LevelTheme.Hell)
