@@ -46,10 +46,14 @@ public class DebugLevelSelectPopulator : MonoBehaviour
                 }
                 if (levelData.Value.PlayerProfileData.PineapplesCollected >= 2)
                 {
+                    c = dls.m_pineapple2.color;
+                    c.a = 1;
                     dls.m_pineapple2.color = c;
                 }
                 if (levelData.Value.PlayerProfileData.PineapplesCollected >= 3)
                 {
+                    c = dls.m_pineapple3.color;
+                    c.a = 1;
                     dls.m_pineapple3.color = c;
                 }
             }
