@@ -54,7 +54,7 @@ public class DistributeOnPolygon : MonoBehaviour
             if ((polygon[i].y <= p.y && p.y < polygon[j].y) ||
                 (polygon[j].y <= p.y && p.y < polygon[i].y))
             {
-                if (p.x <= (polygon[j].x - polygon[i].x) * (p.y - polygon[i].y) / (polygon[j].y - polygon[i].y) + polygon[i].x)
+                if (p.x < (polygon[j].x - polygon[i].x) * (p.y - polygon[i].y) / (polygon[j].y - polygon[i].y) + polygon[i].x)
                 {
                     result = !result;
                 }

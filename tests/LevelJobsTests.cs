@@ -581,9 +581,9 @@ public class LevelJobsTests : LevelTest
         polygon.polygonNodes.AddRange(new[] { new Vector3(0, 0), new Vector3(10, 0), new Vector3(10, 10), new Vector3(0, 10) });
         polygon.StartCoroutine(polygon.Distribute());
         Engine.Frame(2);
-        // Of the grid x, y = 0, 4, 8 the square holds x 4 and 8 (its left edge is outside), named row by row.
-        Assert.Equal(6, polygon.nodesRoot.childCount);
-        Assert.Equal(new Vector3(8f, 8f, 0f), polygon.nodesRoot.Find("5").localPosition);
+        // Of the grid x, y = 0, 4, 8 the square holds all (its left edge is inside), named row by row.
+        Assert.Equal(9, polygon.nodesRoot.childCount);
+        Assert.Equal(new Vector3(8f, 8f, 0f), polygon.nodesRoot.Find("8").localPosition);
 
         // The rope follows the windmill's tip as it turns at 30 degrees a second; a death turns it back.
         Transform windmill = Find("Windmill").transform;
