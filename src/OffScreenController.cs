@@ -50,7 +50,7 @@ public class OnScreenEnabler
 
    public OnScreenEnabler()
     {
-
+        Awake();
     }
 
     void Awake()
@@ -65,7 +65,8 @@ public class OnScreenEnabler
 
     /// <summary>
     /// m_frameCount counts 0..15, so the test runs on every 16th call. Until the first test runs,
-    /// the cached result is false. This means objects start switched off for about 15 frames.
+    /// the cached result is false. This means objects start switched off for 5 to 15 frames, staggered
+    /// by the starting count each enabler takes.
     /// </summary>
     public bool CheckShouldUpdate(Camera camera, GameObject obj, bool screenSpace = false)
     {
