@@ -62,9 +62,9 @@ public class Intro : MonoBehaviour {
 
 	void OnTriggerEnter2D(Collider2D other){
 
-		if (PhysicHelper.ColliderIsTipler(other)) {
-			// Entering the trigger again restarts from the current index; after the end the index
-			// is past the array and indexing throws.
+		if (PhysicHelper.ColliderIsTipler(other) && m_textIndex < m_introStrings.Length) {
+			// Entering the trigger again restarts from the current index; after the end it does
+			// nothing.
 			StartIntro ();
 		}
 	}

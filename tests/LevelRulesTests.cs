@@ -585,6 +585,9 @@ public class LevelRulesTests : LevelTest
         Assert.False(Shown("IntroPanel"));
         Assert.True(Data.GetIntroWatched());
         Assert.Equal(new Vector3(-245f, 32.75f, 0f), Hero.StartPosition);
+        Hero.transform.position = new Vector3(-250f, 1.5f, 0f); // back into its trigger: the intro does not return
+        Engine.Frame(2);
+        Assert.False(Shown("IntroPanel"));
     }
 
     [Fact]
