@@ -342,6 +342,7 @@ public static partial class LevelScenes
         cannon.m_tiplerEnterCannonDetector = Detector(cannon.transform, "CannonEnterDetector", 0f, 2f, 2f, 4f);
         cannon.m_cannonObject = Kit.Obj("Cannon", cannon.transform, 0f, 2f);
         cannon.m_cannonLaunchPos = Kit.Obj("CannonLaunchPos", cannon.m_cannonObject.transform, 2f, 0f);
+        cannon.m_launchAngle = 45f; // the barrel (along x) turns up to the right
         cannon.m_smokeParticles = new[] { Kit.Particles(cannon.m_cannonObject.transform, "CannonSmoke") };
         cannon.m_cannonLoadSFX = Kit.Sfx(cannon.transform, "CannonLoadSFX");
         cannon.m_cannonLaunchSFX = Kit.Sfx(cannon.transform, "CannonLaunchSFX");

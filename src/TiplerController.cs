@@ -1010,10 +1010,10 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
         CameraFollow.instance.CameraOffset = new Vector2(45, 0);
         m_timeSinceLaunched = 0;
 
-        // eulerAngles.z is in degrees, but Mathf.Cos and Mathf.Sin take radians.
+        // eulerAngles.z is in degrees, and Mathf.Cos and Mathf.Sin take radians.
         Vector3 direction = default(Vector2);
-        direction.x = Mathf.Cos(cannon.transform.eulerAngles.z);
-        direction.y = Mathf.Sin(cannon.transform.eulerAngles.z);
+        direction.x = Mathf.Cos(cannon.transform.eulerAngles.z * Mathf.Deg2Rad);
+        direction.y = Mathf.Sin(cannon.transform.eulerAngles.z * Mathf.Deg2Rad);
 
         m_rigidBody.AddForce(direction * m_launchPower, ForceMode2D.Impulse);
     }

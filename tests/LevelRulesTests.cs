@@ -114,6 +114,8 @@ public class LevelRulesTests : LevelTest
         JumpGap();
         Assert.True(RunUntil(() => State == LevelController.LevelStates.BonusGame));
         Event("BonusCannonPipe", "RotateTowardsAngle");
+        Assert.True(RunUntil(() => Hero.gameObject.activeSelf, 100));
+        Assert.Equal(60f * Mathf.Sin(45f * Mathf.Deg2Rad), Hero.CurretVelocity.y, 1); // launched along the barrel, 45 degrees up
         Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.CannonLaunched, 200));
         Level.Death(LevelController.DeathType.Ball);
         Level.Death(LevelController.DeathType.Ball); // a second hazard in the same moment is ignored
