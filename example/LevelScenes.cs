@@ -497,11 +497,9 @@ public static partial class LevelScenes
         visual.m_tiplerAnimator = visualObj.AddComponent<Animator>();
         GameObject bodyObj = Kit.Obj("TiplerBody", visualObj.transform);
         tipler.m_tiplerBody = bodyObj;
-        // No clip writes the body sprites here, so TiplerCostume (which swaps a sprite when it differs from
-        // the base part of the same index) sees each renderer's first sprite as a change only in an order
-        // unlike the base parts' (Arm, Body, Head, Leg): this order dresses every part.
-        string[] parts = { "Head", "Leg", "Arm", "Body" };
-        float[] heights = { 0.8f, -0.9f, 0.1f, 0f };
+        // No clip writes the body sprites here: TiplerCostume dresses each part from its first sprite.
+        string[] parts = { "Arm", "Body", "Head", "Leg" };
+        float[] heights = { 0.1f, 0f, 0.8f, -0.9f };
         SpriteRenderer[] renderers = new SpriteRenderer[parts.Length];
         BodyPiece[] pieces = new BodyPiece[parts.Length];
         for (int i = 0; i < parts.Length; i++)
@@ -510,7 +508,7 @@ public static partial class LevelScenes
             renderers[i] = Kit.SpriteOn(part, "MainSprites/Characters/Characters_bob-" + parts[i]);
             pieces[i] = part.AddComponent<BodyPiece>();
             pieces[i].m_spriteRenderer = renderers[i];
-            pieces[i].m_pieceType = i == 0 ? BodyPiece.PieceType.Head : BodyPiece.PieceType.Other;
+            pieces[i].m_pieceType = parts[i] == "Head" ? BodyPiece.PieceType.Head : BodyPiece.PieceType.Other;
             pieces[i].m_blood = Kit.Obj("Blood", part.transform, 0f, 0f, false);
         }
         visual.m_bodyPieces = pieces;

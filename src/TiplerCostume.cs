@@ -64,13 +64,9 @@ public class TiplerCostume : MonoBehaviour {
 			}
 		}
 
-		//start the last frame sprite list
-		m_lastFrameSprites = new Sprite[m_baseSprites.Count];
-		// Seeded with base sprites so the first frame showing a base sprite is not taken as a
-		// change; renderers must not outnumber base sprites or indexing fails.
-		for (int i = 0; i < m_baseSprites.Count; i++){
-			m_lastFrameSprites[i] = m_baseSprites[i];
-		}
+		//start the last frame sprite list, one a renderer, empty so each renderer's first sprite is
+		// taken as a change
+		m_lastFrameSprites = new Sprite[m_spriteRenderers.Length];
 	}
 
 	void LateUpdate () {
