@@ -42,23 +42,19 @@ public class TiplerCostume : MonoBehaviour {
 			string baseSpriteName = m_baseSprites[i].name;
 			string[] baseSpriteNameSplit = baseSpriteName.Split(new char[]{'-'});
 
-			//we're going to use the last string bit of it to match it to the costume version of it e.g. Butt-1, Butt-2
+			//we're going to use what follows the first '-' to match it to the costume version of it e.g. Butt-1, Butt-2
 			string partToMatch = string.Empty;
 
 			if(baseSpriteNameSplit.Length > 0)
-				partToMatch = baseSpriteNameSplit[baseSpriteNameSplit.Length - 1];
+				partToMatch = string.Join("-", baseSpriteNameSplit, 1, baseSpriteNameSplit.Length - 1);
 
-			// Matching uses Contains, so a part like "1" also matches "11"; part names must not be
-			// substrings of one another.
 			for (int j = 0; j < allSprites.Length; j++){
 
 				Sprite tempSprite = allSprites[j];
 				string tempSpriteName = tempSprite.name;
 
 				//if we've found the costume characters and the right part, add it to the dictionary
-				if(tempSpriteName.Contains("Characters") && tempSpriteName.Contains(m_costumeName) && tempSpriteName.Contains(partToMatch)){
-					// Dictionary.Add throws if two costume sprites match the same part, so each
-					// part name must match only one sprite of the costume.
+				if(tempSpriteName.Contains("Characters") && tempSpriteName.Contains(m_costumeName) && tempSpriteName.EndsWith(m_costumeName + "-" + partToMatch)){
 					m_costumeDictionary.Add(m_baseSprites[i], tempSprite);
 				}
 			}

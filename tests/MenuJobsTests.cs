@@ -169,6 +169,9 @@ public class MenuJobsTests : MenuTest
         Run("click CostumeItem 2");
         Assert.Equal("scarecrow", Data.PlayerCostume);
 
+        // two more parts numbered alike in the sheet: each still finds its own costume sprite
+        AssetManager.instance.m_mainSprites = AssetManager.instance.m_mainSprites.Concat(new[] { "bob-Hand-1", "bob-Foot-1", "scarecrow-Hand-1", "scarecrow-Foot-1" }
+            .Select(n => new Sprite { name = "Characters_" + n })).ToArray();
         Load("Tropical_1_Dim_Lvl1", 5);
         Assert.Equal("Characters_scarecrow-Head", Find("TiplerHead").GetComponent<SpriteRenderer>().sprite.name);
     }
