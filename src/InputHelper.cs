@@ -19,6 +19,12 @@ public class InputHelper : MonoBehaviour
 	{
 		int count = Input.touchCount;
 		
+		// With no touches a mouse button held or just let go counts as one touch
+		if (count == 0 && (Input.GetMouseButton(0) || Input.GetMouseButtonUp(0)))
+		{
+			count = 1;
+		}
+		
 		return count;
 	}
 	

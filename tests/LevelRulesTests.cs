@@ -198,6 +198,14 @@ public class LevelRulesTests : LevelTest
         Engine.Release(4);
         Engine.Frame(2);
         Assert.True(InputManager.OnSectionHeld(ScreenSection.RightBottom));
+
+        Level.SetState(LevelController.LevelStates.Playing);
+        Engine.SetMouse(new Vector2(Screen.width * 0.1f, Screen.height * 0.1f), true); // a mouse, no touch
+        Engine.Frame();
+        Assert.True(InputManager.OnSectionTouched(ScreenSection.LeftBottom));
+        Engine.SetMouse(new Vector2(Screen.width * 0.1f, Screen.height * 0.1f), false);
+        Engine.Frame();
+        Assert.True(InputManager.OnSectionReleased(ScreenSection.LeftBottom));
     }
 
     [Fact]
