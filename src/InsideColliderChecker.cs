@@ -2,14 +2,14 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Tracks objects on the "Pipe" layer that are currently overlapping this trigger.
+/// Tracks colliders on the "Pipe" layer that are currently overlapping this trigger.
 /// </summary>
 public class InsideColliderChecker : MonoBehaviour
 {
     public CircleCollider2D m_collider;
 
     private int layer;
-    private List<GameObject> m_colliders = new  List<GameObject>();
+    private List<Collider2D> m_colliders = new  List<Collider2D>();
 
 	void Start ()
 	{
@@ -18,13 +18,13 @@ public class InsideColliderChecker : MonoBehaviour
 
 	public void OnTriggerEnter2D(Collider2D other)
 	{
-		// Duplicates are skipped, so one object counts once even with several colliders entering.
-		if (other.gameObject.layer == layer && !m_colliders.Contains(other.gameObject))m_colliders.Add(other.gameObject);
+		// Each collider counts, so an object with several stays inside until the last one exits.
+		if (other.gameObject.layer == layer && !m_colliders.Contains(other))m_colliders.Add(other);
 	}
 	
 	public void OnTriggerExit2D(Collider2D other)
 	{
-		if (other.gameObject.layer == layer && m_colliders.Contains(other.gameObject))m_colliders.Remove(other.gameObject);
+		if (other.gameObject.layer == layer && m_colliders.Contains(other))m_colliders.Remove(other);
 	}
 
     public bool IsInsideLayer()

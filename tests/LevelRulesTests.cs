@@ -209,6 +209,24 @@ public class LevelRulesTests : LevelTest
     }
 
     [Fact]
+    public void Issue26_InsideCheck_APipeWithTwoCollidersIsInsideUntilBothHaveLeft()
+    {
+        Play();
+        InsideColliderChecker body = Hero.m_insideColliderCheck;
+        GameObject pipe = Kit.Obj("JointPipe", null, X, body.transform.position.y);
+        pipe.layer = Kit.PipeLayer;
+        BoxCollider2D lower = Kit.Box(pipe, 40f, 8f, 0f, -2f, true), upper = Kit.Box(pipe, 40f, 8f, 0f, 2f, true);
+        Engine.Frame(2);
+        Assert.True(body.IsInsideLayer());
+        lower.enabled = false; // the body checker is still in the upper one
+        Engine.Frame(2);
+        Assert.True(body.IsInsideLayer());
+        upper.enabled = false;
+        Engine.Frame(2);
+        Assert.False(body.IsInsideLayer());
+    }
+
+    [Fact]
     public void Tipler_ThreeTapsInTheAirJumpTwiceAndTheDoubleJumpPipeJumpsWithItsFart()
     {
         Play();
