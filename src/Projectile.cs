@@ -23,7 +23,7 @@ public class Projectile : PoolableObject
 
             // A 0.25 margin past each edge lets the projectile leave view fully before it is
             // returned.
-            if (screenPos.x < -1.25f || screenPos.x > 1.25f)
+            if (screenPos.x < -0.25f || screenPos.x > 1.25f)
             {
                 PoolManager.instance.ReturnObject(this);
             }
