@@ -127,7 +127,7 @@ public class MiniGameController : MonoBehaviour {
 				// Once the hard tier is used up, the end piece replaces the active piece.
 				if(m_currentPieces.Count == 0)
 				{
-                    m_appearSmokes.SetActive(!m_appearSmokes.activeInHierarchy);
+                    m_appearSmokes.SetActive(true);
 
 					m_activePiece.SetActive(false);
 					m_activePiece = m_endPiece;
@@ -142,7 +142,7 @@ public class MiniGameController : MonoBehaviour {
 
 			if(m_currentPieces.Count > 0)
 			{
-                m_appearSmokes.SetActive(!m_appearSmokes.activeInHierarchy);
+                m_appearSmokes.SetActive(true);
 				m_activePiece.SetActive(false);
 
 				int rand = UnityEngine.Random.Range(0, m_currentPieces.Count);
