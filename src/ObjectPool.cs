@@ -24,7 +24,7 @@ public class ObjectPool<T> : iObjectPool where T : MonoBehaviour {
 
 	private T CreateNew()
 	{
-		GameObject instance = Object.Instantiate(m_prefab);
+		GameObject instance = Object.Instantiate(m_prefab, m_poolTransform);
 
 		T newObj = instance.GetComponent<T>();
 		m_pooledObjects.Add(newObj);
