@@ -1073,11 +1073,11 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
 
     public void RestoreState()
     {
-        // ReenableTipler runs before the stored state is set back, so its CannonLaunched speed
-        // check sees the state from before the restore.
+        // The stored state is set back before ReenableTipler, so its CannonLaunched speed check
+        // sees it.
+        m_state = m_storedState;
         ReenableTipler();
 
-        m_state = m_storedState;
         m_collider.enabled = true;
         EndBoost();
         SetNotOnFire(false);
