@@ -114,6 +114,8 @@ public class LevelRulesTests : LevelTest
         JumpGap();
         Assert.True(RunUntil(() => State == LevelController.LevelStates.BonusGame));
         Event("BonusCannonPipe", "RotateTowardsAngle");
+        Assert.True(RunUntil(() => Hero.gameObject.activeSelf, 100));
+        Assert.Equal(60f * Mathf.Sin(45f * Mathf.Deg2Rad), Hero.CurretVelocity.y, 1); // launched along the barrel, 45 degrees up
         Assert.True(RunUntil(() => Hero.State == TiplerController.TiplerState.CannonLaunched, 200));
         Level.Death(LevelController.DeathType.Ball);
         Level.Death(LevelController.DeathType.Ball); // a second hazard in the same moment is ignored
@@ -196,6 +198,32 @@ public class LevelRulesTests : LevelTest
         Engine.Release(4);
         Engine.Frame(2);
         Assert.True(InputManager.OnSectionHeld(ScreenSection.RightBottom));
+
+        Level.SetState(LevelController.LevelStates.Playing);
+        Engine.SetMouse(new Vector2(Screen.width * 0.1f, Screen.height * 0.1f), true); // a mouse, no touch
+        Engine.Frame();
+        Assert.True(InputManager.OnSectionTouched(ScreenSection.LeftBottom));
+        Engine.SetMouse(new Vector2(Screen.width * 0.1f, Screen.height * 0.1f), false);
+        Engine.Frame();
+        Assert.True(InputManager.OnSectionReleased(ScreenSection.LeftBottom));
+    }
+
+    [Fact]
+    public void Issue26_InsideCheck_APipeWithTwoCollidersIsInsideUntilBothHaveLeft()
+    {
+        Play();
+        InsideColliderChecker body = Hero.m_insideColliderCheck;
+        GameObject pipe = Kit.Obj("JointPipe", null, X, body.transform.position.y);
+        pipe.layer = Kit.PipeLayer;
+        BoxCollider2D lower = Kit.Box(pipe, 40f, 8f, 0f, -2f, true), upper = Kit.Box(pipe, 40f, 8f, 0f, 2f, true);
+        Engine.Frame(2);
+        Assert.True(body.IsInsideLayer());
+        lower.enabled = false; // the body checker is still in the upper one
+        Engine.Frame(2);
+        Assert.True(body.IsInsideLayer());
+        upper.enabled = false;
+        Engine.Frame(2);
+        Assert.False(body.IsInsideLayer());
     }
 
     [Fact]
@@ -595,6 +623,9 @@ public class LevelRulesTests : LevelTest
         Assert.False(Shown("IntroPanel"));
         Assert.True(Data.GetIntroWatched());
         Assert.Equal(new Vector3(-245f, 32.75f, 0f), Hero.StartPosition);
+        Hero.transform.position = new Vector3(-250f, 1.5f, 0f); // back into its trigger: the intro does not return
+        Engine.Frame(2);
+        Assert.False(Shown("IntroPanel"));
     }
 
     [Fact]
