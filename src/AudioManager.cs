@@ -158,8 +158,8 @@ public class AudioManager : MonoBehaviour {
 
 	/// <summary>
 	/// Volume drops by fadeOutSpeed per second. For example, speed 2 from volume 1 takes about half
-	/// a second. Volume stays at 0 until the next PlayBGMTrack of a different track, which also ends a fade still running. Without a
-	/// clip, the state goes straight to Stopped.
+	/// a second. Volume stays at 0 until the next PlayBGMTrack of a different track, which also
+	/// ends a fade still running. Without a clip, the state goes straight to Stopped.
 	/// </summary>
 	private	IEnumerator FadeOutBGMMusic(float fadeOutSpeed)
 	{
