@@ -132,7 +132,7 @@ public class AudioManager : MonoBehaviour {
 	public void PlayBGMTrack(string track) {
 		if (m_bgmAudioSource.clip == null || !m_bgmAudioSource.clip.name.Equals(track)) {
 
-			AudioClip clip = Resources.Load<AudioClip>("Audio/bgm/" + track) as AudioClip;
+			AudioClip clip = Resources.Load<AudioClip>("Audio/bgm/" + track);
 
 			StopAllCoroutines();
 			m_bgmAudioSource.clip = clip;

@@ -10,7 +10,7 @@ public class Bootflow : MonoBehaviour
     {
         // The persistent scripts are created before the next scene in build order loads. This boot
         // scene must therefore sit directly before it in the build settings.
-        GameObject instantiate = Instantiate(m_persistentScriptsPrefab) as GameObject;
+        Instantiate(m_persistentScriptsPrefab);
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex + 1);
               
     }
