@@ -52,7 +52,7 @@ public class AudioManager : MonoBehaviour {
 		m_volumeChangedCB += cb;
 	}
 
-	public void RemoveVolumeChnagedCB(VolumeChanged cb)
+	public void RemoveVolumeChangedCB(VolumeChanged cb)
     {
 			m_volumeChangedCB -= cb;
 	}

@@ -85,7 +85,7 @@ public class SFXPlayer : MonoBehaviour
 	{
 		if (m_audioManager != null)
 		{
-			m_audioManager.RemoveVolumeChnagedCB(VolumeChanged);
+			m_audioManager.RemoveVolumeChangedCB(VolumeChanged);
 		}
 	}
 }
