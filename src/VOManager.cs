@@ -52,12 +52,12 @@ public class VOManager : MonoBehaviour
     /// <summary>
     /// Set while music is lowered for a line; Update resumes the music once the source stops.
     /// </summary>
-    public  bool m_hasQuitedBGM;
+    public  bool m_hasQuietedBGM;
     /// <summary>
     /// Starts at -20 so that, with the 10 second delay, CanPlayVO is already true at startup: 0 -
     /// (-20) = 20 &gt; 10.
     /// </summary>
-    float m_timeSinceLastVO = -20;
+    float m_lastVOTime = -20;
     float m_voDelay = 10f;
 
     /// <summary>
@@ -68,7 +68,7 @@ public class VOManager : MonoBehaviour
     int m_cannonVOLastIndex = -1;
     int m_levelCompleteLastIndex = -1;
     int m_tapToPlayLastIndex = -1;
-    int m_playLevelLastIndex = -1;
+    int m_levelUnlockedLastIndex = -1;
     int m_bonusMonsterLastIndex = -1;
     int m_costumeBuyLastIndex = -1;
     int m_generalLastIndex = -1;
@@ -121,16 +121,12 @@ public class VOManager : MonoBehaviour
     /// </summary>
     public void LoadVOForCostume(string costume)
     {
-        string languageToLoad = GetLanguageForCostume(costume);
-
-        LoadVO(languageToLoad);
+        LoadVO(GetLanguageForCostume(costume));
     }
 
     public void LoadVOForCostume()
     {
-        string languageToLoad = GetLanguageForCostume(GameDataManager.instance.PlayerCostume);
-
-        LoadVO(languageToLoad);
+        LoadVO(GetLanguageForCostume(GameDataManager.instance.PlayerCostume));
     }
 
     /// <summary>
@@ -138,24 +134,24 @@ public class VOManager : MonoBehaviour
     /// "Chinese" folder. Clips are reloaded only when the language changes, and the whole mapping
     /// is replaced.
     /// </summary>
-    void LoadVO(string langauge)
+    void LoadVO(string language)
     {
 
 
-        if (string.IsNullOrEmpty(langauge))
+        if (string.IsNullOrEmpty(language))
         {
-            langauge = LocalisationSystem.m_currentLanguage.ToString();
+            language = LocalisationSystem.m_currentLanguage.ToString();
         }
 
-        if (langauge.Equals("ChineseSimplified") || langauge.Equals("ChineseTraditional"))
+        if (language.Equals("ChineseSimplified") || language.Equals("ChineseTraditional"))
         {
-            langauge = "Chinese";
+            language = "Chinese";
         }
 
-        if (langauge != m_currentVOLanguage)
+        if (language != m_currentVOLanguage)
         {
-            m_currentVOLanguage = langauge;
-            m_buyVOLanguage = langauge;
+            m_currentVOLanguage = language;
+            m_buyVOLanguage = language;
             m_folderClipMapping = new Dictionary<string, AudioClip[]>();
 
             for (int i = 0; i < m_folders.Count; i++)
@@ -290,7 +286,7 @@ public class VOManager : MonoBehaviour
 
     public void PlayLevelUnlockedVO()
     {
-        PlayVO(GetRandomVO(m_folderClipMapping[LEVEL_UNLOCKED], m_playLevelLastIndex, out m_playLevelLastIndex), true);
+        PlayVO(GetRandomVO(m_folderClipMapping[LEVEL_UNLOCKED], m_levelUnlockedLastIndex, out m_levelUnlockedLastIndex), true);
     }
 
     public void PlayBonusMonsterGiftVO()
@@ -328,10 +324,10 @@ public class VOManager : MonoBehaviour
             {
 				if (AudioManager.instance.VOMasterVolume != 0)
 				{
-					m_hasQuitedBGM = true;
+					m_hasQuietedBGM = true;
 					AudioManager.instance.QuietMusicForVO();
 				}
-                m_timeSinceLastVO = Time.realtimeSinceStartup;
+                m_lastVOTime = Time.realtimeSinceStartup;
                 m_audioSource.clip = vo;
                 m_audioSource.volume = AudioManager.instance.VOMasterVolume;
                 m_audioSource.Play();
@@ -368,14 +364,14 @@ public class VOManager : MonoBehaviour
 
     private void Update()
     {
-        if (m_hasQuitedBGM)
+        if (m_hasQuietedBGM)
         {
             // Also resumes when the audio source has been destroyed, so the music is not left
             // lowered.
             if (m_audioSource != null && !m_audioSource.isPlaying || m_audioSource == null)
             {
                 AudioManager.instance.ResumeMusicAfterVO();
-                m_hasQuitedBGM = false;
+                m_hasQuietedBGM = false;
             }
         }
     }
@@ -426,6 +422,6 @@ public class VOManager : MonoBehaviour
     public bool CanPlayVO()
     {
         // Uses real time, so the cooldown keeps running while Time.timeScale is 0.
-        return Time.realtimeSinceStartup - m_timeSinceLastVO > m_voDelay;
+        return Time.realtimeSinceStartup - m_lastVOTime > m_voDelay;
     }
 }
