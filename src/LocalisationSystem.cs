@@ -55,12 +55,11 @@ public class LocalisationSystem
     private void LoadTextData()
     {
         TextAsset localisationText = (TextAsset)Resources.Load("Localisation/Localisations");
-        string input = localisationText.text;
-        string[] lines = input.Split("\n"[0]);
+        string[] lines = localisationText.text.Split("\n"[0]);
 
         // Trim strips trailing whitespace so the last language name can still match. Names compare
         // case-insensitively with the enum name, so "English" matches "english".
-        string[] headerLines = lines[0].Trim().Split(","[0]);
+        string[] headerColumns = lines[0].Trim().Split(","[0]);
 
         // Column 0 holds the keys; column 1 is used when no header matches.
         int currentLanguageIndex = 1;
@@ -71,10 +70,10 @@ public class LocalisationSystem
 
         bool foundCurrentLanguage = false;
 
-        for (int i = 0; i < headerLines.Length; i++)
+        for (int i = 0; i < headerColumns.Length; i++)
         {
-            string line = headerLines[i].ToLower();
-            if (line.Equals(currentLangCode))
+            string columnName = headerColumns[i].ToLower();
+            if (columnName.Equals(currentLangCode))
             {
                 currentLanguageIndex = i;
                 foundCurrentLanguage = true;
@@ -173,13 +172,13 @@ public class LocalisationSystem
             {
                 insideQuote = !insideQuote;
             }
-            bool lastKeystroke = (i == input.Length - 1);
+            bool isLastChar = (i == input.Length - 1);
             if (input[i] == ',' && !insideQuote)
             {
                 parsedOutput.Add( input.Substring(currIndex, i - currIndex ).Trim(removeList) );
                 currIndex = i + 1;
             }
-            if (lastKeystroke)
+            if (isLastChar)
             {
                 parsedOutput.Add(input.Substring(currIndex).Trim(removeList));
             }
