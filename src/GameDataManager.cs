@@ -211,8 +211,7 @@ public class GameDataManager : MonoBehaviour {
 		
 		public int GetLevelDeathCount(string level) {
 				string levelDeathKey						= ProfileKeys.LevelDeathsID(level);
-				int count									= GetInt(levelDeathKey, 0);
-				return count;
+				return GetInt(levelDeathKey, 0);
 		}
 		#endregion
 		
@@ -369,9 +368,7 @@ public class GameDataManager : MonoBehaviour {
 		public DateTime GetMiniGamePlayedTime() {
 				string time 								= GetString(ProfileKeys.MiniGamePlayedTime, string.Empty);
 				if (!string.IsNullOrEmpty(time)) {
-					long convertedTime						= System.Convert.ToInt64(time);
-					DateTime restoredTime					= DateTime.FromBinary(convertedTime);
-					return restoredTime;
+					return DateTime.FromBinary(System.Convert.ToInt64(time));
 				}
 				return DateTime.Now.AddMinutes(-1);
 		}
