@@ -71,8 +71,8 @@ public class TwitterManager : MonoBehaviour
     {
 		
 		// Picks one of the messages at random (the upper bound is exclusive).
-		TwitterMessage tmessage = m_tweets[UnityEngine.Random.Range(0, m_tweets.Count)];
-		TwitterKit.Unity.Twitter.Compose(session, imageUri, tmessage.message, tmessage.hashtags, (string tweetId) => {
+		TwitterMessage tweet = m_tweets[UnityEngine.Random.Range(0, m_tweets.Count)];
+		TwitterKit.Unity.Twitter.Compose(session, imageUri, tweet.message, tweet.hashtags, (string tweetId) => {
 			Debug.Log("Tweet Success, tweetId = " + tweetId);
 
 			// Reward Player
