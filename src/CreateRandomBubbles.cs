@@ -14,7 +14,7 @@ public class CreateRandomBubbles : MonoBehaviour
 	{
 		for (int i = 0; i < 20; i++)
 		{
-			GameObject obj = Instantiate(m_prefabs[UnityEngine.Random.Range(0, m_prefabs.Length)]) as GameObject;
+			GameObject obj = Instantiate(m_prefabs[UnityEngine.Random.Range(0, m_prefabs.Length)]);
 			
 			obj.transform.position = parent.transform.position + new Vector3(Random.Range(-32, 32), 0.8f, Random.Range(-30, 30));
 			obj.transform.SetParent(transform);

@@ -99,7 +99,7 @@ public class DistributeOnPolygon : MonoBehaviour
             {
                 if (ContainsPoint(polygonNodes, pos2))
                 {
-                    GameObject go = (GameObject)Instantiate(prefab);
+                    GameObject go = Instantiate(prefab);
                     go.transform.parent = nodesRoot.transform;
 
                     go.name = counter.ToString();

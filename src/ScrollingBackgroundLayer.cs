@@ -120,7 +120,7 @@ public class ScrollingBackgroundLayer : MonoBehaviour, iCheckpointRestoreable {
 	/// </summary>
 	void CreateLayerPieces(int numOfPieces) {
 		for (int i = 0; i < numOfPieces; i++) {
-			GameObject extraPiece = (GameObject)Instantiate(m_sectionPiece.gameObject);
+			GameObject extraPiece = Instantiate(m_sectionPiece.gameObject);
 			extraPiece.transform.parent = m_sectionPiece.transform.parent;
 
 			// Play section piece in same location as position piece

@@ -119,7 +119,7 @@ public class VerticalBackgroundLayer : MonoBehaviour, iCheckpointRestoreable {
 	/// </summary>
 	void CreateLayers(int numOfPieces) {
 		for (int i = 0; i < numOfPieces; i++) {
-			GameObject newLayer = (GameObject)Instantiate(m_backgroundLayer.gameObject);
+			GameObject newLayer = Instantiate(m_backgroundLayer.gameObject);
 			newLayer.transform.parent = m_backgroundLayer.transform.parent;
 
 			// Play section piece in same location as position piece
