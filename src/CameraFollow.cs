@@ -48,10 +48,6 @@ public class CameraFollow : MonoBehaviour
 
     private LevelController m_levelController;
     #region Getter Properties
-    /// <summary>
-    /// Several camera zones can overlap. The most recently entered zone, the last in the list,
-    /// takes priority.
-    /// </summary>
     public Camera GameCamera
     {
         get { return m_camera; }
@@ -71,6 +67,10 @@ public class CameraFollow : MonoBehaviour
         set { m_targetPositionZ = value; }
     }
 
+    /// <summary>
+    /// Several camera zones can overlap. The most recently entered zone, the last in the list,
+    /// takes priority.
+    /// </summary>
     private CameraZone CurrentCameraZone
     {
         get 
