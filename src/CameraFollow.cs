@@ -165,13 +165,13 @@ public class CameraFollow : MonoBehaviour
         {
             if (CurrentCameraZone != null && CurrentCameraZone.m_autoZoomToFitScreenSize)
             {
-                Vector3 zoneCenterInWorldCoOrds = CurrentCameraZone.transform.position;
-                zoneCenterInWorldCoOrds.x -= CurrentCameraZone.ZoneWidth / 2f;
+                Vector3 zoneLeftEdgeInWorldCoOrds = CurrentCameraZone.transform.position;
+                zoneLeftEdgeInWorldCoOrds.x -= CurrentCameraZone.ZoneWidth / 2f;
 
 
                 // While the zone's left edge is more than 5% off the left of the viewport, the
                 // camera pulls back 10 units per second.
-                if (m_camera.WorldToViewportPoint(zoneCenterInWorldCoOrds).x <= -.05f)
+                if (m_camera.WorldToViewportPoint(zoneLeftEdgeInWorldCoOrds).x <= -.05f)
                 {
                     m_targetPositionZ -= 10 * Time.deltaTime;
                 }
@@ -435,13 +435,13 @@ public class CameraFollow : MonoBehaviour
         yield return new WaitForEndOfFrame();
         if (CurrentCameraZone != null)
         {
-            Vector3 zoneCenterInWorldCoOrds = CurrentCameraZone.transform.position;
-            zoneCenterInWorldCoOrds.x -= CurrentCameraZone.ZoneWidth / 2f;
+            Vector3 zoneLeftEdgeInWorldCoOrds = CurrentCameraZone.transform.position;
+            zoneLeftEdgeInWorldCoOrds.x -= CurrentCameraZone.ZoneWidth / 2f;
 
             
             // This loops synchronously within one frame, pulling z back by 0.1 until the zone's
             // left edge is inside the viewport.
-            while (m_camera.WorldToViewportPoint(zoneCenterInWorldCoOrds).x <= 0)
+            while (m_camera.WorldToViewportPoint(zoneLeftEdgeInWorldCoOrds).x <= 0)
             {
                 Vector3 temp = m_camera.transform.position;
                 temp.z -= .1f;
