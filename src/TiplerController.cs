@@ -32,7 +32,7 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
     //Movement things
     public float m_baseHorizontalSpeed = 20f;
     private float m_horizontalSpeed = 20f;
-    private int m_pipeLayerMask;
+    private int m_pipeLayer;
     private bool m_applyButtBombForce = false;
     private bool m_isButtBombing = false;
     private bool m_isDucked = false;
@@ -164,7 +164,7 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
 
         m_rigidBody = GetComponent<Rigidbody2D>();
 
-        m_pipeLayerMask = LayerMask.NameToLayer("Pipe");
+        m_pipeLayer = LayerMask.NameToLayer("Pipe");
 
         m_horizontalSpeed = GetBaseHorizontalSpeed();
 
@@ -222,10 +222,10 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
         m_levelController = LevelController.instance;
 
 
-        m_pipeLayer = LayerMask.GetMask("Pipe");
+        m_pipeMask = LayerMask.GetMask("Pipe");
         // This snaps the character onto the pipe directly below at spawn, 1.5 units above the
         // pipe's origin.
-        RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector2.down, System.Single.MaxValue, m_pipeLayer);
+        RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector2.down, System.Single.MaxValue, m_pipeMask);
         if (hit.collider != null)
         {
             Vector3 pos = hit.collider.transform.position;
@@ -354,7 +354,7 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
         // The probe looks ahead by half the horizontal speed. If it misses, a shorter cast
         // straight down is used, and Vector2.zero means no pipe was found.
         newPos.x += m_horizontalSpeed / 2;
-        RaycastHit2D hit = Physics2D.Raycast(newPos, Vector2.down, 15, m_pipeLayer);
+        RaycastHit2D hit = Physics2D.Raycast(newPos, Vector2.down, 15, m_pipeMask);
         Debug.DrawRay(newPos, Vector2.down * 8, Color.red);
         bool f = false;
         if (hit.collider != null)
@@ -364,7 +364,7 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
         }
         if(!f)
         { 
-            hit = Physics2D.Raycast(transform.position, Vector2.down, 11, m_pipeLayer);
+            hit = Physics2D.Raycast(transform.position, Vector2.down, 11, m_pipeMask);
             if (hit.collider != null)
             {
                 m_pipeUnderTiplerHitPos = hit.point;
@@ -920,22 +920,22 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
         // for the whole layer pair. This lets the character pass up through jump-through pipes.
         // ForcePipesSolid undoes this until the next Update.
         m_insideJumpThroughCollider = (!IsGrounded() || m_jumpThroughCollisionChecker.IgnoreCollision());
-        Physics2D.IgnoreLayerCollision(gameObject.layer, m_pipeLayerMask, m_insideJumpThroughCollider);
+        Physics2D.IgnoreLayerCollision(gameObject.layer, m_pipeLayer, m_insideJumpThroughCollider);
     }
 
     bool m_isOnVerticalMovingPlatform = false;
 
     public void ForcePipesSolid()
     {
-        Physics2D.IgnoreLayerCollision(gameObject.layer, m_pipeLayerMask, false);
+        Physics2D.IgnoreLayerCollision(gameObject.layer, m_pipeLayer, false);
     }
 
     private void UpdateRotation()
     {
         float rayDistance = 150;
-        // 1 << m_pipeLayerMask turns the layer index from NameToLayer into a bit mask. Passing the
+        // 1 << m_pipeLayer turns the layer index from NameToLayer into a bit mask. Passing the
         // index itself would test the wrong layers.
-        RaycastHit2D hit = Physics2D.Raycast(m_collider.transform.position, -Vector2.up, rayDistance, 1 << m_pipeLayerMask);
+        RaycastHit2D hit = Physics2D.Raycast(m_collider.transform.position, -Vector2.up, rayDistance, 1 << m_pipeLayer);
 
         // The cast is aimed at the platform, not the Z angle. Angle(up, normal) gives the slope
         // size and Angle(left, normal) gives its side. A normal leaning left (d < 90) gives a
@@ -1059,7 +1059,7 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
     Vector3 m_startPosition;
     public int m_storedCoinsCollected = 0;
     public TiplerState m_storedState = TiplerState.Normal;
-    int m_pipeLayer;
+    int m_pipeMask;
     float m_storeScreenX = 0;
     float m_storedDirection = 1;
     bool m_takePicture = false;
