@@ -174,10 +174,7 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
 
         Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("PhysicsParticle"), LayerMask.NameToLayer("PhysicsParticle"));
 
-        GameObject gameUiPrefab = (GameObject)Resources.Load("UI/GameUI");
-
-
-        Instantiate(gameUiPrefab);
+        Instantiate(Resources.Load("UI/GameUI"));
 
         if (PersistentScripts.instance == null)
         {
@@ -317,12 +314,12 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
 
                 if (LevelController.instance.LevelState == LevelController.LevelStates.Playing)
                 {
-                    Vector3 scpos = new Vector3();
+                    Vector3 viewportPos = new Vector3();
                     // Viewport (0,0) at camera depth is the bottom-left of the screen. A spinning
                     // body is killed once it falls below it.
-                    scpos.z = -m_cameraFollow.transform.position.z;
-                    Vector3 r = m_cameraFollow.GameCamera.ViewportToWorldPoint(scpos);
-                    if (transform.position.y < r.y)
+                    viewportPos.z = -m_cameraFollow.transform.position.z;
+                    Vector3 bottomLeft = m_cameraFollow.GameCamera.ViewportToWorldPoint(viewportPos);
+                    if (transform.position.y < bottomLeft.y)
                     {
                         LevelController.instance.Death(LevelController.DeathType.Normal);
                     }
@@ -356,13 +353,13 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
         newPos.x += m_horizontalSpeed / 2;
         RaycastHit2D hit = Physics2D.Raycast(newPos, Vector2.down, 15, m_pipeMask);
         Debug.DrawRay(newPos, Vector2.down * 8, Color.red);
-        bool f = false;
+        bool hitAhead = false;
         if (hit.collider != null)
         {
             m_pipeUnderTiplerHitPos = hit.point;
-            f = true;
+            hitAhead = true;
         }
-        if(!f)
+        if(!hitAhead)
         { 
             hit = Physics2D.Raycast(transform.position, Vector2.down, 11, m_pipeMask);
             if (hit.collider != null)
@@ -532,8 +529,7 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
 
         m_verticalMovingPipe = null;
 
-        float xx = UnityEngine.Random.Range(0f, 1f);
-        m_takePicture = xx > 0.7f;
+        m_takePicture = UnityEngine.Random.Range(0f, 1f) > 0.7f;
 
         if (!m_inDoubleJumpPipe)
         {
@@ -554,7 +550,7 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
             // The extend force ramps up linearly over the first m_maxExtendJumpFrame FixedUpdate
             // steps while jump is held. With the default 6 frames, the scale goes 1/6, 2/6 and so
             // on up to 1, then stops.
-            float lerped = (float)m_extendJumpFrame / (float)m_maxExtendJumpFrame;
+            float lerped = (float)m_extendJumpFrame / m_maxExtendJumpFrame;
 
             m_rigidBody.AddForce(transform.up * (m_jumpExtendStrength * Time.deltaTime * lerped), ForceMode2D.Impulse);
         }
@@ -563,9 +559,9 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
     public void Bounce()
     {
         m_bounceSFX.PlayClip();
-        TiplerVisual x = TiplerVisual.instance;
-        x.Reset();
-        x.SetJumped();
+        TiplerVisual visual = TiplerVisual.instance;
+        visual.Reset();
+        visual.SetJumped();
 
         m_applyButtBombForce = false;
         m_isButtBombing = false;
@@ -938,7 +934,7 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
         RaycastHit2D hit = Physics2D.Raycast(m_collider.transform.position, -Vector2.up, rayDistance, 1 << m_pipeLayer);
 
         // The cast is aimed at the platform, not the Z angle. Angle(up, normal) gives the slope
-        // size and Angle(left, normal) gives its side. A normal leaning left (d < 90) gives a
+        // size and Angle(left, normal) gives its side. A normal leaning left (leftAngle < 90) gives a
         // positive Z, one leaning right gives a negative Z. For example, a 20 degree slope whose
         // normal leans left gives newZ = 20.
         float slerpTime = 10;
@@ -946,8 +942,8 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
         if (hit.collider != null)
         {
             float angle = Vector3.Angle(Vector3.up, hit.normal);
-            float d = Vector3.Angle(Vector3.left, hit.normal);
-            float newZ = angle * (d < 90 ? 1 : -1);
+            float leftAngle = Vector3.Angle(Vector3.left, hit.normal);
+            float newZ = angle * (leftAngle < 90 ? 1 : -1);
             m_rigidBody.rotation = Mathf.LerpAngle(m_rigidBody.rotation, newZ, Time.deltaTime * slerpTime);
         }
         else
@@ -1011,7 +1007,7 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
         m_timeSinceLaunched = 0;
 
         // eulerAngles.z is in degrees, and Mathf.Cos and Mathf.Sin take radians.
-        Vector3 direction = default(Vector2);
+        Vector3 direction = default(Vector3);
         direction.x = Mathf.Cos(cannon.transform.eulerAngles.z * Mathf.Deg2Rad);
         direction.y = Mathf.Sin(cannon.transform.eulerAngles.z * Mathf.Deg2Rad);
 
@@ -1055,7 +1051,7 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
         }
     }
 
-    //stats for date restore
+    //stats for data restore
     Vector3 m_startPosition;
     public int m_storedCoinsCollected = 0;
     public TiplerState m_storedState = TiplerState.Normal;
@@ -1158,9 +1154,9 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
         m_collider.enabled = false;
     }
 
-    public void SetTiplerDead(bool PopDeath = false)
+    public void SetTiplerDead(bool popDeath = false)
     {
-        if (PopDeath == false)
+        if (popDeath == false)
         {
             m_state = TiplerState.SpinDeath;
         }
@@ -1171,7 +1167,7 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
 
         FreezeTipler();
         // A pop death hides the body. A spin death keeps it visible.
-        m_tiplerBody.SetActive(PopDeath == false);
+        m_tiplerBody.SetActive(popDeath == false);
         m_waterSpray.gameObject.SetActive(false);
 				m_waterSpraySFX.StopClip();
     }
