@@ -40,9 +40,6 @@ public class CollisionFixerUpper : MonoBehaviour, iCheckpointRestoreable {
 
 			if( hit.collider != null)
 			{
-				Vector2 fireNormal = dir.normalized;
-
-				
 				Vector2 pos = hit.point;
 				// Placed a tenth above the collider radius so the circle rests clear of the
 				// surface instead of touching it.

@@ -47,7 +47,7 @@ public class GroundCollider : MonoBehaviour
             }
         }
 
-        isGrounded = Physics2D.Raycast(transform.position, m_direction, distance, layerMask) ? true : false;
+        isGrounded = Physics2D.Raycast(transform.position, m_direction, distance, layerMask);
         isDirty = false;
 
         return isGrounded;

@@ -2,11 +2,6 @@ using UnityEngine;
 
 public class InputHelper : MonoBehaviour 
 {
-	public InputHelper()
-	{
-		
-	}
-	
 	public static int touchCount
 	{
 		get
