@@ -186,10 +186,10 @@ public class LevelController : MonoBehaviour {
 			float levelPieceHalfWidth = endPiece.m_pipeCollider.bounds.size.x / 2.0f;
 			bonusRootPosition.x += levelPieceHalfWidth + startPiece.m_pipeCollider.bounds.size.x / 2.0f;
 			bonusRoot.transform.position = bonusRootPosition;
-			EditorPipeControl[] editorPipeControl = bonusRoot.GetComponentsInChildren<EditorPipeControl>();
+			EditorPipeControl[] editorPipeControls = bonusRoot.GetComponentsInChildren<EditorPipeControl>();
 			EditorPipeControl.LevelTheme = m_levelDatabase.GetLevelDataForActiveScene().Value.LevelTheme.ToString();
-			for (int i = 0; i < editorPipeControl.Length; ++i) {
-				editorPipeControl[i].SetPipeSprite(i == 0); 
+			for (int i = 0; i < editorPipeControls.Length; ++i) {
+				editorPipeControls[i].SetPipeSprite(i == 0); 
 			}
 			bonusRoot.SetActive(true);
 		}
@@ -361,7 +361,7 @@ public class LevelController : MonoBehaviour {
 				// The out-of-lives screen is created from Resources only when none exists in the
 				// scene, so repeated deaths reuse one instance.
 				GameObject goScreen = (GameObject)Resources.Load ("UI/OutOfLives");
-				GameObject go = (GameObject)Instantiate (goScreen);
+				GameObject go = Instantiate (goScreen);
 				outOfLives = go.GetComponent<OutOfLivesScreen> ();
 			}
 			outOfLives.Show ();

@@ -11,10 +11,10 @@ public class ObjectPool<T> : iObjectPool where T : MonoBehaviour {
 	private GameObject m_prefab;
 	private Transform m_poolTransform;
 
-	public void CreatePool(GameObject gameObject, int prewarmAmount, GameObject poolParent)
+	public void CreatePool(GameObject prefab, int prewarmAmount, GameObject poolParent)
 	{
 		m_pooledObjects = new List<T>();
-		m_prefab = gameObject;
+		m_prefab = prefab;
 		m_poolTransform = poolParent.transform;
 		for (int i = 0; i < prewarmAmount; ++i)
 		{
@@ -53,7 +53,6 @@ public class ObjectPool<T> : iObjectPool where T : MonoBehaviour {
 			}
 		}
 
-		T newObj = CreateNew();
-		return newObj;
+		return CreateNew();
 	}
 }
