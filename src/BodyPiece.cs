@@ -46,10 +46,10 @@ public class BodyPiece : MonoBehaviour
 			m_direction.x = Mathf.Cos( m_angle);
 			m_direction.y = Mathf.Sin( m_angle);
 
-			float temp = Random.Range( 0.0f, 1.0f);
+			float roll = Random.Range( 0.0f, 1.0f);
 
 			// About 40% of pieces get a negative z push, drifting them toward the camera.
-			if( temp > 0.6f)
+			if( roll > 0.6f)
 			{
 				m_direction.z = Random.Range( -3.0f, 0.0f);
 			}

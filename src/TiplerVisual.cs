@@ -126,10 +126,10 @@ public class TiplerVisual : MonoBehaviour {
 		m_tiplerAnimator.CrossFade("Pain", 0);
 	}
 
-	IEnumerator TurnBoolOffAfterDelay(string value, float time){
+	IEnumerator TurnBoolOffAfterDelay(string boolName, float time){
 		yield return new WaitForSeconds(time);
 		
-		m_tiplerAnimator.SetBool(value, false);
+		m_tiplerAnimator.SetBool(boolName, false);
 	}	
 
 	public void Pop(){
