@@ -132,19 +132,19 @@ public class InputManager : MonoBehaviour {
 		return (OnSectionHeld(section) || OnSectionTouched(section));
 	}
 
-	private void ArrayClear (ScreenSection[] section)
+	private void ArrayClear (ScreenSection[] sections)
 	{
-		for (int i = 0; i < section.Length; ++i)
+		for (int i = 0; i < sections.Length; ++i)
 		{
-			section[i] = ScreenSection.None;
+			sections[i] = ScreenSection.None;
 		}
 	}
 
-	private static bool ArrayContains (ScreenSection[] section, ScreenSection sectionVal)
+	private static bool ArrayContains (ScreenSection[] sections, ScreenSection sectionVal)
 	{
-		for (int i = 0; i < section.Length; ++i)
+		for (int i = 0; i < sections.Length; ++i)
 		{
-			if (section[i] == sectionVal)
+			if (sections[i] == sectionVal)
 			{
 				return true;
 			}
@@ -157,14 +157,14 @@ public class InputManager : MonoBehaviour {
 	/// Fills the first None slot. With all four slots taken, the value is dropped and an error is
 	/// logged.
 	/// </summary>
-	private void ArrayAdd (ScreenSection[] section, ScreenSection insertVal)
+	private void ArrayAdd (ScreenSection[] sections, ScreenSection insertVal)
 	{
 		bool arrayNotFull = false;
-		for (int i = 0; i < section.Length; ++i)
+		for (int i = 0; i < sections.Length; ++i)
 		{
-			if (section[i] == ScreenSection.None)
+			if (sections[i] == ScreenSection.None)
 			{
-				section[i] = insertVal;
+				sections[i] = insertVal;
 				arrayNotFull = true;
 				break;
 			}
@@ -179,13 +179,13 @@ public class InputManager : MonoBehaviour {
 	/// <summary>
 	/// Only the first matching slot is cleared.
 	/// </summary>
-	private void ArrayRemove (ScreenSection[] section, ScreenSection removeVal)
+	private void ArrayRemove (ScreenSection[] sections, ScreenSection removeVal)
 	{
-		for (int i = 0; i < section.Length; ++i)
+		for (int i = 0; i < sections.Length; ++i)
 		{
-			if (section[i] == removeVal)
+			if (sections[i] == removeVal)
 			{
-				section[i] = ScreenSection.None;
+				sections[i] = ScreenSection.None;
 				break;
 			}
 		}
