@@ -26,13 +26,13 @@ public class TiplerCostume : MonoBehaviour {
 		//fill the base sprites list
 		for (int i = 0; i < allSprites.Length; i++){
 
-			Sprite tempSprite = allSprites[i];
+			Sprite sprite = allSprites[i];
 
-			string spriteName = tempSprite.name;
+			string spriteName = sprite.name;
 
 			//if we've found the Characters base sprites then save it
 			if(spriteName.Contains("Characters") && spriteName.Contains(m_defaultCostume)){
-				m_baseSprites.Add(tempSprite);
+				m_baseSprites.Add(sprite);
 			}
 		}
 
@@ -50,12 +50,12 @@ public class TiplerCostume : MonoBehaviour {
 
 			for (int j = 0; j < allSprites.Length; j++){
 
-				Sprite tempSprite = allSprites[j];
-				string tempSpriteName = tempSprite.name;
+				Sprite costumeSprite = allSprites[j];
+				string costumeSpriteName = costumeSprite.name;
 
 				//if we've found the costume characters and the right part, add it to the dictionary
-				if(tempSpriteName.Contains("Characters") && tempSpriteName.Contains(m_costumeName) && tempSpriteName.EndsWith(m_costumeName + "-" + partToMatch)){
-					m_costumeDictionary.Add(m_baseSprites[i], tempSprite);
+				if(costumeSpriteName.Contains("Characters") && costumeSpriteName.Contains(m_costumeName) && costumeSpriteName.EndsWith(m_costumeName + "-" + partToMatch)){
+					m_costumeDictionary.Add(m_baseSprites[i], costumeSprite);
 				}
 			}
 		}
