@@ -347,12 +347,12 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
 
     void FindPipeUnderTipler()
     {
-        Vector3 newPos = transform.position;
+        Vector3 probePos = transform.position;
         // The probe looks ahead by half the horizontal speed. If it misses, a shorter cast
         // straight down is used, and Vector2.zero means no pipe was found.
-        newPos.x += m_horizontalSpeed / 2;
-        RaycastHit2D hit = Physics2D.Raycast(newPos, Vector2.down, 15, m_pipeMask);
-        Debug.DrawRay(newPos, Vector2.down * 8, Color.red);
+        probePos.x += m_horizontalSpeed / 2;
+        RaycastHit2D hit = Physics2D.Raycast(probePos, Vector2.down, 15, m_pipeMask);
+        Debug.DrawRay(probePos, Vector2.down * 8, Color.red);
         bool hitAhead = false;
         if (hit.collider != null)
         {
@@ -937,18 +937,18 @@ public class TiplerController : MonoBehaviour, iCheckpointRestoreable
         // size and Angle(left, normal) gives its side. A normal leaning left (leftAngle < 90) gives a
         // positive Z, one leaning right gives a negative Z. For example, a 20 degree slope whose
         // normal leans left gives newZ = 20.
-        float slerpTime = 10;
+        float lerpSpeed = 10;
 
         if (hit.collider != null)
         {
             float angle = Vector3.Angle(Vector3.up, hit.normal);
             float leftAngle = Vector3.Angle(Vector3.left, hit.normal);
             float newZ = angle * (leftAngle < 90 ? 1 : -1);
-            m_rigidBody.rotation = Mathf.LerpAngle(m_rigidBody.rotation, newZ, Time.deltaTime * slerpTime);
+            m_rigidBody.rotation = Mathf.LerpAngle(m_rigidBody.rotation, newZ, Time.deltaTime * lerpSpeed);
         }
         else
         {
-            m_rigidBody.rotation = Mathf.LerpAngle(m_rigidBody.rotation, 0, Time.deltaTime * slerpTime);
+            m_rigidBody.rotation = Mathf.LerpAngle(m_rigidBody.rotation, 0, Time.deltaTime * lerpSpeed);
         }
     }
 
