@@ -19,7 +19,6 @@ public class BonusGameWinFlow : MonoBehaviour
     private int m_hearts;
     private Costume m_costume;
 
-    //win stage2
     public GameObject m_costumeUI;
     public Text m_costumeNameText;
     public GameObject m_coinsUI;

@@ -7,7 +7,6 @@ public class MiniGameWinFlow : MonoBehaviour
     public GameObject[] m_confettiObjs;
     public Animator m_animation;
 
-    //win stage3
     public GameObject m_coinsUI;
     public Text m_coinsAmountText;
     public GameObject[] m_endConfetti;
