@@ -230,7 +230,7 @@ public class BonusGameWinFlow : MonoBehaviour
 
         m_choosePresentScreen.SetActive(true);
         // Counts how many times the select screen has opened. BonusPresentButtons reads this to
-        // require an ad after the first opening, and m_screenFlow stops offering presents once it
+        // require an ad after the first opening, and ScreenFlow stops offering presents once it
         // reaches 3.
         m_presentSelectShownAmount++;
     }
@@ -284,10 +284,10 @@ public class BonusGameWinFlow : MonoBehaviour
 
     public void stage3()
     {//Gift burst anim has finished, open prize based of the one found earlier (called from stage2 anim)
-        StartCoroutine(m_screenFlow());
+        StartCoroutine(ScreenFlow());
     }
 
-    private IEnumerator m_screenFlow()
+    private IEnumerator ScreenFlow()
     {
         m_animation.CrossFade("New State", 0);
         m_present.gameObject.SetActive(false);

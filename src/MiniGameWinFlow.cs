@@ -42,10 +42,10 @@ public class MiniGameWinFlow : MonoBehaviour
 
     public void stage3()
     {
-        StartCoroutine(m_screenFlow());
+        StartCoroutine(ScreenFlow());
     }
 
-    private IEnumerator m_screenFlow()
+    private IEnumerator ScreenFlow()
     {
 
        
