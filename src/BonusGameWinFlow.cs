@@ -63,7 +63,7 @@ public class BonusGameWinFlow : MonoBehaviour
     /// The prize is taken from the front of the list and saved to the profile before any animation
     /// plays, so it is recorded even if the sequence is interrupted.
     /// </summary>
-    public void stage1(List<Prize> prizes, GameObject m_buttPos, BonusGameWinCollider winCollider)
+    public void stage1(List<Prize> prizes, GameObject buttPos, BonusGameWinCollider winCollider)
     {
         m_possiblePrizes = prizes;
         Prize chosenPrize = ChoosePrize();
@@ -80,7 +80,7 @@ public class BonusGameWinFlow : MonoBehaviour
 
         for (int i = 0; i < m_confettiObjs.Length; i++)
         {
-            m_confettiObjs[i].transform.position = m_buttPos.transform.position;
+            m_confettiObjs[i].transform.position = buttPos.transform.position;
             m_confettiObjs[i].SetActive(true);
         }
 

@@ -11,7 +11,7 @@ public class CharacterUnlockedController : MonoBehaviour
 	/// Shows the popup with the costume's smiling head, if one matches by name, and a localised
 	/// message.
 	/// </summary>
-	public void ShowScreen(Costume costume, string m_localiastionID)
+	public void ShowScreen(Costume costume, string localisationID)
 	{
 		var heads = AssetManager.instance.m_mainSprites;
 
@@ -36,7 +36,7 @@ public class CharacterUnlockedController : MonoBehaviour
 			m_headImage.sprite = headSprite;
 		}
 
-		m_text.text = LocalisationSystem.Instance.GetText(m_localiastionID);
+		m_text.text = LocalisationSystem.Instance.GetText(localisationID);
 
 		gameObject.SetActive(true);
 	}
