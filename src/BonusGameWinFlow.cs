@@ -317,7 +317,7 @@ public class BonusGameWinFlow : MonoBehaviour
         if (m_gold > 0)
         {
             m_coinsUI.gameObject.SetActive(true);
-            m_coinsAmountText.text = m_gold.ToString(); ;
+            m_coinsAmountText.text = m_gold.ToString();
             m_coinOpenSFX.PlayClip();
             yield return new WaitForSeconds(2);
         }
@@ -325,7 +325,7 @@ public class BonusGameWinFlow : MonoBehaviour
         if (m_hearts > 0)
         {
             m_heartUI.gameObject.SetActive(true);
-            m_heartsAmountText.text = m_hearts.ToString(); ;
+            m_heartsAmountText.text = m_hearts.ToString();
             m_coinOpenSFX.PlayClip();
             yield return new WaitForSeconds(2);
         }

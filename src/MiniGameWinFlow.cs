@@ -50,7 +50,7 @@ public class MiniGameWinFlow : MonoBehaviour
 
        
         m_coinsUI.gameObject.SetActive(true);
-        m_coinsAmountText.text = m_gold.ToString(); ;
+        m_coinsAmountText.text = m_gold.ToString();
         // Two waits give 3 seconds on screen before returning to the menu.
         yield return new WaitForSeconds(2);
  
