@@ -34,7 +34,7 @@ public class BonusCannonPipe : PipeBase
     public SFXPlayer m_cannonLaunchSFX;
 
     private bool m_hasPlayedVO;
-	private float count = 0.0f;
+	private float m_timeSinceFired = 0.0f;
 
     private GameUIController m_gameUI;
 
@@ -95,9 +95,9 @@ public class BonusCannonPipe : PipeBase
         // Cannon voice plays once, just over 0.5 s after launch, counted in scaled time.
         if (m_hasFired && !m_hasPlayedVO)
         {
-			count = count + Time.deltaTime;
+			m_timeSinceFired = m_timeSinceFired + Time.deltaTime;
 
-			if(count > 0.5f)
+			if(m_timeSinceFired > 0.5f)
             {
             	VOManager.instance.PlayCannonVO();
                 m_hasPlayedVO = true;
