@@ -32,7 +32,7 @@ public class LevelEndScreenController : MonoBehaviour
     public Text m_totalLevelCoinsText;
     private int m_coinLevelTextValue;
 
-    private WaitForSeconds m_waitForHalfSec = new WaitForSeconds(0.25f);
+    private WaitForSeconds m_waitForQuarterSec = new WaitForSeconds(0.25f);
     private WaitForSeconds m_waitFor1Sec = new WaitForSeconds(1f);
     private WaitForSeconds m_waitForTenthSec = new WaitForSeconds(0.1f);
 
@@ -105,12 +105,12 @@ public class LevelEndScreenController : MonoBehaviour
     }
 
     /// <summary>
-    /// Stamps each earned item in turn, half a second apart, then counts the level coins into the
+    /// Stamps each earned item in turn, 0.25 s apart, then counts the level coins into the
     /// total.
     /// </summary>
     IEnumerator ProgressStampAnimations()
     {
-        yield return m_waitForHalfSec;
+        yield return m_waitForQuarterSec;
 
         // The thresholds of 1, 2 and exactly 3 pineapples assume a level has at most three.
         if (LevelController.instance.TotalPineapplesCollected >= 1)
@@ -118,7 +118,7 @@ public class LevelEndScreenController : MonoBehaviour
             m_goldPineapple.SetActive(true);
             m_goldPineappleStampAnim.enabled = true;
             m_pineappleSFX.PlayClip();
-            yield return m_waitForHalfSec;
+            yield return m_waitForQuarterSec;
             m_pineappleNonfilled0Image.enabled = false;
         }
 
@@ -127,7 +127,7 @@ public class LevelEndScreenController : MonoBehaviour
             m_goldPineapple1.SetActive(true);
             m_goldPineapple1StampAnim.enabled = true;
             m_pineappleSFX1.PlayClip();
-            yield return m_waitForHalfSec;
+            yield return m_waitForQuarterSec;
             m_pineappleNonfilled1Image.enabled = false;
         }
 
@@ -136,7 +136,7 @@ public class LevelEndScreenController : MonoBehaviour
             m_goldPineapple2.SetActive(true);
             m_goldPineapple2StampAnim.enabled = true;
             m_pineappleSFX2.PlayClip();
-            yield return m_waitForHalfSec;
+            yield return m_waitForQuarterSec;
             m_pineappleNonfilled2Image.enabled = false;
         }
 
@@ -144,7 +144,7 @@ public class LevelEndScreenController : MonoBehaviour
         {
             m_presentFilled.SetActive(true);
             m_presentFilledStampAnim.enabled = true;
-            yield return m_waitForHalfSec;
+            yield return m_waitForQuarterSec;
             m_presentUnfilled.enabled = false;
         }
 
@@ -155,7 +155,7 @@ public class LevelEndScreenController : MonoBehaviour
             m_noDeathStarFilledStampAnimation.enabled = true;
             m_noDeathStarUnfilledImage.enabled = false;
             m_starSFX.PlayClip();
-            yield return m_waitForHalfSec;
+            yield return m_waitForQuarterSec;
         }
 
         m_screenAnimator.CrossFade("AnimateIn2", 0f);
