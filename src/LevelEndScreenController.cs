@@ -28,7 +28,7 @@ public class LevelEndScreenController : MonoBehaviour
     private LevelData? m_currentlevelData;
 
     public Text m_totalCoinsText;
-    private int m_cointTextValue;
+    private int m_coinTextValue;
     public Text m_totalLevelCoinsText;
     private int m_coinLevelTextValue;
 
@@ -64,10 +64,10 @@ public class LevelEndScreenController : MonoBehaviour
 
         // The running total starts at the saved total minus this level's coins, so the count-up
         // below ends exactly on the saved total.
-        m_cointTextValue = GameDataManager.instance.TotalCoins - LevelController.instance.CoinsCollected;
+        m_coinTextValue = GameDataManager.instance.TotalCoins - LevelController.instance.CoinsCollected;
         // The builders are only appended here, so this assumes they are empty when the screen is
         // enabled; a second enable would append to the previous text.
-        m_stringBuilder.Append(m_cointTextValue.ToString());
+        m_stringBuilder.Append(m_coinTextValue.ToString());
         m_totalCoinsText.text = m_stringBuilder.ToString();
         m_coinLevelTextValue = LevelController.instance.CoinsCollected;
         m_stringBuilder1.Append(m_coinLevelTextValue.ToString());
@@ -175,12 +175,12 @@ public class LevelEndScreenController : MonoBehaviour
             m_stringBuilder1.Replace(m_totalLevelCoinsText.text, m_coinLevelTextValue.ToString());
             m_totalLevelCoinsText.text = m_stringBuilder1.ToString();
 
-            m_cointTextValue += 10;
-            if (m_cointTextValue > GameDataManager.instance.TotalCoins)
+            m_coinTextValue += 10;
+            if (m_coinTextValue > GameDataManager.instance.TotalCoins)
             {
-                m_cointTextValue = GameDataManager.instance.TotalCoins;
+                m_coinTextValue = GameDataManager.instance.TotalCoins;
             }
-            m_stringBuilder.Replace(m_totalCoinsText.text, m_cointTextValue.ToString());
+            m_stringBuilder.Replace(m_totalCoinsText.text, m_coinTextValue.ToString());
             m_totalCoinsText.text = m_stringBuilder.ToString();
             
             m_coinSFX.PlayClip();
