@@ -36,8 +36,8 @@ public class LevelEndScreenController : MonoBehaviour
     private WaitForSeconds m_waitFor1Sec = new WaitForSeconds(1f);
     private WaitForSeconds m_waitForTenthSec = new WaitForSeconds(0.1f);
 
-    private StringBuilder m_stringBuilder = new StringBuilder();
-    private StringBuilder m_stringBuilder1 = new StringBuilder();
+    private StringBuilder m_totalCoinsBuilder = new StringBuilder();
+    private StringBuilder m_levelCoinsBuilder = new StringBuilder();
 
     public Image m_pineappleNonfilled0Image;
     public Image m_pineappleNonfilled1Image;
@@ -67,11 +67,11 @@ public class LevelEndScreenController : MonoBehaviour
         m_coinTextValue = GameDataManager.instance.TotalCoins - LevelController.instance.CoinsCollected;
         // The builders are only appended here, so this assumes they are empty when the screen is
         // enabled; a second enable would append to the previous text.
-        m_stringBuilder.Append(m_coinTextValue.ToString());
-        m_totalCoinsText.text = m_stringBuilder.ToString();
+        m_totalCoinsBuilder.Append(m_coinTextValue.ToString());
+        m_totalCoinsText.text = m_totalCoinsBuilder.ToString();
         m_coinLevelTextValue = LevelController.instance.CoinsCollected;
-        m_stringBuilder1.Append(m_coinLevelTextValue.ToString());
-        m_totalLevelCoinsText.text = m_stringBuilder1.ToString();
+        m_levelCoinsBuilder.Append(m_coinLevelTextValue.ToString());
+        m_totalLevelCoinsText.text = m_levelCoinsBuilder.ToString();
 
         VOManager.instance.PlayLevelCompleteVO();
 
@@ -172,16 +172,16 @@ public class LevelEndScreenController : MonoBehaviour
             }
             // Replace swaps the displayed text for the new value, which works only while the
             // builder holds exactly what the label shows.
-            m_stringBuilder1.Replace(m_totalLevelCoinsText.text, m_coinLevelTextValue.ToString());
-            m_totalLevelCoinsText.text = m_stringBuilder1.ToString();
+            m_levelCoinsBuilder.Replace(m_totalLevelCoinsText.text, m_coinLevelTextValue.ToString());
+            m_totalLevelCoinsText.text = m_levelCoinsBuilder.ToString();
 
             m_coinTextValue += 10;
             if (m_coinTextValue > GameDataManager.instance.TotalCoins)
             {
                 m_coinTextValue = GameDataManager.instance.TotalCoins;
             }
-            m_stringBuilder.Replace(m_totalCoinsText.text, m_coinTextValue.ToString());
-            m_totalCoinsText.text = m_stringBuilder.ToString();
+            m_totalCoinsBuilder.Replace(m_totalCoinsText.text, m_coinTextValue.ToString());
+            m_totalCoinsText.text = m_totalCoinsBuilder.ToString();
             
             m_coinSFX.PlayClip();
 
