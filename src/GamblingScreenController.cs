@@ -138,9 +138,9 @@ public class GamblingScreenController : MonoBehaviour
 					m_button2Price = m_tropicalButtons[1].ButtonPrice;
 					m_button3Price = m_tropicalButtons[2].ButtonPrice;
 
-					m_prizeRange1Text.text = GetPriceRangeText(m_tropicalButtons[0]);
-					m_prizeRange2Text.text = GetPriceRangeText(m_tropicalButtons[1]);
-					m_prizeRange3Text.text = GetPriceRangeText(m_tropicalButtons[2]);
+					m_prizeRange1Text.text = GetPrizeRangeText(m_tropicalButtons[0]);
+					m_prizeRange2Text.text = GetPrizeRangeText(m_tropicalButtons[1]);
+					m_prizeRange3Text.text = GetPrizeRangeText(m_tropicalButtons[2]);
 				}
 				break;
 			case LevelTheme.Nuclear:
@@ -151,9 +151,9 @@ public class GamblingScreenController : MonoBehaviour
 					m_button2Price = m_nuclearButtons[1].ButtonPrice;
 					m_button3Price = m_nuclearButtons[2].ButtonPrice;
 
-					m_prizeRange1Text.text = GetPriceRangeText(m_nuclearButtons[0]);
-					m_prizeRange2Text.text = GetPriceRangeText(m_nuclearButtons[1]);
-					m_prizeRange3Text.text = GetPriceRangeText(m_nuclearButtons[2]);
+					m_prizeRange1Text.text = GetPrizeRangeText(m_nuclearButtons[0]);
+					m_prizeRange2Text.text = GetPrizeRangeText(m_nuclearButtons[1]);
+					m_prizeRange3Text.text = GetPrizeRangeText(m_nuclearButtons[2]);
 				}
 				break;
 			case LevelTheme.Hell:
@@ -164,9 +164,9 @@ public class GamblingScreenController : MonoBehaviour
 					m_button2Price = m_hellButtons[1].ButtonPrice;
 					m_button3Price = m_hellButtons[2].ButtonPrice;
 
-					m_prizeRange1Text.text = GetPriceRangeText(m_hellButtons[0]);
-					m_prizeRange2Text.text = GetPriceRangeText(m_hellButtons[1]);
-					m_prizeRange3Text.text = GetPriceRangeText(m_hellButtons[2]);
+					m_prizeRange1Text.text = GetPrizeRangeText(m_hellButtons[0]);
+					m_prizeRange2Text.text = GetPrizeRangeText(m_hellButtons[1]);
+					m_prizeRange3Text.text = GetPrizeRangeText(m_hellButtons[2]);
 				}
 				break;
 		}
@@ -176,7 +176,7 @@ public class GamblingScreenController : MonoBehaviour
 		m_button3Text.text = m_button3Price.ToString();
 	}
 
-	private string GetPriceRangeText(ButtonOptions options)
+	private string GetPrizeRangeText(ButtonOptions options)
 	{
 		return options.MinGold + " - " + options.MaxGold;
 	}
