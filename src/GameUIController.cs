@@ -104,8 +104,7 @@ public class GameUIController : MonoBehaviour
         {
             ScreenTransitionExplosion.Instance.DoExplosionTransition();
 
-            ScreenTransitionImageEffect transition = FindObjectOfType<ScreenTransitionImageEffect>();
-			transition.CloseAndChangeScene ("WorldScreen");
+            FindObjectOfType<ScreenTransitionImageEffect>().CloseAndChangeScene("WorldScreen");
 
             m_pauseMenu.SetActive(false);
         }

@@ -116,8 +116,7 @@ public class ScreenManager : MonoBehaviour {
     // Use this for initialization
     void Start ()
     {
-        ScreenTransitionImageEffect e = GameObject.FindObjectOfType<ScreenTransitionImageEffect>();
-        e.Open();
+        GameObject.FindObjectOfType<ScreenTransitionImageEffect>().Open();
 
         LevelController.instance.SetNotGamblingScene();
 
