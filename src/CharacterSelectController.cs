@@ -602,7 +602,7 @@ public class CharacterSelectController : MonoBehaviour
 
 	public void SetCostumeClicked(string costume)
 	{
-		GameDataManager.instance.SetPlayerCostume(costume.ToString());
+		GameDataManager.instance.SetPlayerCostume(costume);
 		UpdateHud(GetListForTab(m_currentActiveTab), true);
 	}
 
