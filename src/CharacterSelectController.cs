@@ -111,7 +111,7 @@ public class CharacterSelectController : MonoBehaviour
 	private void Populate()
 	{
 		int totalPineapples = LevelDatabase.instance.GetTotalPineapples();
-		var heads = AssetManager.instance.m_mainSprites;
+		var mainSprites = AssetManager.instance.m_mainSprites;
 
 		foreach (Costume costume in System.Enum.GetValues(typeof(Costume)))
 		{
@@ -128,17 +128,17 @@ public class CharacterSelectController : MonoBehaviour
 				// Head and body are matched by name substrings, so a sprite name containing both
 				// the lookup name and the part name wins; the loop stops once both are found and
 				// either may stay null.
-				for (int i = 0; i < heads.Length; i++)
+				for (int i = 0; i < mainSprites.Length; i++)
 				{
-					Sprite head = heads[i];
-					if (head.name.Contains(smileHeadLookupName) && head.name.Contains(spriteLookupName))
+					Sprite sprite = mainSprites[i];
+					if (sprite.name.Contains(smileHeadLookupName) && sprite.name.Contains(spriteLookupName))
 					{
-						headSprite = head;
+						headSprite = sprite;
 					}
 
-					if (head.name.Contains(bodyName) && head.name.Contains(spriteLookupName))
+					if (sprite.name.Contains(bodyName) && sprite.name.Contains(spriteLookupName))
 					{
-						bodySprite = head;
+						bodySprite = sprite;
 					}
 
 					if (headSprite != null && bodySprite != null)

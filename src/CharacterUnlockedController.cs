@@ -13,7 +13,7 @@ public class CharacterUnlockedController : MonoBehaviour
 	/// </summary>
 	public void ShowScreen(Costume costume, string localisationID)
 	{
-		var heads = AssetManager.instance.m_mainSprites;
+		var mainSprites = AssetManager.instance.m_mainSprites;
 
 		// For None the head image keeps its previous sprite.
 		if (costume.ToString() != "None")
@@ -23,12 +23,12 @@ public class CharacterUnlockedController : MonoBehaviour
 
 			Sprite headSprite = null;
 
-			for (int i = 0; i < heads.Length; i++)
+			for (int i = 0; i < mainSprites.Length; i++)
 			{
-				Sprite head = heads[i];
-				if (head.name.Contains(smileHeadLookupName) && head.name.Contains(spriteLookupName))
+				Sprite sprite = mainSprites[i];
+				if (sprite.name.Contains(smileHeadLookupName) && sprite.name.Contains(spriteLookupName))
 				{
-					headSprite = head;
+					headSprite = sprite;
 					break;
 				}
 			}
