@@ -473,7 +473,7 @@ public class CharacterSelectController : MonoBehaviour
 	private CostumeItem FindClosesCostumeItem(List<CostumeItem> costumeItems)
 	{
 		CostumeItem closest = null;
-		float distFromCenterCommon = float.MaxValue;
+		float closestDist = float.MaxValue;
 
 		for (int i = 0; i < costumeItems.Count; i++)
 		{
@@ -481,9 +481,9 @@ public class CharacterSelectController : MonoBehaviour
 			var world = transform.TransformPoint(currentCostumeItem.transform.position);
 			var diff = Mathf.Abs(world.x - m_selectedCostumeWorldPosition.x);
 
-			if (diff < distFromCenterCommon)
+			if (diff < closestDist)
 			{
-				distFromCenterCommon = diff;
+				closestDist = diff;
 				closest = currentCostumeItem;
 			}
 		}
