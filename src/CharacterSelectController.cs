@@ -158,8 +158,7 @@ public class CharacterSelectController : MonoBehaviour
 			}
 		}
 
-		float segmentWidth = Screen.width / m_referenceWidth;
-		scaleDist *= segmentWidth;
+		scaleDist *= Screen.width / m_referenceWidth;
 
 		CheckCanBuyAnything();
 	}
