@@ -117,10 +117,10 @@ public class CostumeItem : MonoBehaviour {
         string theme = CostumeKing.GetLockedTheme(costume);
         if (string.IsNullOrEmpty(theme) == false)
         {
-            LevelData? d = LevelDatabase.instance.GetLevelDataForScene(theme);
+            LevelData? levelData = LevelDatabase.instance.GetLevelDataForScene(theme);
             // This reads .Value without a null check, so an unlock scene that is missing from the
             // database throws here.
-            if (d.Value.PlayerProfileData.LevelCompleted == false)
+            if (levelData.Value.PlayerProfileData.LevelCompleted == false)
             {
                 m_lockedTillWorldCompleted = true;
 
