@@ -78,11 +78,11 @@ public class PreLevelBar : MonoBehaviour {
                 hasBonusGame = !data.Value.EndLevelScene.Equals("NormalFinish");
             }
             
-            bool prizeChecked = GameDataManager.instance.GetPrizeCollected(sceneName);
+            bool prizeCollected = GameDataManager.instance.GetPrizeCollected(sceneName);
 
             m_presentObj.SetActive(hasBonusGame);
-            m_presentUncollected.enabled = hasBonusGame && !prizeChecked;
-            m_presentCollectedObj.SetActive(hasBonusGame && prizeChecked);
+            m_presentUncollected.enabled = hasBonusGame && !prizeCollected;
+            m_presentCollectedObj.SetActive(hasBonusGame && prizeCollected);
 
             ShowBar();
         }
