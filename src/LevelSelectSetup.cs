@@ -84,10 +84,10 @@ public class LevelSelectSetup : MonoBehaviour
                         if (!GameDataManager.instance.GetShownLockedScreenForTheme(currentItem.LevelData.Value.LevelTheme))
                         {
                             GameDataManager.instance.SetShownLockedScreenForTheme(currentItem.LevelData.Value.LevelTheme);
-                            WorldScrollViewSnapper snaper = FindObjectOfType<WorldScrollViewSnapper>();
-                            if(snaper != null)
+                            WorldScrollViewSnapper snapper = FindObjectOfType<WorldScrollViewSnapper>();
+                            if(snapper != null)
                             {
-                                snaper.RightArrowClicked();
+                                snapper.RightArrowClicked();
                             }
                         }
                     }
