@@ -15,8 +15,8 @@ public class DebugLevelSelectPopulator : MonoBehaviour
     {
         //Load world level data
         TextAsset txt = (TextAsset)Resources.Load("LevelSettings");
-        var N = JSON.Parse(txt.text);
-        var dataArray = N["Levels"] as JSONArray;
+        var levelSettings = JSON.Parse(txt.text);
+        var dataArray = levelSettings["Levels"] as JSONArray;
 
         for (int i = 0; i < dataArray.Count; i++)
         {
