@@ -64,10 +64,10 @@ public class CharacterSelectController : MonoBehaviour
 	/// scaleDist becomes 75.
 	/// </summary>
 	private const float m_referenceWidth = 1920f;
-	private CostumeItem m_previousCloses;
+	private CostumeItem m_previousClosest;
 	private bool m_dragging;
 
-	private CostumeItem m_closesToCenterCostumeItem;
+	private CostumeItem m_closestToCenterCostumeItem;
 
 	private CostumeTab m_currentActiveTab;
 
@@ -281,7 +281,7 @@ public class CharacterSelectController : MonoBehaviour
 				}
 			}
 
-			m_closesToCenterCostumeItem = FindClosesCostumeItem(GetListForTab(m_currentActiveTab));
+			m_closestToCenterCostumeItem = FindClosestCostumeItem(GetListForTab(m_currentActiveTab));
 			UpdateHud(GetListForTab(m_currentActiveTab));
 			UpdateCostumeItems(GetListForTab(m_currentActiveTab));
 			SnapLock(GetScrollRectForTab(m_currentActiveTab));
@@ -321,21 +321,21 @@ public class CharacterSelectController : MonoBehaviour
 	/// </summary>
 	private void UpdateHud(List<CostumeItem> costumeItems, bool forceUpdate = false)
 	{
-		if (m_closesToCenterCostumeItem != m_previousCloses || forceUpdate)
+		if (m_closestToCenterCostumeItem != m_previousClosest || forceUpdate)
 		{
 			m_centeredSFX.PlayClip();
 
-			m_costumeNameText.text = m_closesToCenterCostumeItem.Name;
-			m_costumeNumberText.text = (m_closesToCenterCostumeItem.Index + 1) + "/" + costumeItems.Count;
+			m_costumeNameText.text = m_closestToCenterCostumeItem.Name;
+			m_costumeNumberText.text = (m_closestToCenterCostumeItem.Index + 1) + "/" + costumeItems.Count;
 
 			m_purchaseButtonCoinImage.gameObject.SetActive(true);
 
-			m_costumeStatusText.gameObject.SetActive(m_closesToCenterCostumeItem.Purchased);
-			m_costumePriceText.gameObject.SetActive(!m_closesToCenterCostumeItem.Purchased);
+			m_costumeStatusText.gameObject.SetActive(m_closestToCenterCostumeItem.Purchased);
+			m_costumePriceText.gameObject.SetActive(!m_closestToCenterCostumeItem.Purchased);
 
-			if (m_closesToCenterCostumeItem.Purchased == false)
+			if (m_closestToCenterCostumeItem.Purchased == false)
 			{
-				m_costumePriceText.text = m_closesToCenterCostumeItem.Price.ToString();
+				m_costumePriceText.text = m_closestToCenterCostumeItem.Price.ToString();
 
 				m_purchaseButton.gameObject.SetActive(true);
 				m_costumeStatusText.gameObject.SetActive(false);
@@ -344,7 +344,7 @@ public class CharacterSelectController : MonoBehaviour
 			{
 				m_purchaseButtonCoinImage.gameObject.SetActive(false);
 
-				if (m_closesToCenterCostumeItem.m_costume == GameDataManager.instance.PlayerCostume)
+				if (m_closestToCenterCostumeItem.m_costume == GameDataManager.instance.PlayerCostume)
 				{
 					m_costumeStatusText.text = LocalisationSystem.Instance.GetText("LABEL_SELECTED");
 				}
@@ -355,11 +355,11 @@ public class CharacterSelectController : MonoBehaviour
 			}
 
 			// Buying and selecting are blocked for locked items and for the costume already worn.
-			m_purchaseButton.interactable = !m_closesToCenterCostumeItem.Locked && GameDataManager.instance.PlayerCostume != m_closesToCenterCostumeItem.m_costume;
+			m_purchaseButton.interactable = !m_closestToCenterCostumeItem.Locked && GameDataManager.instance.PlayerCostume != m_closestToCenterCostumeItem.m_costume;
 
-			if (m_closesToCenterCostumeItem.Locked)
+			if (m_closestToCenterCostumeItem.Locked)
 			{
-				m_pineapplesUnlockAmountText.text = "X" + m_closesToCenterCostumeItem.RequiredPineapples;
+				m_pineapplesUnlockAmountText.text = "X" + m_closestToCenterCostumeItem.RequiredPineapples;
 
 				m_purchaseButtonCoinImage.sprite = m_coinDisabledSprite;
 			}
@@ -383,16 +383,16 @@ public class CharacterSelectController : MonoBehaviour
 			m_stoppedOnCostumeTime = 0f;
 			m_hasShownCoinScreen = false;
 
-			m_previewVOButton.SetActive(string.IsNullOrEmpty(CostumeKing.GetVOLanguage(m_closesToCenterCostumeItem.m_costumeEnum)) == false);
+			m_previewVOButton.SetActive(string.IsNullOrEmpty(CostumeKing.GetVOLanguage(m_closestToCenterCostumeItem.m_costumeEnum)) == false);
 
 			// Items locked until a world is complete hide the button and the pineapple count
 			// entirely.
-			m_purchaseButton.gameObject.SetActive(!m_closesToCenterCostumeItem.LockedtillWorldCompleted);
+			m_purchaseButton.gameObject.SetActive(!m_closestToCenterCostumeItem.LockedtillWorldCompleted);
 
-			m_pineapplesUnlockAmountObj.gameObject.SetActive(m_closesToCenterCostumeItem.Locked && !m_closesToCenterCostumeItem.LockedtillWorldCompleted);
+			m_pineapplesUnlockAmountObj.gameObject.SetActive(m_closestToCenterCostumeItem.Locked && !m_closestToCenterCostumeItem.LockedtillWorldCompleted);
 		}
 
-		m_previousCloses = m_closesToCenterCostumeItem;
+		m_previousClosest = m_closestToCenterCostumeItem;
 	}
 
 	/// <summary>
@@ -406,8 +406,8 @@ public class CharacterSelectController : MonoBehaviour
 			// Below 50 units per second the snap takes over from the ScrollRect's own inertia.
 			if (Mathf.Abs(rect.velocity.x) < 50f)
 			{
-				var world = transform.TransformPoint(m_closesToCenterCostumeItem.transform.position);
-				var dist = Mathf.Abs(m_closesToCenterCostumeItem.transform.position.x - m_selectedCostumePosition.transform.position.x);
+				var world = transform.TransformPoint(m_closestToCenterCostumeItem.transform.position);
+				var dist = Mathf.Abs(m_closestToCenterCostumeItem.transform.position.x - m_selectedCostumePosition.transform.position.x);
 
 				var position = rect.content.transform.localPosition;
 
@@ -452,11 +452,11 @@ public class CharacterSelectController : MonoBehaviour
 			{
 				m_hasShownCoinScreen = true;
 
-				if (m_closesToCenterCostumeItem.Locked == false)
+				if (m_closestToCenterCostumeItem.Locked == false)
 				{
-					if (m_closesToCenterCostumeItem.Purchased == false)
+					if (m_closestToCenterCostumeItem.Purchased == false)
 					{
-						if (m_closesToCenterCostumeItem.Price > GameDataManager.instance.TotalCoins)
+						if (m_closestToCenterCostumeItem.Price > GameDataManager.instance.TotalCoins)
 						{
 							ScreenManager.instance.OpenNeedCoinScreen();
 						}
@@ -469,7 +469,7 @@ public class CharacterSelectController : MonoBehaviour
 	/// <summary>
 	/// Returns null only for an empty list; Update guards against that.
 	/// </summary>
-	private CostumeItem FindClosesCostumeItem(List<CostumeItem> costumeItems)
+	private CostumeItem FindClosestCostumeItem(List<CostumeItem> costumeItems)
 	{
 		CostumeItem closest = null;
 		float closestDist = float.MaxValue;
@@ -561,23 +561,23 @@ public class CharacterSelectController : MonoBehaviour
 	/// </summary>
 	public void BuyButtonClicked()
 	{
-		if (m_closesToCenterCostumeItem.Locked == false)
+		if (m_closestToCenterCostumeItem.Locked == false)
 		{
-			if (m_closesToCenterCostumeItem.Purchased == false)
+			if (m_closestToCenterCostumeItem.Purchased == false)
 			{
-				if (GameDataManager.instance.TotalCoins >= m_closesToCenterCostumeItem.Price)
+				if (GameDataManager.instance.TotalCoins >= m_closestToCenterCostumeItem.Price)
 				{
 					m_buySFX.PlayClip();
 
-					VOManager.instance.PlayBuyCostumeVO(m_closesToCenterCostumeItem.m_costumeEnum);
+					VOManager.instance.PlayBuyCostumeVO(m_closestToCenterCostumeItem.m_costumeEnum);
 
 					// The bought costume is worn at once, saved as purchased, and its price taken
 					// from the coin total.
-					GameDataManager.instance.SetPlayerCostume(m_closesToCenterCostumeItem.m_costume);
-					GameDataManager.instance.SetCostumePurchased(m_closesToCenterCostumeItem.m_costumeEnum, true);
-					GameDataManager.instance.AddCoinsCollected(-m_closesToCenterCostumeItem.Price);
+					GameDataManager.instance.SetPlayerCostume(m_closestToCenterCostumeItem.m_costume);
+					GameDataManager.instance.SetCostumePurchased(m_closestToCenterCostumeItem.m_costumeEnum, true);
+					GameDataManager.instance.AddCoinsCollected(-m_closestToCenterCostumeItem.Price);
 
-					m_closesToCenterCostumeItem.SetPurchased();
+					m_closestToCenterCostumeItem.SetPurchased();
 
 					// Forced because the centred item did not change but its state did.
 					UpdateHud(GetListForTab(m_currentActiveTab), true);
@@ -591,9 +591,9 @@ public class CharacterSelectController : MonoBehaviour
 			}
 			else
 			{
-				if (GameDataManager.instance.PlayerCostume != m_closesToCenterCostumeItem.m_costume)
+				if (GameDataManager.instance.PlayerCostume != m_closestToCenterCostumeItem.m_costume)
 				{
-					SetCostumeClicked(m_closesToCenterCostumeItem.m_costume);
+					SetCostumeClicked(m_closestToCenterCostumeItem.m_costume);
 				}
 			}
 		}
@@ -607,6 +607,6 @@ public class CharacterSelectController : MonoBehaviour
 
 	public void PreviewVOClicked()
 	{
-		VOManager.instance.PlayPreviewRandomVO(m_closesToCenterCostumeItem.m_costumeEnum);
+		VOManager.instance.PlayPreviewRandomVO(m_closestToCenterCostumeItem.m_costumeEnum);
 	}
 }
