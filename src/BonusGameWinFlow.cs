@@ -51,7 +51,7 @@ public class BonusGameWinFlow : MonoBehaviour
     public SFXPlayer m_giftExplodeSFX;
 
     private int m_presentSelectShownAmount = 0;
-    public int PresentSelectShownAmout { get { return m_presentSelectShownAmount; } }
+    public int PresentSelectShownAmount { get { return m_presentSelectShownAmount; } }
 
     public BonusPrizeRow[] m_bonusPrizeRows; 
 

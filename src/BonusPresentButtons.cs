@@ -22,7 +22,7 @@ public class BonusPresentButtons : MonoBehaviour
     public void OnEnable()
     {
         // On the first opening, m_watchAd stays false, so the present opens for free.
-        if (m_winFlow.PresentSelectShownAmout > 0)
+        if (m_winFlow.PresentSelectShownAmount > 0)
         {
             if(m_button.interactable)
             {
