@@ -19,7 +19,6 @@ public class BonusGameWinFlow : MonoBehaviour
     private int m_hearts;
     private Costume m_costume;
 
-    //win stage2
     public GameObject m_costumeUI;
     public Text m_costumeNameText;
     public GameObject m_coinsUI;
@@ -52,7 +51,7 @@ public class BonusGameWinFlow : MonoBehaviour
     public SFXPlayer m_giftExplodeSFX;
 
     private int m_presentSelectShownAmount = 0;
-    public int PresentSelectShownAmout { get { return m_presentSelectShownAmount; } }
+    public int PresentSelectShownAmount { get { return m_presentSelectShownAmount; } }
 
     public BonusPrizeRow[] m_bonusPrizeRows; 
 
@@ -64,7 +63,7 @@ public class BonusGameWinFlow : MonoBehaviour
     /// The prize is taken from the front of the list and saved to the profile before any animation
     /// plays, so it is recorded even if the sequence is interrupted.
     /// </summary>
-    public void stage1(List<Prize> prizes, GameObject m_buttPos, BonusGameWinCollider winCollider)
+    public void stage1(List<Prize> prizes, GameObject buttPos, BonusGameWinCollider winCollider)
     {
         m_possiblePrizes = prizes;
         Prize chosenPrize = ChoosePrize();
@@ -81,7 +80,7 @@ public class BonusGameWinFlow : MonoBehaviour
 
         for (int i = 0; i < m_confettiObjs.Length; i++)
         {
-            m_confettiObjs[i].transform.position = m_buttPos.transform.position;
+            m_confettiObjs[i].transform.position = buttPos.transform.position;
             m_confettiObjs[i].SetActive(true);
         }
 
@@ -231,7 +230,7 @@ public class BonusGameWinFlow : MonoBehaviour
 
         m_choosePresentScreen.SetActive(true);
         // Counts how many times the select screen has opened. BonusPresentButtons reads this to
-        // require an ad after the first opening, and m_screenFlow stops offering presents once it
+        // require an ad after the first opening, and ScreenFlow stops offering presents once it
         // reaches 3.
         m_presentSelectShownAmount++;
     }
@@ -285,10 +284,10 @@ public class BonusGameWinFlow : MonoBehaviour
 
     public void stage3()
     {//Gift burst anim has finished, open prize based of the one found earlier (called from stage2 anim)
-        StartCoroutine(m_screenFlow());
+        StartCoroutine(ScreenFlow());
     }
 
-    private IEnumerator m_screenFlow()
+    private IEnumerator ScreenFlow()
     {
         m_animation.CrossFade("New State", 0);
         m_present.gameObject.SetActive(false);
@@ -318,7 +317,7 @@ public class BonusGameWinFlow : MonoBehaviour
         if (m_gold > 0)
         {
             m_coinsUI.gameObject.SetActive(true);
-            m_coinsAmountText.text = m_gold.ToString(); ;
+            m_coinsAmountText.text = m_gold.ToString();
             m_coinOpenSFX.PlayClip();
             yield return new WaitForSeconds(2);
         }
@@ -326,7 +325,7 @@ public class BonusGameWinFlow : MonoBehaviour
         if (m_hearts > 0)
         {
             m_heartUI.gameObject.SetActive(true);
-            m_heartsAmountText.text = m_hearts.ToString(); ;
+            m_heartsAmountText.text = m_hearts.ToString();
             m_coinOpenSFX.PlayClip();
             yield return new WaitForSeconds(2);
         }

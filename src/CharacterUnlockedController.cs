@@ -11,9 +11,9 @@ public class CharacterUnlockedController : MonoBehaviour
 	/// Shows the popup with the costume's smiling head, if one matches by name, and a localised
 	/// message.
 	/// </summary>
-	public void ShowScreen(Costume costume, string m_localiastionID)
+	public void ShowScreen(Costume costume, string localisationID)
 	{
-		var heads = AssetManager.instance.m_mainSprites;
+		var mainSprites = AssetManager.instance.m_mainSprites;
 
 		// For None the head image keeps its previous sprite.
 		if (costume.ToString() != "None")
@@ -23,12 +23,12 @@ public class CharacterUnlockedController : MonoBehaviour
 
 			Sprite headSprite = null;
 
-			for (int i = 0; i < heads.Length; i++)
+			for (int i = 0; i < mainSprites.Length; i++)
 			{
-				Sprite head = heads[i];
-				if (head.name.Contains(smileHeadLookupName) && head.name.Contains(spriteLookupName))
+				Sprite sprite = mainSprites[i];
+				if (sprite.name.Contains(smileHeadLookupName) && sprite.name.Contains(spriteLookupName))
 				{
-					headSprite = head;
+					headSprite = sprite;
 					break;
 				}
 			}
@@ -36,7 +36,7 @@ public class CharacterUnlockedController : MonoBehaviour
 			m_headImage.sprite = headSprite;
 		}
 
-		m_text.text = LocalisationSystem.Instance.GetText(m_localiastionID);
+		m_text.text = LocalisationSystem.Instance.GetText(localisationID);
 
 		gameObject.SetActive(true);
 	}

@@ -28,16 +28,16 @@ public class LevelEndScreenController : MonoBehaviour
     private LevelData? m_currentlevelData;
 
     public Text m_totalCoinsText;
-    private int m_cointTextValue;
+    private int m_coinTextValue;
     public Text m_totalLevelCoinsText;
     private int m_coinLevelTextValue;
 
-    private WaitForSeconds m_waitForHalfSec = new WaitForSeconds(0.25f);
+    private WaitForSeconds m_waitForQuarterSec = new WaitForSeconds(0.25f);
     private WaitForSeconds m_waitFor1Sec = new WaitForSeconds(1f);
     private WaitForSeconds m_waitForTenthSec = new WaitForSeconds(0.1f);
 
-    private StringBuilder m_stringBuilder = new StringBuilder();
-    private StringBuilder m_stringBuilder1 = new StringBuilder();
+    private StringBuilder m_totalCoinsBuilder = new StringBuilder();
+    private StringBuilder m_levelCoinsBuilder = new StringBuilder();
 
     public Image m_pineappleNonfilled0Image;
     public Image m_pineappleNonfilled1Image;
@@ -64,14 +64,14 @@ public class LevelEndScreenController : MonoBehaviour
 
         // The running total starts at the saved total minus this level's coins, so the count-up
         // below ends exactly on the saved total.
-        m_cointTextValue = GameDataManager.instance.TotalCoins - LevelController.instance.CoinsCollected;
+        m_coinTextValue = GameDataManager.instance.TotalCoins - LevelController.instance.CoinsCollected;
         // The builders are only appended here, so this assumes they are empty when the screen is
         // enabled; a second enable would append to the previous text.
-        m_stringBuilder.Append(m_cointTextValue.ToString());
-        m_totalCoinsText.text = m_stringBuilder.ToString();
+        m_totalCoinsBuilder.Append(m_coinTextValue.ToString());
+        m_totalCoinsText.text = m_totalCoinsBuilder.ToString();
         m_coinLevelTextValue = LevelController.instance.CoinsCollected;
-        m_stringBuilder1.Append(m_coinLevelTextValue.ToString());
-        m_totalLevelCoinsText.text = m_stringBuilder1.ToString();
+        m_levelCoinsBuilder.Append(m_coinLevelTextValue.ToString());
+        m_totalLevelCoinsText.text = m_levelCoinsBuilder.ToString();
 
         VOManager.instance.PlayLevelCompleteVO();
 
@@ -105,12 +105,12 @@ public class LevelEndScreenController : MonoBehaviour
     }
 
     /// <summary>
-    /// Stamps each earned item in turn, half a second apart, then counts the level coins into the
+    /// Stamps each earned item in turn, 0.25 s apart, then counts the level coins into the
     /// total.
     /// </summary>
     IEnumerator ProgressStampAnimations()
     {
-        yield return m_waitForHalfSec;
+        yield return m_waitForQuarterSec;
 
         // The thresholds of 1, 2 and exactly 3 pineapples assume a level has at most three.
         if (LevelController.instance.TotalPineapplesCollected >= 1)
@@ -118,7 +118,7 @@ public class LevelEndScreenController : MonoBehaviour
             m_goldPineapple.SetActive(true);
             m_goldPineappleStampAnim.enabled = true;
             m_pineappleSFX.PlayClip();
-            yield return m_waitForHalfSec;
+            yield return m_waitForQuarterSec;
             m_pineappleNonfilled0Image.enabled = false;
         }
 
@@ -127,7 +127,7 @@ public class LevelEndScreenController : MonoBehaviour
             m_goldPineapple1.SetActive(true);
             m_goldPineapple1StampAnim.enabled = true;
             m_pineappleSFX1.PlayClip();
-            yield return m_waitForHalfSec;
+            yield return m_waitForQuarterSec;
             m_pineappleNonfilled1Image.enabled = false;
         }
 
@@ -136,7 +136,7 @@ public class LevelEndScreenController : MonoBehaviour
             m_goldPineapple2.SetActive(true);
             m_goldPineapple2StampAnim.enabled = true;
             m_pineappleSFX2.PlayClip();
-            yield return m_waitForHalfSec;
+            yield return m_waitForQuarterSec;
             m_pineappleNonfilled2Image.enabled = false;
         }
 
@@ -144,7 +144,7 @@ public class LevelEndScreenController : MonoBehaviour
         {
             m_presentFilled.SetActive(true);
             m_presentFilledStampAnim.enabled = true;
-            yield return m_waitForHalfSec;
+            yield return m_waitForQuarterSec;
             m_presentUnfilled.enabled = false;
         }
 
@@ -155,7 +155,7 @@ public class LevelEndScreenController : MonoBehaviour
             m_noDeathStarFilledStampAnimation.enabled = true;
             m_noDeathStarUnfilledImage.enabled = false;
             m_starSFX.PlayClip();
-            yield return m_waitForHalfSec;
+            yield return m_waitForQuarterSec;
         }
 
         m_screenAnimator.CrossFade("AnimateIn2", 0f);
@@ -172,16 +172,16 @@ public class LevelEndScreenController : MonoBehaviour
             }
             // Replace swaps the displayed text for the new value, which works only while the
             // builder holds exactly what the label shows.
-            m_stringBuilder1.Replace(m_totalLevelCoinsText.text, m_coinLevelTextValue.ToString());
-            m_totalLevelCoinsText.text = m_stringBuilder1.ToString();
+            m_levelCoinsBuilder.Replace(m_totalLevelCoinsText.text, m_coinLevelTextValue.ToString());
+            m_totalLevelCoinsText.text = m_levelCoinsBuilder.ToString();
 
-            m_cointTextValue += 10;
-            if (m_cointTextValue > GameDataManager.instance.TotalCoins)
+            m_coinTextValue += 10;
+            if (m_coinTextValue > GameDataManager.instance.TotalCoins)
             {
-                m_cointTextValue = GameDataManager.instance.TotalCoins;
+                m_coinTextValue = GameDataManager.instance.TotalCoins;
             }
-            m_stringBuilder.Replace(m_totalCoinsText.text, m_cointTextValue.ToString());
-            m_totalCoinsText.text = m_stringBuilder.ToString();
+            m_totalCoinsBuilder.Replace(m_totalCoinsText.text, m_coinTextValue.ToString());
+            m_totalCoinsText.text = m_totalCoinsBuilder.ToString();
             
             m_coinSFX.PlayClip();
 

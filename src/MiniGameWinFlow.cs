@@ -7,7 +7,6 @@ public class MiniGameWinFlow : MonoBehaviour
     public GameObject[] m_confettiObjs;
     public Animator m_animation;
 
-    //win stage3
     public GameObject m_coinsUI;
     public Text m_coinsAmountText;
     public GameObject[] m_endConfetti;
@@ -43,15 +42,15 @@ public class MiniGameWinFlow : MonoBehaviour
 
     public void stage3()
     {
-        StartCoroutine(m_screenFlow());
+        StartCoroutine(ScreenFlow());
     }
 
-    private IEnumerator m_screenFlow()
+    private IEnumerator ScreenFlow()
     {
 
        
         m_coinsUI.gameObject.SetActive(true);
-        m_coinsAmountText.text = m_gold.ToString(); ;
+        m_coinsAmountText.text = m_gold.ToString();
         // Two waits give 3 seconds on screen before returning to the menu.
         yield return new WaitForSeconds(2);
  
