@@ -126,9 +126,9 @@ public class BoulderGenerator : MonoBehaviour
 				
 				for (int i = 0; i < m_boulders.Count; i++)
 				{
-					Boulder bold = m_boulders[i];
+					Boulder boulder = m_boulders[i];
 					
-					float dist = (obj.transform.position - bold.transform.position).sqrMagnitude;
+					float dist = (obj.transform.position - boulder.transform.position).sqrMagnitude;
 					
 					if (dist < 20f)
 					{

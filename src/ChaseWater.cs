@@ -129,15 +129,15 @@ public class ChaseWater : MonoBehaviour, iCheckpointRestoreable
 
 		float spriteSize = m_sprite.bounds.size.x * 10;
 
-		float cameraSpriteSize = maxX.x - minX.x;
-		float difference = 1 - (spriteSize / cameraSpriteSize);
+		float cameraWidth = maxX.x - minX.x;
+		float difference = 1 - (spriteSize / cameraWidth);
 
 		// The water is stretched only when the scaled sprite width does not exceed the camera
 		// width. It then becomes the view width plus 5 so the edges stay hidden.
 		if (difference >= 0)
 		{
 			Vector3 localScale = m_sprite.transform.localScale;
-			localScale.x = cameraSpriteSize + 5;
+			localScale.x = cameraWidth + 5;
 			m_sprite.transform.localScale = localScale;
 		}
     }

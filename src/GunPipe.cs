@@ -77,14 +77,14 @@ public class GunPipe : PipeBase, iCheckpointRestoreable
 
             // Raycast hits the first collider, so anything between the muzzle and the player
             // blocks the shot.
-            RaycastHit2D? ret = Physics2D.Raycast(ray.origin, ray.direction);
-            if(ret.HasValue)
+            RaycastHit2D? hit = Physics2D.Raycast(ray.origin, ray.direction);
+            if(hit.HasValue)
             {
-                if(ret.Value.collider != null)
+                if(hit.Value.collider != null)
                 {
-                    if(ret.Value.collider.gameObject != null)
+                    if(hit.Value.collider.gameObject != null)
                     {
-                        if(ret.Value.collider.gameObject.layer == m_tiplerLayer)
+                        if(hit.Value.collider.gameObject.layer == m_tiplerLayer)
                         {
                             // Viewport x at or below 1 means the gun is not past the right screen
                             // edge.

@@ -38,18 +38,18 @@ public class RockDetector : MonoBehaviour, iCheckpointRestoreable
             // Disabled so the trigger fires only once until a restore.
             m_collider.enabled = false;
 
-            foreach (Rigidbody2D obj in m_rockPieces)
+            foreach (Rigidbody2D piece in m_rockPieces)
             {                
-                obj.gameObject.SetActive(true);
+                piece.gameObject.SetActive(true);
                 // Unparented so the pieces fly freely.
-                obj.transform.SetParent(null);
+                piece.transform.SetParent(null);
 
                 // The angle is 30 to 150 degrees, always upward; force is 15 to 24 because integer
                 // Random.Range excludes 10.
                 float angle = 30.0f + Random.Range(0.0f, 120.0f);
                 Vector2 force = new Vector2(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad));
 
-                obj.AddForce(force * (15.0f + Random.Range(0, 10)), ForceMode2D.Impulse);
+                piece.AddForce(force * (15.0f + Random.Range(0, 10)), ForceMode2D.Impulse);
             }
         }
 
@@ -80,12 +80,12 @@ public class RockDetector : MonoBehaviour, iCheckpointRestoreable
                 m_rockSprite.enabled = true;
                 m_collider.enabled = true;
 
-                foreach (Rigidbody2D obj in m_rockPieces)
+                foreach (Rigidbody2D piece in m_rockPieces)
                 {
-                    obj.gameObject.SetActive(false);
-                    obj.transform.SetParent(m_rockParentTransform);
-                    obj.transform.localPosition = Vector3.zero;
-                    obj.transform.localRotation = Quaternion.identity;
+                    piece.gameObject.SetActive(false);
+                    piece.transform.SetParent(m_rockParentTransform);
+                    piece.transform.localPosition = Vector3.zero;
+                    piece.transform.localRotation = Quaternion.identity;
                 }
             }
         }
