@@ -70,8 +70,7 @@ public class Boulder : PoolableObject
 				
 				m_rigidBody.MovePosition(m_workVector);
 				
-				bool update = m_onScreenEnabler.CheckShouldUpdate(m_camera, gameObject, false);
-				m_animator.enabled = update;
+				m_animator.enabled = m_onScreenEnabler.CheckShouldUpdate(m_camera, gameObject, false);
 				
 				if (m_camera.WorldToViewportPoint(transform.position).x < -0.1f)
 				{

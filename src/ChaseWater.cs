@@ -149,8 +149,7 @@ public class ChaseWater : MonoBehaviour, iCheckpointRestoreable
 			// Catch-up begins only once the player has climbed more than 10 units above the start.
 			if (TiplerController.instance.transform.position.y > m_startY + 10)
 			{
-				Vector3 pos = m_topWaterSprite.transform.position;
-				Vector3 viewportPos = m_camera.WorldToViewportPoint(pos);
+				Vector3 viewportPos = m_camera.WorldToViewportPoint(m_topWaterSprite.transform.position);
 				// When the water top drops below viewport y of m_catchupScreenPercentage (-0.2 by
 				// default), the water is moved so it sits exactly at that height.
 				if (viewportPos.y  < m_catchupScreenPercentage)
