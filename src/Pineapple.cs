@@ -43,14 +43,14 @@ public class Pineapple : MonoBehaviour, iCheckpointRestoreable
 	}
 	
 	private bool m_storedHasBeenCollected;
-    private bool m_currentActiveState;
+    private bool m_storedActiveState;
 	
 	public void StoreState()
 	{
 		m_storedHasBeenCollected = m_collected;
 		// The active state is recorded as well, so a restore brings back the visibility it had at
 		// the checkpoint.
-		m_currentActiveState = gameObject.activeInHierarchy;
+		m_storedActiveState = gameObject.activeInHierarchy;
 	}
 	
 	public void RestoreState()
@@ -58,7 +58,7 @@ public class Pineapple : MonoBehaviour, iCheckpointRestoreable
 		if (m_collected != m_storedHasBeenCollected)
 		{
 			m_collected = m_storedHasBeenCollected;
-			gameObject.SetActive(m_currentActiveState);
+			gameObject.SetActive(m_storedActiveState);
 			m_animator.SetBool("collected", false);
 			m_animator.CrossFade("PineappleMain", 0);
 

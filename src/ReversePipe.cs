@@ -96,10 +96,10 @@ public class ReversePipe : PipeBase, iCheckpointRestoreable
 		}
 	}
 
-	bool m_storeSwitchState;
+	bool m_storeHasShot;
 	public void StoreState()
 	{
-		m_storeSwitchState = m_hasShot;
+		m_storeHasShot = m_hasShot;
 	}
 
 	/// <summary>
@@ -108,9 +108,9 @@ public class ReversePipe : PipeBase, iCheckpointRestoreable
 	/// </summary>
 	public void RestoreState()
 	{
-		if(m_storeSwitchState != m_hasShot)
+		if(m_storeHasShot != m_hasShot)
 		{
-			m_hasShot = m_storeSwitchState;
+			m_hasShot = m_storeHasShot;
 			ActivateSwitchables();
 		}
 	}

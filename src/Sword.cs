@@ -23,7 +23,7 @@ public class Sword : MonoBehaviour
 
     private Camera m_camera;
 
-    private OnScreenEnabler m_onScreenEnable = new OnScreenEnabler();
+    private OnScreenEnabler m_onScreenEnabler = new OnScreenEnabler();
 
     private void Awake()
     {
@@ -52,7 +52,7 @@ public class Sword : MonoBehaviour
 
     private void UpdateSpikeMovement()
     {
-        if (m_onScreenEnable.CheckShouldUpdate(m_camera, gameObject))
+        if (m_onScreenEnabler.CheckShouldUpdate(m_camera, gameObject))
         {
             if (m_movingUp)
             {
