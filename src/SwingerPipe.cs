@@ -6,10 +6,9 @@ using UnityEngine;
 public class SwingerPipe : PipeBase, iCheckpointRestoreable
 {
     /// <summary>
-    /// Despite the name, this is degrees per second because it is scaled by deltaTime; 160 turns
-    /// about 2.7 degrees at 60 fps.
+    /// Scaled by deltaTime; 160 turns about 2.7 degrees a frame at 60 fps.
     /// </summary>
-    public float m_degreesPerFrame = 160.0f;
+    public float m_degreesPerSecond = 160.0f;
 
     public GameObject m_ballObj;
 
@@ -65,7 +64,7 @@ public class SwingerPipe : PipeBase, iCheckpointRestoreable
         {
             m_workVector3.x = 0.0f;
             m_workVector3.y = 0.0f;
-            m_workVector3.z = m_degreesPerFrame * Time.deltaTime;
+            m_workVector3.z = m_degreesPerSecond * Time.deltaTime;
 
             m_ballObj.transform.Rotate(m_workVector3);
         }
