@@ -129,15 +129,15 @@ public class ChaseWater : MonoBehaviour, iCheckpointRestoreable
 
 		float spriteSize = m_sprite.bounds.size.x * 10;
 
-		float cameraSpriteSize = maxX.x - minX.x;
-		float difference = 1 - (spriteSize / cameraSpriteSize);
+		float cameraWidth = maxX.x - minX.x;
+		float difference = 1 - (spriteSize / cameraWidth);
 
 		// The water is stretched only when the scaled sprite width does not exceed the camera
 		// width. It then becomes the view width plus 5 so the edges stay hidden.
 		if (difference >= 0)
 		{
 			Vector3 localScale = m_sprite.transform.localScale;
-			localScale.x = cameraSpriteSize + 5;
+			localScale.x = cameraWidth + 5;
 			m_sprite.transform.localScale = localScale;
 		}
     }
@@ -149,8 +149,7 @@ public class ChaseWater : MonoBehaviour, iCheckpointRestoreable
 			// Catch-up begins only once the player has climbed more than 10 units above the start.
 			if (TiplerController.instance.transform.position.y > m_startY + 10)
 			{
-				Vector3 pos = m_topWaterSprite.transform.position;
-				Vector3 viewportPos = m_camera.WorldToViewportPoint(pos);
+				Vector3 viewportPos = m_camera.WorldToViewportPoint(m_topWaterSprite.transform.position);
 				// When the water top drops below viewport y of m_catchupScreenPercentage (-0.2 by
 				// default), the water is moved so it sits exactly at that height.
 				if (viewportPos.y  < m_catchupScreenPercentage)
