@@ -171,7 +171,7 @@ public class BonusGameWinCollider : TiplerDetector
 		{
 			if (costume != Costume.None && costume != Costume.Tipler
 				&& CostumeKing.GetTab(costume) == tab
-				&& string.IsNullOrEmpty(CostumeKing.GetLockedTheme(costume))
+				&& string.IsNullOrEmpty(CostumeKing.GetUnlockedAfterScene(costume))
 				&& !GameDataManager.instance.GetCostumePurchased(costume))
 			{
 				costumes.Add(costume);

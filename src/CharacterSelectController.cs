@@ -181,7 +181,7 @@ public class CharacterSelectController : MonoBehaviour
 
 				bool purchased = GameDataManager.instance.GetCostumePurchased(costume);
 
-				if ((purchased == false) && (totalPineapples >= pineapplesToUnlock) && (coins >= purchasePrice) && string.IsNullOrEmpty(CostumeKing.GetLockedTheme(costume)))
+				if ((purchased == false) && (totalPineapples >= pineapplesToUnlock) && (coins >= purchasePrice) && string.IsNullOrEmpty(CostumeKing.GetUnlockedAfterScene(costume)))
 				{
 					m_canBuyNew.SetActive(true);
 					return;

@@ -114,10 +114,10 @@ public class CostumeItem : MonoBehaviour {
         }
         // A costume tied to a world scene ignores the pineapple rule. It stays hidden until that
         // level is completed and is then granted for free.
-        string theme = CostumeKing.GetLockedTheme(costume);
-        if (string.IsNullOrEmpty(theme) == false)
+        string unlockScene = CostumeKing.GetUnlockedAfterScene(costume);
+        if (string.IsNullOrEmpty(unlockScene) == false)
         {
-            LevelData? levelData = LevelDatabase.instance.GetLevelDataForScene(theme);
+            LevelData? levelData = LevelDatabase.instance.GetLevelDataForScene(unlockScene);
             // This reads .Value without a null check, so an unlock scene that is missing from the
             // database throws here.
             if (levelData.Value.PlayerProfileData.LevelCompleted == false)

@@ -77,10 +77,9 @@ public class CostumeKing
     }
 
     /// <summary>
-    /// This returns the unlockedAfterScene scene name despite being called a theme. CostumeItem
-    /// passes it to GetLevelDataForScene.
+    /// The scene whose completion grants the costume; CostumeItem passes it to GetLevelDataForScene.
     /// </summary>
-    public static string GetLockedTheme(Costume costume)
+    public static string GetUnlockedAfterScene(Costume costume)
     {
         CostumeAttribute attribute = EnumHelper.GetAttributeOfType<CostumeAttribute>(costume);
         return attribute.m_unlockedAfterScene;
